@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Shows exactly one randomly chosen child and hides the rest; a parent with no children throws on
+/// the index.
+/// </summary>
+public class FurnitureLayoutRandomizer : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        List<GameObject> truths = new List<GameObject>();
+
+        foreach (Transform child in transform)
+        {
+            truths.Add(child.gameObject);
+            child.gameObject.SetActive(false);
+        }
+
+        truths[Random.Range(0, truths.Count)].SetActive(true);
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}

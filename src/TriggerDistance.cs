@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class TriggerDistance : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}
