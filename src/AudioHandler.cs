@@ -6,6 +6,11 @@ using UnityEngine;
 public class AudioHandler : MonoBehaviour
 {
     public static AudioHandler instance;
+    /// <summary>Named sound ids; the gravebolt pair as NPC.Death plays them, the rest free ids above the highest one used (1144).</summary>
+    public static class Sound
+    {
+        public const int beartrapsnap = 1145, graveboltcast = 1098, gravehit = 1097, gangrenedamage = 1148, vulnerablefire = 1149, dreadlevoicanarcing = 1150;
+    }
     public class PlayingSound 
     {
         public int id;
@@ -450,7 +455,7 @@ public class AudioHandler : MonoBehaviour
         currentObjectIndex++;
         if (currentObjectIndex > 24) currentObjectIndex = 0;
     }
-    public void Play2DSound(int id) 
+    public void Play2DSound(int id, Vector3? pos = null) 
     {
         if (temporarilyDisableSounds) return;
         // For ids in singleSounds, a new play is refused while an entry with that id is still in
@@ -466,7 +471,7 @@ public class AudioHandler : MonoBehaviour
             // The entry's timer is the clip length, and Update counts it down to drop the entry. A
             // null clip adds no entry, so a single sound with no clip never blocks itself.
             if (source != null && source.clip != null) playingSounds.Add(new PlayingSound { id = id, timer = source.clip.length, audiosource = source });
-            Play(id, source);
+            Play(id, source, pos);
         }
     }
     private bool SoundIsPlaying(int id)

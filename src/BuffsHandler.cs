@@ -14,6 +14,15 @@ public class BuffsHandler : MonoBehaviour
     /// overwrites it.
     /// </summary>
     public static BuffsHandler instance;
+    /// <summary>
+    /// Named buff ids. Stun and GravemarkedCooldown are the ids NPC.Death's buff 96 bolt applies;
+    /// 118 is the case UnitBuffs notes as the Dragonfire shield cooldown; the hangover's daze is a
+    /// stun, the only buff that reads the Start/EndAnimation and GFX variables it is given.
+    /// </summary>
+    public static class Type
+    {
+        public const int Stun = BuffIds.Stun, GravemarkedCooldown = 96, DragonfireShieldCooldown = 118, HangoverDazed = BuffIds.Stun;
+    }
 
     /// <summary>
     /// Filled in Start, so a lookup made from another script's Awake finds nothing.

@@ -1,4 +1,3 @@
-using PreloadData.StringKeys;
 using System.Collections.Generic;
 using System;
 using System.Linq;
@@ -827,7 +826,7 @@ public class CBActions : MonoBehaviour
 
     #region Check Checks
 
-    public bool CheckCBChecks(string checks, object source)
+    public bool CheckCBChecks(string checks, object source = null)
     {
         return CheckCBChecks(CreateCBChecks(checks), source);
     }
@@ -839,7 +838,7 @@ public class CBActions : MonoBehaviour
     /// "Var", is always treated as passed in the second pass unless it also matches one of the
     /// second pass's suffixes. The result is true only when both passes pass everything.
     /// </summary>
-    public bool CheckCBChecks(List<CBCheck> checks, object source)
+    public bool CheckCBChecks(List<CBCheck> checks, object source = null)
     {
         // No checks means the actions always run. This is also what an empty or null check string
         // produces.

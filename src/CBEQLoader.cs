@@ -160,7 +160,7 @@ public class CBEQLoader : MonoBehaviour
         {
             return Load(id, SlotType.Headgear);
         }
-        if (itemType == ItemHandler.ItemType.sword)
+        if (itemType == ItemHandler.ItemType.weapon)
         {
             return Load(id, SlotType.Mainhand);
         }

@@ -31,7 +31,7 @@ public class CartFollower : MonoBehaviour {
 
         bool found = false;
 
-        HashSet<NPC> nearby = NPCHandler.instance.GetNearbyNpcs(transform.position, activateDistance);
+        var nearby = NPCHandler.instance.GetNearbyNpcs(transform.position, activateDistance);
         foreach (NPC npc in nearby) {
             if(npc != null && npc.npcTypeId == npcTypeId) {
                 found = true;

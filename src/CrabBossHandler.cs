@@ -66,7 +66,7 @@ public class CrabBossHandler : MonoBehaviour
                         damageType = DamageHandler.DamageType.trueDamage,
                         damageFlags = new DamageHandler.DamageFlags() { npcsToIgnoreInAoe = new List<int>() { 908 }}
                     };
-                    DamageHandler.instance.AddGroundDamage(damage, 2.5f, explosion.pos);
+                    DamageHandler.instance.AddGroundDamage(0, damage, 2.5f, explosion.pos, 0.01f, 0, 0);
                 }
                 if (explosion.timer <= 0) 
                 {

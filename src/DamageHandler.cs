@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using MapClasses;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnitEnums;
-using UtilityClasses;
 using Debug = System.Diagnostics.Debug;
 using Random = UnityEngine.Random;
 
@@ -97,10 +94,13 @@ public class DamageHandler : MonoBehaviour {
         AddMana,
         PlayGfx,
         Lifesteal,
+        shieldDeflect,
+        Knockback = knockback,
     }
 
     public enum DamageType {
         physical,
+        melee = physical,
         ranged,
         magic,
         trueDamage,

@@ -73,7 +73,7 @@ public class DemonBossHandler : MonoBehaviour
             // as the player stays on that tile.
             DamageHandler.Damage damage = new DamageHandler.Damage() {damageType = DamageHandler.DamageType.trueDamage, damage = 1 + damageAfterBossDiedCounter};
             damageAfterBossDiedCounter += 1;
-            var projectile = ProjectileHandler.instance.CreateProjectile(23, Player.instance.transform.position + new Vector3(UnityEngine.Random.Range(-10,10), -4, UnityEngine.Random.Range(-10,10)), Player.instance, damage, 42);
+            var projectile = ProjectileHandler.instance.CreateProjectile(23, Player.instance.transform.position + new Vector3(UnityEngine.Random.Range(-10,10), -4, UnityEngine.Random.Range(-10,10)), Player.instance, damage, 42, 0, 20, null);
             projectile.heightCurveMultiplier = 2f;
         }
     }

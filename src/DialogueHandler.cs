@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
-using com.spacepuppy.Motion.CameraLooks;
-using DentedPixel;
 using LUI;
 using UnityEngine;
-using UnityStandardAssets.ImageEffects;
-using UnityStandardAssets.Utility;
 using Random = UnityEngine.Random;
 
 
@@ -526,7 +522,7 @@ public class DialogueHandler : MonoBehaviour
             }
 
             QuestHandler.instance.UpdateQuest(15, 2);
-            LUI.UI_GabriusSpell.instance.Activate();
+            UI_GabriusSpell.instance.Activate();
         }
         else if (actionId == 13)
         {

@@ -240,7 +240,7 @@ public class EloriaBattleHandler : MonoBehaviour
                     // idle; stepping away resets the count.
                     triggerTpTimer = triggerTpTimer + Time.deltaTime;
 
-                    if (triggerTpTimer > 5 && boss.currentActionType == NPC.ActionType.Idle)
+                    if (triggerTpTimer > 5 && boss.currentActionType == NPCAI.AIActionType.Idle)
                     {
                         tpTimer = 4f;
                         tpPhase = 0;

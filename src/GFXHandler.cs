@@ -7,6 +7,19 @@ public class GFXHandler : UnityEngine.MonoBehaviour
     public static GFXHandler instance;
 
     /// <summary>
+    /// Named effect ids. heal, shield, regenManaEffect, onFire and beartrapsnap are the ids the literal
+    /// calls use for the same effect (health added, hit blocked, mana restored, dragonfire burn, the
+    /// buff 96 bolt's end effect in NPC.Death); the rest take free ids above the highest literal one (287).
+    /// </summary>
+    public static class Effect
+    {
+        public const int heal = 61, shield = 149, regenManaEffect = 40, onFire = 282;
+        public const int stun = 288, beartrapsnap = 238, spellpower = 289, accuracyboostbuff = 290, assassinshood = 291, assassinsmask = 292,
+            assassinsshadowblade = 293, redbloodpuff = 295, battlecryspellbuff = 296, manadrain = 297,
+            darkexplosion = 298, scentoftheprey = 299, electricaleffect = 300, ghostloot = 301, questCompleteEffect = 302;
+    }
+
+    /// <summary>
     /// When set, spawns stay local and no PlayGfx RPC goes out; the hand-effect methods never send
     /// one either way.
     /// </summary>

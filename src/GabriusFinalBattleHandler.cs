@@ -262,7 +262,7 @@ public class GabriusFinalBattleHandler : MonoBehaviour
 
                     // Waits for the boss to be between actions so the forced attack reset does not
                     // cut an action midway.
-                    if(triggerTpTimer > 5f && boss.currentActionType == Unit.ActionType.none)
+                    if(triggerTpTimer > 5f && boss.currentActionType == NPCAI.AIActionType.Idle)
                     {
                         tpTimer = 4f;
                         tpPhase = 0;

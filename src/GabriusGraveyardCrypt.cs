@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Photon.Pun;
 using Assets.Scripts.Handlers;
-using PlayerCommands;
+using static PlayerCommands;
 
 /// <summary>
 /// Handles the crypt: a bridge lowered by a ranged shot at its rope, a damage stone and a rotating

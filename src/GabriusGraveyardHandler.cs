@@ -70,7 +70,7 @@ public class GabriusGraveyardHandler : MonoBehaviour
         if(Utils.GetMapPos(Player.instance.transform.position) == new Vector2(5, 0) && !CinematicMaster3000.instance.CinematicActive() && !DialogueHandler.instance.dialogueActive && UnityEngine.Random.Range(0, 101) > 95)
         {
 
-            List<NPC> npcList = NPCHandler.instance.GetNearbyNpcs(Player.instance, 10f);
+            var npcList = NPCHandler.instance.GetNearbyNpcs(Player.instance, 10f);
 
             foreach(NPC n in npcList)
             {

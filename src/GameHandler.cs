@@ -6,7 +6,6 @@ using Photon.Pun;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using purplePlaceholder.CommandHandler;
 using Random = System.Random;
 
 /// <summary>
@@ -155,7 +154,7 @@ public class GameHandler : MonoBehaviour
         Add(typeof (HarvestablesHandler));
         Add(typeof (QuestHandler));
         Add(typeof (FastTravelHorse));
-        Add(typeof (Assets.Scripts.Handlers.SalvagingHandler));
+        Add(typeof (Handlers.SalvagingHandler));
         Add(typeof (PositionStatesHandler));
         Add(typeof (RespawnPointHandler));
         Add(typeof (Assets.Scripts.Handlers.HomecomingAbilityHandler));

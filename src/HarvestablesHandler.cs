@@ -153,7 +153,7 @@ public class HarvestablesHandler : MonoBehaviour
         else if (temp.skill == SkillsHandler.SkillType.mining) {
             return "Mining...";
         }
-        else if (temp.skill == SkillsHandler.SkillType.logging) {
+        else if (temp.skill == SkillsHandler.SkillType.woodcutting) {
             return "Chopping...";
         }
         return "Interacting";

@@ -98,7 +98,7 @@ public class HaywindDebtQuestHandler : MonoBehaviour
                     {
                         Variables.instance.SetVarInt("GilbertsDebt", 2);
                         UI_Inventory.instance.AddItem(462);
-                        UI_NPCChatBubbles.instance.AddChatBubble("Alright joker, that's enough! Now get out!", gilbert.transform, awaitTime: 3f);
+                        UI_NPCChatBubbles.instance.AddChatBubble("Alright joker, that's enough! Now get out!", gilbert.transform, null, 3f);
                         customCycle.actions.Add(new NPCAI.AIAction { actionType = NPCAI.AIActionType.LookAtTransform, time = 0.1f, actionTransform = Player.instance.transform });
                         customCycle.actions.Add(new NPCAI.AIAction { actionType = NPCAI.AIActionType.PlayAnimation, time = 3, vars = new List<NPCAI.AIAction.Var> { new NPCAI.AIAction.Var { id = "animation", value = "59" } } });
                     }
@@ -113,7 +113,7 @@ public class HaywindDebtQuestHandler : MonoBehaviour
                 }
                 else if (Variables.instance.GetVarIntValue("GilbertsDebt") == 2)
                 {
-                    UI_NPCChatBubbles.instance.AddChatBubble("Alright joker, that's enough! Now get out!", gilbert.transform, awaitTime: 3f);
+                    UI_NPCChatBubbles.instance.AddChatBubble("Alright joker, that's enough! Now get out!", gilbert.transform, null, 3f);
                 }
             }
             else

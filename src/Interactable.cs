@@ -51,8 +51,8 @@ public class Interactable : MonoBehaviour
 
     public delegate void Deleg(Interactable i);
     public delegate void UseItemDeleg(Interactable i, int itemId);
-    public event Deleg OnInteract; //used for modding; this is more flexible than triggers.
-    public event UseItemDeleg OnUseItemInteract;
+    public Deleg OnInteract; //used for modding; this is more flexible than triggers.
+    public UseItemDeleg OnUseItemInteract;
 
     public virtual Transform GetHighlightTransform()
     {

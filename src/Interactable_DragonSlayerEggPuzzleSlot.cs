@@ -60,7 +60,7 @@ public class Interactable_DragonSlayerEggPuzzleSlot : Interactable
                 egg.SetActive(hasEgg);
                 DragonSlayerEggPuzzleHandler.Instance?.NotifyEggRemoved(this);
 
-                UI_Inventory.instance.AddItem(1346, 1, add_msg: true, add_gained_msg: true);
+                UI_Inventory.instance.AddItem(1346, 1, true, true);
                 Variables.instance.DecreaseVarInt("DragonBallsInSlots");
             }
             else

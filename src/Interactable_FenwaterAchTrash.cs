@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 /// <summary>
 /// Trash pile that counts toward FriendOfFenwaterTownWelfareTrash each time one is cleared.

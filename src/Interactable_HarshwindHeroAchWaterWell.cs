@@ -1,4 +1,4 @@
-using PlayerCommands;
+using static PlayerCommands;
 using UnityEngine;
 
 public class Interactable_HarshwindHeroAchWaterWell : Interactable

@@ -159,7 +159,7 @@ public class Interactable_SalvagingWorkbench : Interactable
         uiActive = false;
     }
 
-    public void DeactivateUI(object[] vars)
+    public void DeactivateUI(params object[] vars)
     {
         uiActive = false;
         if (container != null)

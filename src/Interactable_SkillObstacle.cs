@@ -67,7 +67,7 @@ public class Interactable_SkillObstacle : Interactable
             return false;
         }
         // Misc means no tool is required.
-        if (requiredItemCategory != ItemHandler.ItemCategory.Misc)
+        if (requiredItemCategory != ItemHandler.ItemCategory.none)
         {
             bool hasitem = Player.instance.equipment.HasItemCategoryEquipped(requiredItemCategory);
             if (hasitem == false)

@@ -1,5 +1,5 @@
 using FenreTo;
-using PlayerCommands;
+using static PlayerCommands;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using PlayerCommands;
+using static PlayerCommands;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,4 @@
-using PlayerCommands;
+using static PlayerCommands;
 using UnityEngine;
 
 /// <summary>

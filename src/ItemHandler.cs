@@ -306,7 +306,7 @@ public class ItemHandler : MonoBehaviour
 
     public enum ItemType
     {
-        weapon, shield, armor, head, resource, consumable, trinket, bracelet
+        weapon, shield, armor, head, resource, consumable, trinket, bracelet, ring
     }
 
     /// <summary>

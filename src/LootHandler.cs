@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
-using Assets._GameAssets.OpenWorld.Scripts;
-using Assets._GameAssets.Scripts.AI.EnemyAI;
-using Assets._GameAssets.Scripts.Buildings;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,3 @@
-using Assets._GameAssets.Scripts.AI.EnemyAI;
-using Assets._GameAssets.Scripts.Buildings;
 using UnityEngine;
 
 /// <summary>

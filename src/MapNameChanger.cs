@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Nightingales.Dialogue;
 using UnityEngine;
 
 public class MapNameChanger : MonoBehaviour

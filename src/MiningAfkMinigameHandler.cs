@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using UnityEngine.UI;
 using UnityEngine.Rendering.PostProcessing;
 using Photon.Pun;
-using static InvasionEventHandler;
 
 public class MiningAfkMinigameHandler : MonoBehaviour
 {

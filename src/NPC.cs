@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.UI;
 using HighlightPlus;
-using RPGCharacters;
 using UnityEngine;
 
 public class NPC : Unit
@@ -429,7 +428,7 @@ public class NPC : Unit
 
         if (buffs.HasBuff(96))
         {
-            List<NPC> npcs = NPCHandler.instance.GetNearbyNpcs(this, 20);
+            List<NPC> npcs = NPCHandler.instance.GetNearbyNpcs(this, 20).ConvertAll(u => (NPC)u);
 
             foreach (var npc in npcs)
             {

@@ -457,7 +457,7 @@ public class Player : Unit
                 {
                     canPlayTakehitSfx = 0.5f;
                     List<int> takehitSfx = new List<int>();
-                    InventorySlot chestSlot = equipment.GetSlot(ItemHandler.ItemType.armor);
+                    var chestSlot = equipment.GetSlot(ItemHandler.ItemType.armor);
 
                     var chestItem = chestSlot.GetItem();
                     if (chestItem != null && chestItem.itemCategory.Contains(ItemHandler.ItemCategory.heavyArmor))

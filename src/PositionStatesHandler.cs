@@ -1,4 +1,4 @@
-using DBObjects;
+using static DBObjects;
 using System.Collections.Generic;
 using UnityEngine;
 

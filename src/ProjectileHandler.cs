@@ -9,6 +9,8 @@ using UnityEngine.AI;
 public class ProjectileHandler : MonoBehaviour
 {
     public static ProjectileHandler instance;
+    /// <summary>Named projectile ids; gravebolt is the one NPC.Death fires for buff 96.</summary>
+    public static class Type { public const int gravebolt = 58; }
 
     [System.Serializable]
     public class Projectile
@@ -124,7 +126,7 @@ public class ProjectileHandler : MonoBehaviour
     }
 
     // This is different from the network one as it has many callbacks and the target is always known
-    public Projectile CreateSimpleProjectile(int id, Vector3 startPos, Vector3 endPos, int endGfx, int endSfx, int speed)
+    public Projectile CreateSimpleProjectile(int id, Vector3 startPos, Vector3 endPos, int endGfx = 0, int endSfx = 0, int speed = 10)
     {
         return CreateSimpleProjectile(id, startPos, endPos, endGfx, endSfx, speed, 0);
     }

@@ -9,6 +9,8 @@ public class QuestHandler : MonoBehaviour
     [Serializable]
     public class Quest
     {
+        /// <summary>Quest ids by name: the whisky for NPC 26 (quest 3), NPC 18's quest (6) and the first quest.</summary>
+        public const int allirasTreasure = 3, portSarimBruises = 6, letsTalkDowntown = 1;
         public int questId;
         public string questName;
 
@@ -1303,7 +1305,7 @@ public class QuestHandler : MonoBehaviour
 
                 foreach (int uidd in uid)
                 {
-                    Item qs = ItemHandler.instance.GetItem(uidd);
+                    ItemHandler.Item qs = ItemHandler.instance.GetItem(uidd);
 
                     if (qs.skill == xpReward2.skillType)
                     {

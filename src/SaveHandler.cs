@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using DBObjects;
+using static DBObjects;
 using Assets.Scripts.Handlers;
 using Assets.Scripts;
 

@@ -56,7 +56,7 @@ public class SimpleBattleHandler : MonoBehaviour
         {
 
             //Set MoveTo
-            if(s.squadState == UnitSquad.SquadState.spawning)
+            if(s.squadState == UnitSquad.State.Idle)
             {
                 s.MoveTo(battleFieldMiddle.position);
             }

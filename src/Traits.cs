@@ -8,7 +8,6 @@ using JetBrains.Annotations;
 using UnityEngine.EventSystems;
 using System.IO;
 using static Traits;
-using static UI_Container;
 using Random = UnityEngine.Random;
 
 /// <summary>

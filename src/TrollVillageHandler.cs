@@ -20,7 +20,7 @@ public class TrollVillageHandler : MonoBehaviour
     {
         // Needs an axe in the weapon slot and woodcutting level 30 or more.
         if (Player.instance.equipment.GetEquippedItem(ItemHandler.ItemType.weapon) != null
-            && Player.instance.equipment.GetEquippedItem(ItemHandler.ItemType.weapon).tool == ItemHandler.Tool.axe 
+            && Player.instance.equipment.GetEquippedItem(ItemHandler.ItemType.weapon).tool == HarvestablesHandler.Tool.hatchet 
             && Player.instance.levels.GetSkill(SkillsHandler.SkillType.woodcutting).GetLevel() >= 30)
         {
             forestBlocker.SetActive(false);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using StatusEffects;
 using LUI;
 
 public class UI_AbilityTooltips : MonoBehaviour
@@ -125,7 +124,7 @@ public class UI_AbilityTooltips : MonoBehaviour
 			{
 				// Ingredient icons are 40px wide but step by 39px, so neighbours overlap by one
 				// pixel.
-				var img = LUI_Core.instance.AddImage(UI_Inventory.instance.GetItemIcon(s.itemId), Position.topLeft, Position.topLeft, new Vector2(5 + i2 * 39, -40), new Vector2(40, 40), ingredients.GetParentTransform());
+				var img2 = LUI_Core.instance.AddImage(UI_Inventory.instance.GetItemIcon(s.itemId), Position.topLeft, Position.topLeft, new Vector2(5 + i2 * 39, -40), new Vector2(40, 40), ingredients.GetParentTransform());
 				var txt = LUI_Core.AddText(20, TextAnchor.MiddleCenter, Position.topLeft, Position.topLeft, new Vector2(5 + i2 * 39, -65), new Vector2(35, 35), ingredients.GetParentTransform(), s.amount.ToString() ?? "");
 				txt.AddOutline();
 
@@ -138,7 +137,7 @@ public class UI_AbilityTooltips : MonoBehaviour
 				else
                 {
 					txt.SetTextColor(Color.red);
-					img.SetImageAlpha(0.3f);
+					img2.SetImageAlpha(0.3f);
                 }
 
 				i2++;

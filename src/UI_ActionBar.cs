@@ -253,7 +253,7 @@ public class UI_ActionBar : MonoBehaviour
         }
     }
 
-    public void ClickSlot(object[] vars)
+    public void ClickSlot(params object[] vars)
     {
         int index = (int) vars[0];
 

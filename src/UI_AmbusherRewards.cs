@@ -1,8 +1,6 @@
 using System  ;
 using System.Collections.Generic;
 using Assets.Scripts.Handlers;
-using Assets.Scripts.Quests;
-using CustomOutlines  ;
 using LUI     ;
 using UnityEngine  ;
 using UnityEngine.UI  ;

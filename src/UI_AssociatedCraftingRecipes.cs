@@ -9,7 +9,6 @@ using UnityEngine.SceneManagement;
 using Photon.Pun;
 using UnityEngine.Events;
 using System.Data;
-using UI_Tabs;
 
 public class UI_AssociatedCraftingRecipes: LUI_DragWindow {
 

@@ -1006,7 +1006,7 @@ public class UI_Bank : MonoBehaviour
 	{
 	}
 
-	public void Deactivate(object[] vars)
+	public void Deactivate(params object[] vars)
 	{
 		if (setup)
 		{

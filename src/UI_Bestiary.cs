@@ -736,7 +736,7 @@ public class UI_Bestiary : MonoBehaviour {
         scrollview_journal.SetContentHeight(rowHeight * i);
     }
 
-    public void CloseJournal(object[] vars) {
+    public void CloseJournal(params object[] vars) {
         journalActive = false;
         container_journal.SetActive(false);
     }

@@ -1625,7 +1625,7 @@ public class UI_Book : MonoBehaviour
     /// Uses the object[] callback signature so it can be attached to the close button. OnClose
     /// subscribers receive the closed book's uniqueId as vars[0].
     /// </summary>
-    public void Close(object[] vars)
+    public void Close(params object[] vars)
     {
         if (container != null)
         {
@@ -1659,7 +1659,7 @@ public class UI_Book : MonoBehaviour
         // needs all three images, and layout 1 uses two texts.
         for (int i = 0; i < 3; i++)
         {
-            uipage.UITexts.Add(LUI.LUI_Core.AddText(new Color(61f / 255f, 57f / 255f, 39f / 255f), 26, TextAnchor.UpperLeft, Position.topLeft, Position.topLeft, new Vector2(0, 0), new Vector2(400, 600), uipage.container, false));
+            uipage.UITexts.Add(LUI.LUI_Core.AddText(new Color(61f / 255f, 57f / 255f, 39f / 255f), 26, TextAnchor.UpperLeft, Position.topLeft, Position.topLeft, new Vector2(0, 0), new Vector2(400, 600), uipage.container, false, ""));
         }
 
         for (int i = 0; i < 3; i++)

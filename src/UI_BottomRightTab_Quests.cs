@@ -344,7 +344,7 @@ public class UI_BottomRightTab_Quests : UI_BottomRightTab
         scrollview_journal.SetContentPosition(new Vector2(0, 10000));
 	}
 
-	public void CloseJournal(object[] vars)
+	public void CloseJournal(params object[] vars)
 	{
         journalActive = false;
 		container_questJournal.SetActive(false);

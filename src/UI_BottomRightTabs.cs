@@ -114,7 +114,7 @@ public class UI_BottomRightTabs : MonoBehaviour {
 		currentTab = 0;
 	}
 
-	public void Button_Tab(object[] vars) {
+	public void Button_Tab(params object[] vars) {
 		int id = (int)vars[0];
 
 		// Options opens its own window and leaves the current tab and highlight unchanged.

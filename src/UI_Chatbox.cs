@@ -127,7 +127,7 @@ public class UI_Chatbox : MonoBehaviour
         PlayerPrefs.SetInt("CBChatBoxSize", chatSize);
     }
 
-    public ChatMessage AddChatMessage(string s, MessageType messageType)
+    public ChatMessage AddChatMessage(string s, MessageType messageType = MessageType.gameplay)
     {
         return AddChatMessage(s, messageType, true);
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using LUI;
-using Rewired;
 
 /// <summary>
 /// Workbench crafting window: lists the recipes for the open workbench, sorted by level, and crafts

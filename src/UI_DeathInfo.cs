@@ -118,7 +118,7 @@ public class UI_DeathInfo : MonoBehaviour
     /// <summary>
     /// Hides the window rather than destroying it; the next Activate destroys and rebuilds it.
     /// </summary>
-    public void Deactivate(object[] vars)
+    public void Deactivate(params object[] vars)
     {
         container.SetActive(false);
         UI_FadeToBlack.instance.FadeOutOfBlack();

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using static NPCHandler;
-using static UI_CharacterPanel;
 
 /// <summary>
 /// Debug overlay: a text block with player, camera, save, timing and cinematic info, plus an IMGUI

@@ -3,13 +3,10 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using LUI;
-using RootMotion.FinalIK;
 using Scripts.UI;
 using Scripts.UI.Actionbar;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
-using Utils;
 
 /// <summary>
 /// The developer console window. Return opens and closes it, Escape closes it, and each submitted
@@ -194,7 +191,7 @@ public class UI_DevConsole : LUI_Window {
     {
         string s = orig;
 
-        s = s.StripRichTextFormat();
+        s = Utils.RichTextStripper.StripRichTextFormat(s);
 
         // Chat and bubble are shown only when a player exists, but commands below still run
         // without one. Many branches use Player.instance without a null check. The stripped text

@@ -96,7 +96,7 @@ public class UI_FeedbackPopup : MonoBehaviour
         Application.OpenURL("https://discord.gg/EXAMPLE");
     }
 
-    public void Deactivate(object[] vars)
+    public void Deactivate(params object[] vars)
     {
         Debug.Log("deac");
         // Throws if called before Activate has created the container.

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Handlers;
-using DBObjects;
+using static DBObjects;
 using Handlers;
 using LUI;
-using PlayerCommands;
+using static PlayerCommands;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -1487,7 +1487,7 @@ public class UI_Inventory : MonoBehaviour
 		}
 		foreach (UI_ActionBar.Slot slot in UI_ActionBar.instance.slots)
 		{
-			if (slot.slotType == UI_ActionBar.SlotType.spell)
+			if (slot.slotType == UI_ActionBar.SlotType.item)
 			{
 				UI_ActionBar.instance.image_selectedSpell.SetActive(active: false);
 			}
@@ -1499,7 +1499,7 @@ public class UI_Inventory : MonoBehaviour
 		slot.usingSlotOverlay.SetActive();
 		foreach (UI_ActionBar.Slot slot2 in UI_ActionBar.instance.slots)
 		{
-			if (slot2.slotType == UI_ActionBar.SlotType.spell && slot2.itemId == slot.itemId)
+			if (slot2.slotType == UI_ActionBar.SlotType.item && slot2.itemId == slot.itemId)
 			{
 				UI_ActionBar.instance.image_selectedSpell.SetActive(active: true);
 				UI_ActionBar.instance.image_selectedSpell.SetPosition(slot2.containerImage.GetPosition());

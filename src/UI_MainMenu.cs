@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using LUI;
-using Tutorial;
 using System.IO;
 using static UI_Main;
 

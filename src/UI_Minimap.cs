@@ -8,8 +8,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.TextCore;
 using UnityEngine.TextCore.LowLevel;
 using LUI;
-using Pathfinding;
-using TesterSupportSystem;
 
 public class UI_Minimap : MonoBehaviour
 {
@@ -342,7 +340,7 @@ public class UI_Minimap : MonoBehaviour
             var mapSquare = new HDMapSquare();
             mapSquare.pos = pos;
             mapSquare.img = LUI_Core.instance.AddImage("MinimapSquares/" + pos.x.ToString() + "_" + pos.y.ToString(), Position.bottomLeft, Position.bottomLeft, new Vector2(0, 0), new Vector2(0, 0), mapImage);
-            mapSquare.img.RaycastImage();
+            mapSquare.img.RaycastImage(true);
             mapSquare.img.SetImageAlpha(0.6f);
 
             // Border overlays are added where the tile sits on the grid edge (0 or 12) or where
@@ -454,7 +452,7 @@ public class UI_Minimap : MonoBehaviour
             Vector2 pt = new Vector2(localPos.x - rectTransform.rect.x, localPos.y - rectTransform.rect.y);
 
             // convert to full width and height 
-            Vector2 ptConvert;
+            Vector2 ptConvert = default(Vector2);
 
             // When preserveAspect is set, the drawn sprite is letterboxed inside the rect. The
             // fraction is then taken relative to the drawn area, so clicks in the empty bands give

@@ -163,7 +163,7 @@ public class UI_Notepad : MonoBehaviour
 
         // Created last and referenced by Update, so Update must not run with active set before
         // Activate has built this.
-        input = LUI_Core.instance.AddInputField(Position.bottomLeft, Position.bottomLeft, new Vector2(5, 35), new Vector2(240, 30), container_notepad.GetParentTransform());
+        input = LUI_Core.instance.AddInputField(Position.bottomLeft, Position.bottomLeft, new Vector2(5, 35), new Vector2(240, 30), container_notepad.GetParentTransform(), TextAnchor.MiddleLeft);
         input.inputField.lineType = InputField.LineType.MultiLineNewline;
         
     }

@@ -311,6 +311,10 @@ public class UI_Notifications : MonoBehaviour
     {
         ShowTwoButtonsConfirmation(text, text_one, text_two, action_one, null, action_two, null);
     }
+    public void ShowTwoButtonsConfirmation(string text, string text_one, string text_two, System.Action<object[]> action_one, object[] vars_one)
+    {
+        ShowTwoButtonsConfirmation(text, text_one, text_two, action_one, vars_one, null, null);
+    }
     /// <summary>
     /// Both buttons route through ConfirmationAction, each carrying its own action and vars. A null
     /// action simply closes the dialog.
@@ -375,7 +379,7 @@ public class UI_Notifications : MonoBehaviour
     {
         ShowDefaultNotification(s,3f);
     }
-    public void ShowDefaultNotification(string s,float time)
+    public void ShowDefaultNotification(string s,float time = 3f)
     {
         // A zero or negative duration falls back to 3 seconds, so the message still shows and
         // fades out instead of being removed on the first frame.

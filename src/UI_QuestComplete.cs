@@ -38,7 +38,7 @@ public class UI_QuestComplete : MonoBehaviour
 
     public event OnCloseUI OnClose;
 
-    public void Close(object[] vars)
+    public void Close(params object[] vars)
     {
         active = false;
         if (container != null) container.Destroy();

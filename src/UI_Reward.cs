@@ -53,7 +53,7 @@ public class UI_Reward : MonoBehaviour
     /// Calling again while open replaces the window. Rewards are granted here, not on close, so
     /// each call grants them again.
     /// </summary>
-    public void Activate(string rewardName, string completionText, List<QuestHandler.QuestXPReward> questXPRewards, List<QuestHandler.QuestItemReward> questItemRewards, List<QuestHandler.QuestCustomReward> customRewards, List<QuestHandler.QuestActionReward> actionRewards, List<QuestHandler.QuestAbilityReward> questAbilityRewards = null)
+    public void Activate(string rewardName, string completionText, List<QuestHandler.QuestXPReward> questXPRewards, List<QuestHandler.QuestItemReward> questItemRewards, List<QuestHandler.QuestCustomReward> customRewards = null, List<QuestHandler.QuestActionReward> actionRewards = null, List<QuestHandler.QuestAbilityReward> questAbilityRewards = null)
     {
         this.active = true;
 

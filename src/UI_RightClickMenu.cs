@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Assets.Scripts.Construction;
 using Assets.Scripts.Handlers;
 using Assets.Scripts.UI;
-using Assets.Scripts.Handlers.QuestSystem;
 using Handlers;
 
 /// <summary>
@@ -240,7 +239,7 @@ public class UI_RightClickMenu : MonoBehaviour
         if (depositState == 1)
         {
             int amountToMove = (int)vars[2];
-            StorageBagHandler.instance.TakeItemFromStorageBag(item.typeId, 0, amountToMove);
+            StorageBagHandler.instance.TakeItemFromStorageBag(item.typeId, 0, amountToMove, false);
             UI_StorageBagHandler.instance.UpdateItems(item.typeId);
         }
         else if (depositState == 2)
@@ -833,7 +832,7 @@ public class UI_RightClickMenu : MonoBehaviour
     {
         var value = (int)vars[0];
         UI_Bank.ItemSlot itemslot = (UI_Bank.ItemSlot)vars[1];
-        UI_Bank.instance.WithdrawItem(itemslot, value);
+        UI_Bank.instance.WithdrawItem(itemslot, value, false);
         Deactivate();
     }
 

@@ -1,7 +1,6 @@
 using System;
 using LUI;
 using UnityEngine;
-using static LUI.LUI_Core;
 
 /// <summary>
 /// Lets the player pick a skill for an achievement reward's experience; picking one also marks the

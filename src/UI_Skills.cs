@@ -637,7 +637,7 @@ public class UI_Skills : MonoBehaviour
         container_questJournal.SetActive(false);
     }
 
-    public void CloseJournal(object[] vars)
+    public void CloseJournal(params object[] vars)
     {
         container_questJournal.SetActive(false);
         journalActive = false;

@@ -109,7 +109,7 @@ public class UI_StorageBag : LUI.LUI_DragWindow
             int yAdd = 0;
 
 
-            Item item = ItemHandler.instance.GetItem(itemId);
+            ItemHandler.Item item = ItemHandler.instance.GetItem(itemId);
 
             int i = amount;
             int amountOfItems = 0;

@@ -320,11 +320,11 @@ public class UI_Trainer : MonoBehaviour
         Traits.Trait t = Traits.instance.GetTemplate(traitId);
         // Gold is checked again at confirmation because the amount held can change while the
         // dialog is open.
-        if (t.cost == 0 || UI_Inventory.instance.HasItem(ItemHandler.ItemId.Gold, t.cost))
+        if (t.cost == 0 || UI_Inventory.instance.HasItem(DataLists.Items._131_Coins_, t.cost))
         {
             if(t.cost > 0)
             {
-                UI_Inventory.instance.RemoveItem(ItemHandler.ItemId.Gold, t.cost);
+                UI_Inventory.instance.RemoveItem(DataLists.Items._131_Coins_, t.cost);
             }
             // Only one trait per tier can be held: any trait already learned in this tier is
             // removed before the new one is added. The gold paid for the removed trait is not

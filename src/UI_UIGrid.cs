@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using static UI_NameFilter;
 using LUI;
-using static LUI.LUI_Core;
 /// <summary>
 /// Debug overlay: a half-transparent black backdrop with grid lines every 100 units, each labelled
 /// with its offset.

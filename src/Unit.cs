@@ -866,7 +866,7 @@ public class Unit : MonoBehaviour
 			{
 				buffs.RemoveBuffs(85);
 				AudioHandler.instance.PlaySound(992, base.transform.position);
-				NPC[] nearbyNpcs = NPCHandler.instance.GetNearbyNpcs(this, 30f);
+				var nearbyNpcs = NPCHandler.instance.GetNearbyNpcs(this, 30f);
 				foreach (NPC unit in nearbyNpcs)
 				{
 					// Only allies on the same team are buffed. Units on other teams are skipped.
@@ -904,7 +904,7 @@ public class Unit : MonoBehaviour
 			{
 				buffs.RemoveBuffs(86);
 				AudioHandler.instance.PlaySound(992, base.transform.position);
-				NPC[] nearbyNpcs2 = NPCHandler.instance.GetNearbyNpcs(this, 30f);
+				var nearbyNpcs2 = NPCHandler.instance.GetNearbyNpcs(this, 30f);
 				foreach (NPC unit2 in nearbyNpcs2)
 				{
 					if (GetTeam() == unit2.GetTeam())

@@ -63,6 +63,11 @@ public class UnitAnimations : MonoBehaviour
 		this.PlayAnimation(id, 1f, false);
 	}
 
+	public void PlayAnimation(int id, float spd)
+	{
+		this.PlayAnimation(id, spd, false);
+	}
+
 	public void PlayAnimation(int id, float spd, bool forceChange)
 	{
 		// Dead units may only play the death animation; every other id is ignored once unit.dead

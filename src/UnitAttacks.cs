@@ -795,21 +795,21 @@ public partial class UnitAttacks : MonoBehaviour
 			case 60:
 				if ((bool)player)
 				{
-					unit.Knockback(3f, unit.transform.position - CBCameraController.instance.transform.right, 0.55f, 564, strong: false);
+					unit.Knockback(3f, unit.transform.position - CBCameraController.instance.transform.right, 0.55f, 564, false);
 				}
 				else
 				{
-					unit.Knockback(3f, unit.transform.position - unit.transform.right, 0.55f, 564, strong: false);
+					unit.Knockback(3f, unit.transform.position - unit.transform.right, 0.55f, 564, false);
 				}
 				break;
 			case 59:
 				if ((bool)player)
 				{
-					unit.Knockback(3f, unit.transform.position + CBCameraController.instance.transform.right, 0.55f, 563, strong: false);
+					unit.Knockback(3f, unit.transform.position + CBCameraController.instance.transform.right, 0.55f, 563, false);
 				}
 				else
 				{
-					unit.Knockback(3f, unit.transform.position + unit.transform.right, 0.55f, 563, strong: false);
+					unit.Knockback(3f, unit.transform.position + unit.transform.right, 0.55f, 563, false);
 				}
 				break;
 			case 32:
@@ -1293,7 +1293,7 @@ public partial class UnitAttacks : MonoBehaviour
 				GFXHandler.instance.PlayEffect(85, destination);
 				AudioHandler.instance.PlaySound(614, destination);
 				// Uses player directly, so this teleport assumes the player is the caster.
-				player.animations.PlayAnimation(636, 1f, loop: true);
+				player.animations.PlayAnimation(636, 1f, true);
 				player.animations.ResetAnimationToIdle(3f, 636);
 				if ((bool)unit.unitPlayer)
 				{
@@ -2429,8 +2429,8 @@ public partial class UnitAttacks : MonoBehaviour
 			{
 				if (Variables.instance.GetVarIntValue("Q72EloriaChatCd") <= 0)
 				{
-					UI_NPCChatBubbles.instance.AddChatBubble("I have him with a spell, try to stab him!", unit.transform, chat: true);
-					Variables.instance.SetVarInt("Q72EloriaChatCd", 8, save: true);
+					UI_NPCChatBubbles.instance.AddChatBubble("I have him with a spell, try to stab him!", unit.transform, true);
+					Variables.instance.SetVarInt("Q72EloriaChatCd", 8, true);
 				}
 				DamageHandler.Damage damage = DefaultMagicDamage();
 				damage.damageEffects = new List<DamageHandler.DamageEffect>
@@ -4073,7 +4073,7 @@ public partial class UnitAttacks : MonoBehaviour
 					{
 						Player.instance.followers.RemoveFollower();
 						AudioHandler.instance.Play2DSound(967);
-						Variables.instance.SetVarInt("PackMuleCd", 2, save: true);
+						Variables.instance.SetVarInt("PackMuleCd", 2, true);
 					}
 					else
 					{

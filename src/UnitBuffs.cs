@@ -9,6 +9,13 @@ using UnityEngine;
 /// </summary>
 public class UnitBuffs {
 
+    /// <summary>Named buff ids for PlayerCommands: BuffIds' ids where it names them; Dizzy is the
+    /// drunk buff (its tick makes the player dizzy), Chilled and Cold the Frostburn and Cold weather slows.</summary>
+    public static class BuffType
+    {
+        public const int Dizzy = BuffIds.Drunk, Stealth = BuffIds.Stealth, Frozen = BuffIds.Frozen, Rooted = BuffIds.Root, Chilled = 73, Cold = 75;
+    }
+
     public Unit unit;
     public List<Buff> buffs = new List<Buff>();
     public List<UI_Buffs.Buff> UIBuffs = new List<UI_Buffs.Buff>();

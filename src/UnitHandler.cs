@@ -92,7 +92,7 @@ public class UnitHandler : MonoBehaviour
     internal bool UnitIsFriendly(Unit self, Unit target)
     {
         //if same team, or target is the player and self is allied to all => is friendly
-        if (target.GetTeam() == self.GetTeam() || (target.IsPlayer() && self.unitTags.Contains(Unit.UnitTag.allyAll)))
+        if (target.GetTeam() == self.GetTeam() || (target.IsPlayer() && self.unitTags.Contains(UnitTags.Friendly)))
         {
             return true;
         }

@@ -4,6 +4,8 @@
 /// </summary>
 public class UnitTags
 {
+    /// <summary>Gravebolt: the tag the buff 96 bolt skips, as NPC.Death skips Friendly (21).</summary>
+    public static class Type { public const int Gravebolt = Friendly; }
     public const int Undead = 1;
     public const int Spirit = 2;
     public const int Humanoid = 3;

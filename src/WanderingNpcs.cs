@@ -71,7 +71,7 @@ public class WanderingNpcs : MonoBehaviour
                 {
                     NPCHandler.instance.RemoveNpc(newCitizen.npc.uniqueId);
                 }
-                ErrorLogger.Instance.HandleLog("Wandering Npc Spawn " + newCitizen.npcId);
+                ErrorLogger.Instance.HandleLog("Wandering Npc Spawn " + newCitizen.npcId, "", LogType.Error);
                 // The first waypoint is the spawn point and also where a stuck NPC is sent back
                 // to.
                 newCitizen.npc = NPCHandler.instance.SpawnNpc(newCitizen.npcId, newCitizen.positions[0].transform.position);

@@ -68,10 +68,6 @@ namespace FenreTo
         {
             float deltaX = 0.01f; 
             float deltaZ = 0.01f;
-            // Subtracts the origin here as well as in GetInterpolatedHeight, so the origin is
-            // removed twice unless it is zero.
-            x -= originX;
-            y -= originZ;
             float heightLeft = GetInterpolatedHeight(x - deltaX, y);
             float heightRight = GetInterpolatedHeight(x + deltaX, y);
             float heightDown = GetInterpolatedHeight(x, y - deltaZ);

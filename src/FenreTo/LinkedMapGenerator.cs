@@ -267,9 +267,9 @@ namespace FenreTo
                         float radVal = 0;
                         // The three probes sit about 0.42 separations from the centre: one ahead
                         // in +z, two behind to either side.
-                        Vector3? hitData  = RaycastTerrainForNormal(pos + new Vector3(0, 0, offsetLen / 1.4f), _settings.heightMaxY, -_settings.heightMinY);
-                        Vector3? hitData2 = RaycastTerrainForNormal(pos + new Vector3(offsetLen, 0, -offsetLen), _settings.heightMaxY, -_settings.heightMinY);
-                        Vector3? hitData3 = RaycastTerrainForNormal(pos + new Vector3(-offsetLen, 0, -offsetLen), _settings.heightMaxY, -_settings.heightMinY);
+                        Vector3? hitData  = RaycastTerrainForNormal(pos + new Vector3(0, 0, offsetLen / 1.4f), _settings.heightMaxY, _settings.heightMinY);
+                        Vector3? hitData2 = RaycastTerrainForNormal(pos + new Vector3(offsetLen, 0, -offsetLen), _settings.heightMaxY, _settings.heightMinY);
+                        Vector3? hitData3 = RaycastTerrainForNormal(pos + new Vector3(-offsetLen, 0, -offsetLen), _settings.heightMaxY, _settings.heightMinY);
                         if (hitData.HasValue)
                         {
                             avgNormal += hitData.Value; 

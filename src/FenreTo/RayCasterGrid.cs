@@ -385,7 +385,7 @@ namespace FenreTo
 
 		private bool linkedNodeWalkable(LinkedNode node)
 		{
-			return node.type != LinkedNode.NodeType.blocked;
+			return node.type != LinkedNodeType.Blocked;
 		}
 
 		private bool linkedNodeTooSteep(LinkedNode node)
@@ -395,7 +395,7 @@ namespace FenreTo
 
 		private bool linkedNodeWalkableSlopeCheck(LinkedNode node)
 		{
-			return node.type != LinkedNode.NodeType.blocked && !linkedNodeTooSteep(node);
+			return node.type != LinkedNodeType.Blocked && !linkedNodeTooSteep(node);
 		}
 
 		private void MoveGrid()

@@ -84,6 +84,16 @@ namespace LUI {
             SetHorizontalStretchOffset(offsetX, offsetY);
         }
 
+        public void SetHorizontalStretch()
+        {
+            SetHorizontalStretch(0, 1);
+        }
+
+        public void SetVerticalStretch()
+        {
+            SetVerticalStretch(0, 1);
+        }
+
         public void SetVerticalStretch(float min, float max){
 			rectTransform.anchorMin = new Vector2(rectTransform.anchorMin.x, min);
 			rectTransform.anchorMax = new Vector2(rectTransform.anchorMax.x, max);
@@ -214,13 +224,13 @@ namespace LUI {
 		}
 
 		
-		public void SetAnchor(Position pivot){
+		public void SetAnchor(LUI_Core.Position pivot){
 			rectTransform.anchorMax = LUI_Core.GetPivot(pivot);
 			rectTransform.anchorMin = LUI_Core.GetPivot(pivot);
 		}
 
 		
-		public void SetPivot(Position pivot){
+		public void SetPivot(LUI_Core.Position pivot){
 			rectTransform.pivot = LUI_Core.GetPivot(pivot);
 		}
 

@@ -75,6 +75,11 @@ namespace LUI
             image.AddMouseHover(hoverSkill, v1, hoverSkillEnd, v2);
         }
 
+        public void AddMouseHover(System.Action<object[]> enter, object[] enterVars, System.Action<object[]> exit)
+        {
+            image.AddMouseHover(enter, enterVars, exit, null);
+        }
+
     }
 
 }

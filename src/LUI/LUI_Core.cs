@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using LSTool;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Virtuality;
 
 namespace LUI
 {
@@ -48,6 +46,11 @@ namespace LUI
 			// pixels.
 			rectTransform.localScale = new Vector3(1f, 1f, 1f);
 			return lUIRect;
+		}
+
+		public LUIRect AddContainer(string containerName, LUI_Core.Position pivot, LUI_Core.Position anchor, Vector2 pos, Vector2 size)
+		{
+			return this.AddContainer(containerName, pivot, anchor, pos, size, null);
 		}
 
 		public LUIRect AddEmptyContainer(string v)
@@ -420,14 +423,14 @@ namespace LUI
 			return CBUI.instance.canvas.transform;
 		}
 
-		public LUI_Button AddButton(string buttonText, LUI_Core.Position pivot, LUI_Core.Position anchor, Vector2 pos, Vector2 size, Action<object[]> action, object[] eventVariables, object parent)
+		public LUI_Button AddButton(string buttonText, LUI_Core.Position pivot, LUI_Core.Position anchor, Vector2 pos, Vector2 size, Action<object[]> action, object[] eventVariables = null, object parent = null)
 		{
 			return this.AddButton("DefaultUI/Button", buttonText, 12, pivot, anchor, pos, size, action, eventVariables, parent);
 		}
 
-		public LUI_Button AddButton(object imageTextureId, string buttonText, LUI_Core.Position pivot, LUI_Core.Position anchor, Vector2 pos, Vector2 size, Action<object[]> action, object[] eventVariables, object parent)
+		public LUI_Button AddButton(object imageTextureId, string buttonText, LUI_Core.Position pivot, LUI_Core.Position anchor, Vector2 pos, Vector2 size, Action<object[]> action, object[] eventVariables = null, object container = null)
 		{
-			return this.AddButton(imageTextureId, buttonText, 12, pivot, anchor, pos, size, action, eventVariables, parent);
+			return this.AddButton(imageTextureId, buttonText, 12, pivot, anchor, pos, size, action, eventVariables, container);
 		}
 
 		public LUI_Button AddButton(object imageTextureId, string buttonText, int soundId, LUI_Core.Position pivot, LUI_Core.Position anchor, Vector2 pos, Vector2 size, Action<object[]> action, object[] eventVariables, object parentObject)

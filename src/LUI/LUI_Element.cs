@@ -76,11 +76,11 @@ namespace LUI
             }
             return spawnedObject.activeInHierarchy;
         }
-        public void SetActive(bool a)
+        public void SetActive(bool active = true)
         {
             if (spawnedObject != null)
             {
-                spawnedObject.SetActive(a);
+                spawnedObject.SetActive(active);
             }
         }
 

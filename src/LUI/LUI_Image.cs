@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Utils;
 using System;
 
 namespace LUI
@@ -145,6 +144,16 @@ namespace LUI
             e.enterVars = enterVars;
             e.exitAction = exit;
             e.exitVars = exitVars;
+        }
+
+        public void AddMouseHover(Action<object[]> enter, object[] enterVars, Action<object[]> exit)
+        {
+            AddMouseHover(enter, enterVars, exit, null);
+        }
+
+        public void AddClickDown(Action<object[]> pointerDown)
+        {
+            AddClickDown(pointerDown, null);
         }
 
         public void AddClickUp(Action<object[]> pointerUp, object[] pointerUpVars)

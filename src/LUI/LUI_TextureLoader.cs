@@ -110,16 +110,16 @@ namespace LUI
             {
                 // A border from the meta file wins over the one passed in, so the argument applies
                 // only to ids that have no meta entry.
-                Vector4 border2 = border;
+                Vector4 border1 = border;
 
                 //Make sure the border is correctly set
                 if (GetMeta(tex + "") != null)
                 {
-                    border2 = GetMeta(tex + "").border;
+                    border1 = GetMeta(tex + "").border;
                 }
 
                 loadedTextures.Add(new LUI_TextureLoader.LoadedTexture() { id = tex });
-                LoadInstant(image, tex, border2);
+                LoadInstant(image, tex, border1);
                 return;
             }
 

@@ -154,7 +154,7 @@ namespace Scripts
 		/// CheckCondition. vars[0] must be an int id, or a Vector3 for InteractObject; any other
 		/// type throws InvalidCastException.
 		/// </summary>
-		public void TriggerCondition(ConditionType conditionType, object[] vars)
+		public void TriggerCondition(ConditionType conditionType, params object[] vars)
 		{
 			if (active && currentScript.phases[currentPhaseIndex] is Condition currentPhase)
 			{
@@ -248,7 +248,7 @@ namespace Scripts
         {
 			List<NPC> npcs = new List<NPC>();
 
-			foreach (var item in NPCHandler.instance.GetNearbyNpcs(Player.instance, 20))
+			foreach (NPC item in NPCHandler.instance.GetNearbyNpcs(Player.instance, 20))
 			{
 				
 				if (item.npcTypeId == v)

@@ -38,8 +38,8 @@ namespace BELMEVAN.Pathfinding
         {
 
             NodeMap belmevanMap = new NodeMap(NodeMapFactory.CreateNodes(map));
-            belmevanMap.initialPosX = map.genX;
-            belmevanMap.initialPosY = map.genY;
+            belmevanMap.initialPosX = (float)map.genX;
+            belmevanMap.initialPosY = (float)map.genY;
             belmevanMap.nodeSeparation = 1f;
             belmevanMap.width = map.width;
             belmevanMap.height = map.height;

@@ -216,11 +216,11 @@ namespace BELMEVAN.Pathfinding
         
 
         /// <summary>
-        /// Indexes map[x][y], which is the reverse of the [y][x] order that GetNode uses.
+        /// Indexed as row then column, [y][x], as GetNode.
         /// </summary>
         public bool HasNode(int x, int y)
         {
-            if (map.Count > x && x >= 0 && map[x].Count > y && y >= 0 && map[x][y] != null) {
+            if (map.Count > y && y >= 0 && map[y].Count > x && x >= 0 && map[y][x] != null) {
                 return true;
             }
             else

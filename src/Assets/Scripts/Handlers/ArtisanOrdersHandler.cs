@@ -2,7 +2,7 @@ namespace Assets.Scripts.Handlers
 {
     using System.Collections.Generic;
     using UnityEngine;
-    using static Assets.Scripts.UI_Inventory;
+    using static UI_Inventory;
 
     /// <summary>
     /// Holds the craftsman orders parsed from the artisan orders file and performs trades. The last

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using static Assets.Scripts.UI_BankXP;
 
 namespace Assets.Scripts.Handlers
 {

@@ -53,7 +53,7 @@ public class Q76Handler : MonoBehaviour
             }
             // Open Houses tab
             UI_BottomRightTabs.instance.CloseAllTabs();
-            UI_BottomRightTabs.instance.OpenTab(UI_BottomRightTabs.Tab.Houses);
+            UI_BottomRightTabs.instance.OpenTab(UI_BottomRightTabs.Houses);
             Assets.Scripts.UI.UI_BottomRightTab_Houses.instance.ClickHouse(new object[] { PlayerHouseHandler.instance.GetHouseTemplate(5) });
         }
     }

@@ -1,0 +1,7 @@
+/// <summary>
+/// An object registered in QuestHandler.questObjects, checked once a second.
+/// </summary>
+public interface IQuestObject
+{
+    void QuestObjectCheck();
+}
