@@ -13,29 +13,75 @@ namespace Start
 
         static readonly Type[] mainMenu =
         {
-            typeof(LUI.LUI_Core), typeof(SaveHandler), typeof(UI_Notifications), typeof(UI_MainMenu),
+            typeof(LUI.LUI_Core), typeof(LUI.LUI_TextureLoader), typeof(SaveHandler), typeof(UI_Notifications), typeof(UI_Options), typeof(AudioHandler), typeof(FileReader),
         };
 
         static readonly Type[] baseScene =
         {
-            typeof(LUI.LUI_Core), typeof(CBDebug), typeof(ItemHandler), typeof(AbilityHandler), typeof(AudioHandler),
-            typeof(EasyAnimationHandler), typeof(UI_ActionBar), typeof(UI_Minimap), typeof(UI_BottomRightTabs_Equipment),
-            typeof(UI_Skills), typeof(UI_BottomRightTab_Quests), typeof(UI_Stats), typeof(UI_Abilities),
+            typeof(LUI.LUI_Core),
+            typeof(AbilityHandler), typeof(AudioHandler), typeof(CBDebug), typeof(Calculations),
+            typeof(CharacterCreationHandler), typeof(CinematicMaster3000), typeof(CraftingHandler),
+            typeof(DamageHandler), typeof(EasyAnimationHandler), typeof(GFXHandler), typeof(GemShop),
+            typeof(HitSplashHandler), typeof(ItemHandler), typeof(LootHandler),
+            typeof(MapsHandler), typeof(ProjectileHandler), typeof(QuestHelperArrows),
+            typeof(Assets.Scripts.Handlers.RaycastsHandler), typeof(SkillsHandler), typeof(StatsHandler), typeof(UnitHandler),
+            typeof(UI_Abilities), typeof(UI_ActionBar), typeof(UI_BottomRightTab_Quests),
+            typeof(UI_BottomRightTabs_Equipment), typeof(UI_CharacterCreation), typeof(UI_Crafting),
+            typeof(UI_Cursor), typeof(UI_Dialogue), typeof(UI_Healthbars), typeof(UI_HitSplashes),
+            typeof(UI_ItemTooltips), typeof(UI_Minimap), typeof(UI_Options), typeof(UI_QuestTracker),
+            typeof(UI_QueuedPopups), typeof(UI_RightClickMenu), typeof(UI_Shop), typeof(UI_SimpleMouseHover),
+            typeof(UI_Skills), typeof(UI_Spellbook), typeof(UI_Stats), typeof(UI_XPTrackers),
         };
 
         public static void Register()
         {
-            EngineHost.RegisterScene("MainMenu", () => Roots(mainMenu));
+            EngineHost.RegisterScene("MainMenu", () =>
+            {
+                Roots(mainMenu);
+                // The menu's backdrop: its camera and sounds, and the splash screens it fades through.
+                var menu = new GameObject("MainMenu").AddComponent<UI_MainMenu>();
+                menu.cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
+                menu.music = new GameObject("Music").AddComponent<AudioSource>();
+                menu.ambience = new GameObject("Ambience").AddComponent<AudioSource>();
+                menu.rain = new GameObject("Rain", typeof(Animator)).AddComponent<AudioSource>();
+                menu.splashScreens = new[] { "MainMenu/Splash" };
+                menu.splashScreenTimer = 5f;
+                new GameObject("_Thunderstorm").AddComponent<ThunderStorm>().lightning = new GameObject("Lightning", typeof(Light));
+            });
             EngineHost.RegisterScene("Base", () =>
             {
-                Roots(baseScene);
+                // The key bindings come first, then GameHandler: its Start reads the bindings and creates
+                // the systems that the others' Starts use.
+                new GameObject("KeyboardInputs", typeof(KeyboardInputs));
                 new GameObject("GameHandler", typeof(GameHandler));
+                Roots(baseScene);
+                new GameObject("SunLight", typeof(Light));
+                new GameObject("IndoorLight", typeof(Light));
             });
         }
 
         static void Roots(Type[] types)
         {
+            // The scene's canvas, which CBUI holds and the UI is built under.
+            var canvas = new GameObject("Canvas", typeof(Canvas), typeof(UnityEngine.UI.CanvasScaler), typeof(UnityEngine.UI.GraphicRaycaster));
+            new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+            var cbui = new GameObject("CBUI").AddComponent<LUI.CBUI>();
+            cbui.canvas = canvas.GetComponent<Canvas>();
+            cbui.canvasRect = canvas.GetComponent<RectTransform>();
             foreach (Type t in types) new GameObject(t.Name, t);
+            // The sound system's sources and mixer groups.
+            var audio = UnityEngine.Object.FindObjectOfType<AudioHandler>();
+            if (audio != null)
+            {
+                var mixer = new UnityEngine.Audio.AudioMixer();
+                UnityEngine.Audio.AudioMixerGroup Group() => new UnityEngine.Audio.AudioMixerGroup { audioMixer = mixer };
+                AudioSource Source(string name) { var s = new GameObject(name).AddComponent<AudioSource>(); s.transform.SetParent(audio.transform); return s; }
+                audio.audioMixer = mixer;
+                audio.audioMixerGroup_Master = Group(); audio.audioMixerGroup_Sounds = Group(); audio.audioMixerGroup_Music = Group();
+                audio.audioMixerGroup_Ambience = Group(); audio.audioMixerGroup_Dialogue = Group();
+                audio.audiosource_music = Source("Music"); audio.audiosource_battlemusic = Source("BattleMusic");
+                audio.seaLoop = Source("SeaLoop"); audio.riverLoop = Source("RiverLoop"); audio.cityLoop = Source("CityLoop");
+            }
         }
 
         public static void Frames(int n)

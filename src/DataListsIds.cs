@@ -6,8 +6,8 @@ public static partial class DataLists
 		public static readonly int _9076 = 9076;
 		public static readonly int _9109 = 9109;
 		public static readonly int Coins = 131;
-		public static readonly int potato = 9400;
-		public static readonly int logOakLog = 9401;
+		public static readonly int potato = _283_Potato_;
+		public static readonly int logOakLog = _62_Oak_Log_;
 		public static readonly int crownPoints = 9402;
 		public static readonly int backpack_upgrader_paper = 9403;
 		public static readonly int cheese_wedge = 9404;

@@ -33,6 +33,7 @@ namespace UnityEngine.UI
         public static bool ClickLabel(string label)
         {
             GameObject found = null;
+            if (string.IsNullOrWhiteSpace(label)) return false;
             var texts = VisibleTexts();
             for (int pass = 0; pass < 2 && found == null; pass++)
             {
@@ -67,15 +68,16 @@ namespace UnityEngine.UI
             return true;
         }
 
-        // The visible UI in hierarchy order: each shown text, a clickable's label in brackets.
+        // The visible UI in hierarchy order: each line of each shown text, a clickable's label in
+        // brackets.
         public static List<string> ScreenLines()
         {
             var lines = new List<string>();
             foreach (Text t in VisibleTexts())
             {
-                string s = t.shownText.Trim();
                 GameObject c = ClickableOf(t);
-                if (s.Length > 0) lines.Add(c != null && Rank(c) < 2 ? "[" + s + "]" : s);
+                foreach (string line in t.shownText.Split('\n'))
+                    if (line.Trim().Length > 0) lines.Add(c != null && Rank(c) < 2 ? "[" + line.Trim() + "]" : line.Trim());
             }
             return lines;
         }
@@ -117,21 +119,20 @@ namespace UnityEngine.UI
             return null;
         }
 
-        static bool Clickable(GameObject go)
-        {
-            Selectable sel = go.GetComponent<Selectable>();
-            if (sel != null && sel.isActiveAndEnabled && !(sel is Slider || sel is Scrollbar)) return sel.IsInteractable();
-            return ExecuteEvents.CanHandleEvent<IPointerClickHandler>(go) || ExecuteEvents.CanHandleEvent<IPointerDownHandler>(go) || ExecuteEvents.CanHandleEvent<IPointerUpHandler>(go);
-        }
-
         static int Rank(GameObject go) => go.GetComponent<Selectable>() != null ? 0 : ExecuteEvents.CanHandleEvent<IBeginDragHandler>(go) ? 2 : 1;
 
         // A text labels the clickable it sits on: its own object, its parent or its grandparent.
+        // A button that is not interactable takes the click and does nothing.
         static GameObject ClickableOf(Text t)
         {
             Transform tr = t.transform;
             for (int up = 0; up < 3 && tr != null; up++, tr = tr.parent)
-                if (Clickable(tr.gameObject)) return tr.gameObject;
+            {
+                GameObject go = tr.gameObject;
+                Selectable sel = go.GetComponent<Selectable>();
+                if (sel != null && sel.isActiveAndEnabled && !(sel is Slider || sel is Scrollbar)) return sel.IsInteractable() ? go : null;
+                if (ExecuteEvents.CanHandleEvent<IPointerClickHandler>(go) || ExecuteEvents.CanHandleEvent<IPointerDownHandler>(go) || ExecuteEvents.CanHandleEvent<IPointerUpHandler>(go)) return go;
+            }
             return null;
         }
 
@@ -150,12 +151,12 @@ namespace UnityEngine.UI
             for (int i = 0; i < t.childCount; i++) Collect(t.GetChild(i), texts);
         }
 
+        // The root objects in the order they were made.
         static IEnumerable<GameObject> Roots()
         {
             var roots = new List<GameObject>();
             foreach (Transform t in Object.FindObjectsOfType<Transform>())
                 if (t.parent == null) roots.Add(t.gameObject);
-            roots.Sort((a, b) => Math.Abs(a.GetInstanceID()).CompareTo(Math.Abs(b.GetInstanceID())));
             return roots;
         }
     }
