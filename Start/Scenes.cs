@@ -57,6 +57,28 @@ namespace Start
                 Roots(baseScene);
                 new GameObject("SunLight", typeof(Light));
                 new GameObject("IndoorLight", typeof(Light));
+                new GameObject("PathFinder", typeof(FenreTo.RayCasterGrid));
+                // Each cinematic's objects stand in a child "c_{id}_..." of the cinematic master.
+                var cinematics = UnityEngine.Object.FindObjectOfType<CinematicMaster3000>().transform;
+                foreach (string file in System.IO.Directory.GetFiles(System.IO.Path.Combine(Application.dataPath, "Resources", "Cinematics"), "Cinematic_*.xml"))
+                {
+                    var c = new GameObject("c_" + System.IO.Path.GetFileNameWithoutExtension(file).Substring("Cinematic_".Length) + "_Cinematic");
+                    c.transform.SetParent(cinematics);
+                    c.SetActive(false);
+                }
+            });
+            // The scenes that GameHandler loads beside "Base".
+            EngineHost.RegisterScene("AudioAreas", () =>
+            {
+                foreach (string loop in new[] { "CityLoop", "RiverLoop", "SeaLoop" }) new GameObject(loop, typeof(AudioSource));
+            });
+            EngineHost.RegisterScene("OnlineAreas", () =>
+            {
+                // One area where playing online is possible: a box of 400 x 400 round the start.
+                var areas = new GameObject("OnlineAreas", typeof(OnlineAreasChecker));
+                var box = new GameObject("OnlineArea", typeof(TriggerBox)).transform;
+                box.SetParent(areas.transform);
+                box.localScale = new Vector3(400, 100, 400);
             });
         }
 

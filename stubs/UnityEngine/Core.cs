@@ -169,6 +169,7 @@ namespace UnityEngine
             EngineHost.constructing = (this, type);
             Component c;
             try { c = (Component)Activator.CreateInstance(type, true); } finally { EngineHost.constructing = prev; }
+            if (c is MonoBehaviour && !ObjectCloner.EngineSide(type)) ObjectCloner.InitSerialized(c);
             components.Add(c);
             if (c is MonoBehaviour mb) EngineHost.Add(mb);
             return c;

@@ -56,7 +56,30 @@ namespace UnityEngine
             return copy;
         }
 
-        static bool EngineSide(Type t) => t.Assembly == typeof(Object).Assembly || t.Assembly.GetName().Name == "Libraries";
+        // As the engine's serializer does for a new component: a serialized field left null gets its
+        // empty value (a string "", an empty array or List, a new curve or [Serializable] object).
+        internal static void InitSerialized(object o, int depth = 0)
+        {
+            for (Type k = o.GetType(); k != null && k != typeof(MonoBehaviour) && k != typeof(object); k = k.BaseType)
+                foreach (var f in k.GetFields(Fields))
+                {
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                    Type t = f.FieldType;
+                    if (f.GetValue(o) != null || t.IsValueType || typeof(Object).IsAssignableFrom(t) || !(Serialized(t) || t == typeof(AnimationCurve))) continue;
+                    try
+                    {
+                        object v = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0)
+                            : t.IsGenericType || t == typeof(AnimationCurve) ? Activator.CreateInstance(t)
+                            : depth < 7 && t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : null;
+                        if (v == null) continue;
+                        if (!t.IsGenericType && !t.IsArray && t != typeof(string) && t != typeof(AnimationCurve)) InitSerialized(v, depth + 1);
+                        f.SetValue(o, v);
+                    }
+                    catch (Exception) { }
+                }
+        }
+
+        internal static bool EngineSide(Type t) => t.Assembly == typeof(Object).Assembly || t.Assembly.GetName().Name == "Libraries";
 
         static void CopyFields(object from, object to, Type declaring, Dictionary<Object, Object> map, int depth, bool all)
         {

@@ -102,7 +102,9 @@ namespace UnityEngine.EventSystems
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : class, IEventSystemHandler
         {
             var handlers = Handlers<T>(target);
-            foreach (var h in handlers) functor(h, eventData);
+            // As in the engine, a handler that throws is logged and the event goes on.
+            foreach (var h in handlers)
+                try { functor(h, eventData); } catch (System.Exception e) { Debug.LogException(e); }
             return handlers.Count > 0;
         }
 

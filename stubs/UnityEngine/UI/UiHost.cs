@@ -33,15 +33,16 @@ namespace UnityEngine.UI
         public static bool ClickLabel(string label)
         {
             GameObject found = null;
-            if (string.IsNullOrWhiteSpace(label)) return false;
+            label = OneLine(label ?? "");
+            if (label.Length == 0) return false;
             var texts = VisibleTexts();
             for (int pass = 0; pass < 2 && found == null; pass++)
             {
                 int best = 3;
                 foreach (Text t in texts)
                 {
-                    string s = t.shownText.Trim();
-                    if (!(pass == 0 ? string.Equals(s, label.Trim(), StringComparison.OrdinalIgnoreCase) : s.IndexOf(label, StringComparison.OrdinalIgnoreCase) >= 0)) continue;
+                    string s = OneLine(t.shownText);
+                    if (!(pass == 0 ? string.Equals(s, label, StringComparison.OrdinalIgnoreCase) : s.IndexOf(label, StringComparison.OrdinalIgnoreCase) >= 0)) continue;
                     GameObject c = ClickableOf(t);
                     if (c != null && Rank(c) < best) { best = Rank(c); found = c; }
                 }
@@ -68,19 +69,21 @@ namespace UnityEngine.UI
             return true;
         }
 
-        // The visible UI in hierarchy order: each line of each shown text, a clickable's label in
-        // brackets.
+        // The visible UI in hierarchy order: each line of each shown text, a clickable's label on
+        // one line in brackets.
         public static List<string> ScreenLines()
         {
             var lines = new List<string>();
             foreach (Text t in VisibleTexts())
             {
                 GameObject c = ClickableOf(t);
-                foreach (string line in t.shownText.Split('\n'))
-                    if (line.Trim().Length > 0) lines.Add(c != null && Rank(c) < 2 ? "[" + line.Trim() + "]" : line.Trim());
+                if (c != null && Rank(c) < 2) { if (OneLine(t.shownText).Length > 0) lines.Add("[" + OneLine(t.shownText) + "]"); }
+                else foreach (string line in t.shownText.Split('\n')) if (line.Trim().Length > 0) lines.Add(line.Trim());
             }
             return lines;
         }
+
+        static string OneLine(string s) => string.Join(" ", s.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
 
         static void MovePointer(GameObject target, PointerEventData data)
         {
