@@ -13,7 +13,7 @@ namespace Start
 
         static readonly Type[] mainMenu =
         {
-            typeof(LUI.LUI_Core), typeof(LUI.LUI_TextureLoader), typeof(SaveHandler), typeof(UI_Notifications), typeof(UI_Options), typeof(AudioHandler), typeof(FileReader),
+            typeof(LUI.LUI_Core), typeof(LUI.LUI_TextureLoader), typeof(SaveHandler), typeof(UI_Notifications), typeof(UI_Options), typeof(AudioHandler), typeof(FileReader), typeof(UI_RightClickMenu),
         };
 
         static readonly Type[] baseScene =
@@ -58,6 +58,17 @@ namespace Start
                 new GameObject("SunLight", typeof(Light));
                 new GameObject("IndoorLight", typeof(Light));
                 new GameObject("PathFinder", typeof(FenreTo.RayCasterGrid));
+                // Character creation's lights: on while it runs, the other one after.
+                var cc = UnityEngine.Object.FindObjectOfType<CharacterCreationHandler>();
+                cc.lights = new GameObject("CharacterCreationLights", typeof(Light));
+                cc.afterCCLight = new GameObject("AfterCCLight", typeof(Light));
+                new GameObject("TreasureChestHandler", typeof(TreasureChestHandler));
+                // The mountain raiders' region handler, with no gangs or escape places here.
+                var bandits = new GameObject("OgreMountainBanditsHandler");
+                new GameObject("EscapeLocations").transform.SetParent(bandits.transform);
+                new GameObject("Gangs").transform.SetParent(bandits.transform);
+                bandits.AddComponent<OgreMountainBanditsHandler>();
+                UnityEngine.Object.FindObjectOfType<LootHandler>().prefab_lootBag = Resources.Load<GameObject>("LootBag");
                 // Each cinematic's objects stand in a child "c_{id}_..." of the cinematic master.
                 var cinematics = UnityEngine.Object.FindObjectOfType<CinematicMaster3000>().transform;
                 foreach (string file in System.IO.Directory.GetFiles(System.IO.Path.Combine(Application.dataPath, "Resources", "Cinematics"), "Cinematic_*.xml"))
@@ -72,12 +83,16 @@ namespace Start
             {
                 foreach (string loop in new[] { "CityLoop", "RiverLoop", "SeaLoop" }) new GameObject(loop, typeof(AudioSource));
             });
+            EngineHost.RegisterScene("DialogueCameraPositions", () => new GameObject("DialogueCameraPositions"));
+            // The open world's tile where a new game starts (its content is the level's, not written here).
+            EngineHost.RegisterScene("8_14", () => { });
             EngineHost.RegisterScene("OnlineAreas", () =>
             {
                 // One area where playing online is possible: a box of 400 x 400 round the start.
                 var areas = new GameObject("OnlineAreas", typeof(OnlineAreasChecker));
                 var box = new GameObject("OnlineArea", typeof(TriggerBox)).transform;
                 box.SetParent(areas.transform);
+                box.position = new Vector3(850, 55, 1450); // where a new game starts (SaveHandler)
                 box.localScale = new Vector3(400, 100, 400);
             });
         }
@@ -90,6 +105,7 @@ namespace Start
             var cbui = new GameObject("CBUI").AddComponent<LUI.CBUI>();
             cbui.canvas = canvas.GetComponent<Canvas>();
             cbui.canvasRect = canvas.GetComponent<RectTransform>();
+            cbui.cursorTextures = new Texture2D[5]; // the five mouse cursors (art)
             foreach (Type t in types) new GameObject(t.Name, t);
             // The sound system's sources and mixer groups.
             var audio = UnityEngine.Object.FindObjectOfType<AudioHandler>();
