@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -41,12 +42,14 @@ namespace Start
                         Scenes.Frames(1);
                         break;
                     case "event":
-                        string[] e = arg.Split(' ', 2);
-                        Photon.Pun.PhotonNetwork.DeliverEvent(byte.Parse(e[0]), e.Length > 1 ? e[1] : null, 2);
+                        // The event's values, as the game sends them: whole numbers as ints, the rest as text.
+                        string[] e = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        object[] values = e.Skip(1).Select(v => int.TryParse(v, out int n) ? (object)n : v).ToArray();
+                        Photon.Pun.PhotonNetwork.DeliverEvent(byte.Parse(e[0]), values, 2);
                         Scenes.Frames(1);
                         break;
                     case "quit": Application.Quit(); break;
-                    default: Console.WriteLine("commands: frames N, wait S, screen, click LABEL, key NAME, type TEXT, event CODE [TEXT], quit"); break;
+                    default: Console.WriteLine("commands: frames N, wait S, screen, click LABEL, key NAME, type TEXT, event CODE [VALUE ...], quit"); break;
                 }
             }
         }

@@ -13,7 +13,8 @@ namespace Start
 
         static readonly Type[] mainMenu =
         {
-            typeof(LUI.LUI_Core), typeof(LUI.LUI_TextureLoader), typeof(SaveHandler), typeof(UI_Notifications), typeof(UI_Options), typeof(AudioHandler), typeof(FileReader), typeof(UI_RightClickMenu),
+            typeof(LUI.LUI_Core), typeof(LUI.LUI_TextureLoader), typeof(SaveHandler), typeof(UI_Notifications), typeof(UI_Options), typeof(AudioHandler), typeof(FileReader), typeof(UI_RightClickMenu), typeof(CBDebug), typeof(UI_Cursor), typeof(KeyboardInputs),
+            typeof(VideoOptions), typeof(AudioOptions), typeof(GameplayOptions), typeof(OnlineOptions), typeof(AccessibilityOptions), typeof(ExperimentalOptions),
         };
 
         static readonly Type[] baseScene =
@@ -84,8 +85,9 @@ namespace Start
                 foreach (string loop in new[] { "CityLoop", "RiverLoop", "SeaLoop" }) new GameObject(loop, typeof(AudioSource));
             });
             EngineHost.RegisterScene("DialogueCameraPositions", () => new GameObject("DialogueCameraPositions"));
-            // The open world's tile where a new game starts (its content is the level's, not written here).
+            // The open world's tiles: where a new game starts, and Eastfield (their content is the level's, not written here).
             EngineHost.RegisterScene("8_14", () => { });
+            EngineHost.RegisterScene("16_1", () => { });
             EngineHost.RegisterScene("OnlineAreas", () =>
             {
                 // One area where playing online is possible: a box of 400 x 400 round the start.

@@ -242,7 +242,7 @@ public class Interactable_Resource : Interactable
 
     public void Respawn()
     {
-        model_normal.GetComponentInChildren<Collider>().enabled = true;
+        model_normal.GetComponentInChildren<Collider>(true).enabled = true;
         model_exhausted.SetActive(false);
         model_normal.SetActive(true);
         health = maxHealth;

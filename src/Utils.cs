@@ -239,7 +239,8 @@ public static class Utils
 		GUIUtility.systemCopyBuffer = s;
 	}
 
-	// Save file encoding: UTF-8 text as Base64. Decrypt ignores the line break the file ends with.
+	// Save file encoding: UTF-8 text as Base64. Decrypt ignores the line break the file ends with,
+	// and passes plain JSON through: backups are plain and are restored into the saves folder.
 	public static string Encrypt(string s)
 	{
 		return Convert.ToBase64String(Encoding.UTF8.GetBytes(s));
@@ -247,7 +248,8 @@ public static class Utils
 
 	public static string Decrypt(string s)
 	{
-		return Encoding.UTF8.GetString(Convert.FromBase64String(s.Trim()));
+		s = s.Trim();
+		return s.StartsWith("{") ? s : Encoding.UTF8.GetString(Convert.FromBase64String(s));
 	}
 
 	public static class RichTextStripper

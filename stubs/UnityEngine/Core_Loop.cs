@@ -125,6 +125,8 @@ namespace UnityEngine
         /// <summary>Runs one frame of the given length.</summary>
         public static void Step(float deltaTime)
         {
+            // What the host destroyed between frames (a click's handlers) goes at the end of that frame.
+            Flush();
             Time.Advance(deltaTime);
             Input.BeginFrame();
             foreach (var op in operations.ToArray())

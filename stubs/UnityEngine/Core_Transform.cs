@@ -108,10 +108,28 @@ namespace UnityEngine
     // Every GameObject here gets a RectTransform, so UI code that casts or asks for one always finds it.
     public sealed class RectTransform : Transform
     {
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f), sizeDelta = new Vector2(100, 100);
+        Vector2 min = new Vector2(0.5f, 0.5f), max = new Vector2(0.5f, 0.5f), piv = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta = new Vector2(100, 100);
 
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
+        // Changing the anchors or the pivot keeps the anchored position, so the rect moves.
+        public Vector2 anchorMin { get => min; set { Vector2 a = anchoredPosition; min = value; anchoredPosition = a; } }
+        public Vector2 anchorMax { get => max; set { Vector2 a = anchoredPosition; max = value; anchoredPosition = a; } }
+        public Vector2 pivot { get => piv; set { Vector2 a = anchoredPosition; piv = value; anchoredPosition = a; } }
+
+        // The pivot's position from its anchor reference point in the parent's rect.
+        public Vector2 anchoredPosition
+        {
+            get => (Vector2)localPosition - AnchorReference();
+            set { Vector2 p = AnchorReference() + value; localPosition = new Vector3(p.x, p.y, localPosition.z); }
+        }
+
+        Vector2 AnchorReference()
+        {
+            if (!(parentT is RectTransform p)) return Vector2.zero;
+            Rect r = p.rect;
+            return new Vector2(r.xMin + r.width * Mathf.Lerp(min.x, max.x, piv.x), r.yMin + r.height * Mathf.Lerp(min.y, max.y, piv.y));
+        }
+        public Vector3 anchoredPosition3D { get => new Vector3(anchoredPosition.x, anchoredPosition.y, localPosition.z); set { anchoredPosition = value; localPosition = new Vector3(localPosition.x, localPosition.y, value.z); } }
 
         public Vector2 offsetMin
         {
@@ -160,7 +178,7 @@ namespace UnityEngine
         internal override void CopyFrom(Transform t)
         {
             base.CopyFrom(t);
-            if (t is RectTransform r) { anchorMin = r.anchorMin; anchorMax = r.anchorMax; pivot = r.pivot; sizeDelta = r.sizeDelta; }
+            if (t is RectTransform r) { min = r.min; max = r.max; piv = r.piv; sizeDelta = r.sizeDelta; }
         }
     }
 }

@@ -14,10 +14,13 @@ public static class GameRun
 {
     public static readonly string Root = FindRoot();
     public static readonly List<string> Exceptions = new List<string>();
+    public const string NoServices = "http://127.0.0.1:9";
 
     static GameRun()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Root, "Assets"));
+        // The game's web requests stay on this machine; a test that needs the services starts them.
+        Environment.SetEnvironmentVariable("GAME_SERVICES_URL", NoServices);
         Application.logMessageReceived += (message, stack, type) =>
         {
             if (type == LogType.Exception) Exceptions.Add(message + "\n" + stack);

@@ -12,6 +12,7 @@ public class ServicesTests : IDisposable
 
     public ServicesTests()
     {
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(GameRun).TypeHandle);
         Directory.CreateDirectory(Path.Combine(www, "CB"));
         File.WriteAllText(Path.Combine(www, "CB", "ver.txt"), "0.0-old");
         server.Start(0, www, Path.Combine(www, "received"));
@@ -20,7 +21,7 @@ public class ServicesTests : IDisposable
 
     public void Dispose()
     {
-        Environment.SetEnvironmentVariable("GAME_SERVICES_URL", null);
+        Environment.SetEnvironmentVariable("GAME_SERVICES_URL", GameRun.NoServices);
         server.Stop();
     }
 

@@ -1,0 +1,66 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The tools: AutoMinerProV4 macros, the dialogue word counter, the pause screen.</summary>
+public class ToolsTests
+{
+    static bool ChatSays(string text) => UI_Chatbox.instance.chatMessages.Any(m => m.text.Contains(text));
+
+    [Fact]
+    public void RatHuntMacroKillsTheRatAndLootsItsTail()
+    {
+        GameRun.NewGame("Macro Test");
+        CharacterTests.FinishCreation();
+        // Walkable ground under the village and the rats' field, as the open world's terrain would give.
+        var ground = new GameObject("ground") { layer = LayerMask.NameToLayer("pf_walkable") };
+        ground.transform.position = new Vector3(858, 54.5f, 1445);
+        ground.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
+        ground.AddComponent<PathFinderTerrain>().walkable = true;
+        FenreTo.RayCasterGrid.instance.ForceUpdateMap();
+        GameHandler.devBuild = true; // the console's macro commands are for dev builds (Data/devbuild.txt)
+        try
+        {
+            EngineHost.PressKey(KeyCode.Return);
+            GameRun.Frames(1);
+            Assert.True(UiHost.Type("godmode,am RatHunt"));
+            GameRun.Until(() => ChatSays("AutoMiner QUEUE FINISHED"), 120);
+        }
+        finally { GameHandler.devBuild = false; }
+        GameRun.Until(() => UI_Inventory.instance.HasItem(400), 20);
+        Assert.Empty(GameRun.Exceptions);
+    }
+
+    [Fact]
+    public void WordCounterCountsTheDialogueTexts()
+    {
+        GameRun.MainMenu();
+        // Dialogue_TrollWoodsCarts.xml: its attributes hold 21 words.
+        Assert.Equal(21, XMLWordCounter.CountWordsInXML());
+    }
+
+    [Fact]
+    public void PauseFromOptionsStopsTimeUntilAKey()
+    {
+        GameRun.NewGame("Pause Test");
+        CharacterTests.FinishCreation();
+        EngineHost.PressKey(KeyCode.Escape);
+        GameRun.Frames(2);
+        Assert.True(UiHost.ClickLabel("Pause game"));
+        GameRun.Frames(1);
+        Assert.Contains("Game paused", UiHost.ScreenLines());
+        Assert.DoesNotContain("[Report a bug]", UiHost.ScreenLines());
+        float time = Time.time;
+        EngineHost.PressKey(KeyCode.Space); // within the short grace time: still paused
+        GameRun.Seconds(1);
+        Assert.Equal(time, Time.time);
+        Assert.True(UI_PauseGame.instance.paused);
+        EngineHost.PressKey(KeyCode.Space);
+        GameRun.Frames(2);
+        Assert.False(UI_PauseGame.instance.paused);
+        Assert.DoesNotContain("Game paused", UiHost.ScreenLines());
+        Assert.True(Time.time > time);
+        Assert.Empty(GameRun.Exceptions);
+    }
+}
