@@ -18,16 +18,6 @@ public class CharacterTests
         return first;
     }
 
-    /// <summary>Done and Yes on the character creation panel; runs until the cinematic after it ends.</summary>
-    internal static void FinishCreation()
-    {
-        GameRun.Until(() => UiHost.ScreenLines().Contains("[Done]"), 30);
-        Assert.True(UiHost.ClickLabel("Done"));
-        GameRun.Frames(1);
-        Assert.True(UiHost.ClickLabel("Yes"));
-        GameRun.Until(() => !CinematicMaster3000.instance.CinematicActive(), 30);
-    }
-
     [Fact]
     public void ChosenLooksAndTraitGoIntoTheNewSave()
     {
@@ -39,7 +29,7 @@ public class CharacterTests
         var hairColor = (Color)ClickAction("ChangeHairColor");
         ClickAction("SelectTrait", 12);
         Assert.Contains("Points left: 15", UiHost.ScreenLines());
-        FinishCreation();
+        GameRun.FinishCreation();
         Assert.False(UI_CharacterCreation.instance.active);
 
         string file = SaveHandler.GetSaveFilePath("Char Test");

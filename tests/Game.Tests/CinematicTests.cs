@@ -5,16 +5,7 @@ using Xunit;
 public class CinematicTests
 {
     // A new game through character creation and the intro cinematics, standing in the village.
-    static Vector3 IntoTheWorld(string name)
-    {
-        GameRun.NewGame(name);
-        GameRun.Until(() => UI_CharacterCreation.instance.active, 60);
-        Assert.True(UiHost.ClickLabel("Done"));
-        GameRun.Frames(1);
-        Assert.True(UiHost.ClickLabel("Yes"));
-        GameRun.Until(() => !UI_CharacterCreation.instance.active && !CinematicMaster3000.instance.CinematicActive(), 60);
-        return Player.instance.transform.position;
-    }
+    static Vector3 IntoTheWorld(string name) => GameRun.IntoTheWorld(name).transform.position;
 
     // A trigger box of the level, 10 x 10 round the spot (its collider is the unit box, scaled).
     static T Trigger<T>(Vector3 at) where T : Component

@@ -8,12 +8,7 @@ public class CombatTests
     // A new game through character creation, standing in the village.
     internal static Player IntoTheWorld()
     {
-        GameRun.NewGame("Combat Test");
-        GameRun.Until(() => UI_CharacterCreation.instance.active, 60);
-        Assert.True(UiHost.ClickLabel("Done"));
-        GameRun.Frames(1);
-        Assert.True(UiHost.ClickLabel("Yes"));
-        GameRun.Until(() => !UI_CharacterCreation.instance.active && !CinematicMaster3000.instance.CinematicActive(), 60);
+        GameRun.IntoTheWorld("Combat Test");
         // The village's ground (the level's terrain): a walkable box, the path map rebuilt as after a tile load.
         var ground = new GameObject("ground") { layer = LayerMask.NameToLayer("pf_walkable") };
         ground.transform.position = Player.instance.transform.position + new Vector3(0, -0.5f, 0);

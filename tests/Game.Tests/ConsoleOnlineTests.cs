@@ -92,12 +92,7 @@ public class ConsoleOnlineTests
     [Fact]
     public void OnlinePastTheSteamCheckOthersAppearChatAndAreInspected()
     {
-        GameRun.NewGame("Online");
-        GameRun.Until(() => UI_CharacterCreation.instance.active, 60);
-        Assert.True(UiHost.ClickLabel("Done"));
-        GameRun.Frames(1);
-        Assert.True(UiHost.ClickLabel("Yes"));
-        GameRun.Until(() => !UI_CharacterCreation.instance.active && !CinematicMaster3000.instance.CinematicActive(), 60);
+        GameRun.IntoTheWorld("Online");
         PhotonNetwork.SentEvents.Clear();
         try
         {

@@ -58,6 +58,24 @@ public static class GameRun
         Frames(2);
     }
 
+    /// <summary>Done and Yes on the character creation panel; runs until the cinematic after it ends.</summary>
+    public static void FinishCreation()
+    {
+        Until(() => UiHost.ScreenLines().Contains("[Done]"), 30);
+        Assert.True(UiHost.ClickLabel("Done"));
+        Frames(1);
+        Assert.True(UiHost.ClickLabel("Yes"));
+        Until(() => !UI_CharacterCreation.instance.active && !CinematicMaster3000.instance.CinematicActive(), 60);
+    }
+
+    /// <summary>A new game through character creation, the player standing in the village.</summary>
+    public static Player IntoTheWorld(string saveName)
+    {
+        NewGame(saveName);
+        FinishCreation();
+        return Player.instance;
+    }
+
     public static void Frames(int n) => Start.Scenes.Frames(n);
 
     public static void Seconds(float s) => Frames((int)Math.Round(s / Start.Scenes.FrameLength));

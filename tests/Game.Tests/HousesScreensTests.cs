@@ -12,8 +12,7 @@ public class HousesScreensTests
     [Fact]
     public void HouseIsBoughtAtItsSignListedAndReachedByHomecoming()
     {
-        GameRun.NewGame("House Test");
-        CharacterTests.FinishCreation();
+        GameRun.IntoTheWorld("House Test");
         UI_Inventory.instance.RemoveItem(131, UI_Inventory.instance.CountItem(131));
         var sign = new GameObject("Sign").AddComponent<Interactable_HouseSaleSign>();
         sign.houseId = 5;
@@ -55,8 +54,7 @@ public class HousesScreensTests
     [Fact]
     public void FurnitureComesBackWithItsHouseAndIsBuiltOnlyInAFreeCellOfAnOwnedHouse()
     {
-        GameRun.NewGame("Furniture Test");
-        CharacterTests.FinishCreation();
+        GameRun.IntoTheWorld("Furniture Test");
         var saved = PlayerHouseHandler.instance.furniture.ToList(); // a new save's cottage is furnished
         Assert.Equal(5, saved.Count);
         // The cottage's floor, as its map tile holds it: a 6 x 6 grid under a PlayerHouse.
@@ -96,8 +94,7 @@ public class HousesScreensTests
     [Fact]
     public void AchievementUnlocksShowsInItsTabAndItsRewardsAreClaimed()
     {
-        GameRun.NewGame("Achievement Test");
-        CharacterTests.FinishCreation();
+        GameRun.IntoTheWorld("Achievement Test");
         QuestDialogueTests.KillRat();
         Assert.True(ChatSays("You have completed a requirement for achievement 'First blood' (Defeat a creature)."));
         Assert.False(AchievementHandler.instance.HasAchievement("first_blood"));
@@ -125,8 +122,7 @@ public class HousesScreensTests
     [Fact]
     public void ReferenceScreensShowTheirContent()
     {
-        GameRun.NewGame("Screens Test");
-        CharacterTests.FinishCreation();
+        GameRun.IntoTheWorld("Screens Test");
         QuestDialogueTests.KillRat(); // a new bestiary entry
 
         QuestDialogueTests.ClickAction("ClickBestiary", 2); // the new entry's notification

@@ -9,12 +9,7 @@ public class ItemsTests
     /// <summary>A new game past character creation, with the inventory tab open.</summary>
     internal static void Ready(string save)
     {
-        GameRun.NewGame(save);
-        GameRun.Until(() => UiHost.ScreenLines().Contains("[Done]"), 30);
-        UiHost.ClickLabel("Done");
-        GameRun.Frames(1);
-        UiHost.ClickLabel("Yes");
-        GameRun.Until(() => !CinematicMaster3000.instance.CinematicActive(), 30);
+        GameRun.IntoTheWorld(save);
         UI_BottomRightTabs.instance.OpenTab(1);
         GameRun.Frames(2);
     }

@@ -31,8 +31,7 @@ public class QuestDialogueTests
     [Fact]
     public void GrainThievesRunsFromTheElderToItsRewards()
     {
-        GameRun.NewGame("Quest Test");
-        CharacterTests.FinishCreation();
+        GameRun.IntoTheWorld("Quest Test");
         Talk(1);
         Assert.True(UiHost.ClickLabel("I will deal with them."));
         GameRun.Seconds(1);
@@ -64,8 +63,7 @@ public class QuestDialogueTests
     [Fact]
     public void DialogueOffersOnlyWhatItsChecksAllowAndFollowsOtherFiles()
     {
-        GameRun.NewGame("Dialogue Test");
-        CharacterTests.FinishCreation();
+        GameRun.IntoTheWorld("Dialogue Test");
         Talk(1);
         Assert.True(Shows("Welcome, traveller. Rats are eating our grain and I am too old to chase them."));
         Assert.True(Shows("[2: Goodbye.]"));

@@ -37,8 +37,7 @@ public class ReportsTests : IDisposable
     [Fact]
     public void BugReportFromOptionsUploadsSaveScreenshotAndErrorLog()
     {
-        GameRun.NewGame("Reports Test");
-        CharacterTests.FinishCreation();
+        GameRun.IntoTheWorld("Reports Test");
         EngineHost.PressKey(KeyCode.Escape);
         GameRun.Frames(2);
         Assert.True(UiHost.ClickLabel("Report a bug"));
@@ -87,8 +86,7 @@ public class ReportsTests : IDisposable
     [Fact]
     public void AnalyticsReportGoldQuestUpdatesAndXpRates()
     {
-        GameRun.NewGame("Analytics Test");
-        CharacterTests.FinishCreation();
+        GameRun.IntoTheWorld("Analytics Test");
         QuestHandler.Quest quest = QuestHandler.instance.quests[0];
         QuestHandler.instance.UpdateQuest(quest.questId, 1);
         Player.instance.levels.AddXp(SkillsHandler.SkillType.woodcutting, 100);
@@ -105,8 +103,7 @@ public class ReportsTests : IDisposable
     [Fact]
     public void EventLogKeepsTheDeathInTheSave()
     {
-        GameRun.NewGame("Event Log Test");
-        CharacterTests.FinishCreation();
+        GameRun.IntoTheWorld("Event Log Test");
         Player player = Player.instance;
         NPC wolf = NPCHandler.instance.SpawnNpc(4, player.transform.position + new Vector3(3, 0, 0));
         player.TakeDamage(new DamageHandler.Damage { damage = 500, attackerAccuracy = 1000, damageType = DamageHandler.DamageType.physical, attackerUnit = wolf });

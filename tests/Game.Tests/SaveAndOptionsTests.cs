@@ -44,7 +44,7 @@ public class SaveAndOptionsTests
         GameRun.NewGame("Save One");
         GameRun.Until(() => UiHost.ScreenLines().Contains("[Done]"), 30);
         CharacterTests.ClickAction("ChangeHair", 7);
-        CharacterTests.FinishCreation();
+        GameRun.FinishCreation();
         string file = SaveHandler.GetSaveFilePath("Save One");
         GameRun.Until(() => File.Exists(file), 30); // the autosave
         QuitGame();

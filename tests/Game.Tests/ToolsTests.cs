@@ -11,8 +11,7 @@ public class ToolsTests
     [Fact]
     public void RatHuntMacroKillsTheRatAndLootsItsTail()
     {
-        GameRun.NewGame("Macro Test");
-        CharacterTests.FinishCreation();
+        GameRun.IntoTheWorld("Macro Test");
         // Walkable ground under the village and the rats' field, as the open world's terrain would give.
         var ground = new GameObject("ground") { layer = LayerMask.NameToLayer("pf_walkable") };
         ground.transform.position = new Vector3(858, 54.5f, 1445);
@@ -43,8 +42,7 @@ public class ToolsTests
     [Fact]
     public void PauseFromOptionsStopsTimeUntilAKey()
     {
-        GameRun.NewGame("Pause Test");
-        CharacterTests.FinishCreation();
+        GameRun.IntoTheWorld("Pause Test");
         EngineHost.PressKey(KeyCode.Escape);
         GameRun.Frames(2);
         Assert.True(UiHost.ClickLabel("Pause game"));

@@ -6,15 +6,7 @@ using Xunit;
 // empty here, so a test lays down what a tile would hold: ground, a wall, a door.
 public class WorldMovementTests
 {
-    static void IntoTheWorld()
-    {
-        GameRun.NewGame("World Test");
-        GameRun.Until(() => UI_CharacterCreation.instance.active, 60);
-        Assert.True(UiHost.ClickLabel("Done"));
-        GameRun.Frames(1);
-        Assert.True(UiHost.ClickLabel("Yes"));
-        GameRun.Until(() => !UI_CharacterCreation.instance.active && !CinematicMaster3000.instance.CinematicActive(), 60);
-    }
+    static void IntoTheWorld() => GameRun.IntoTheWorld("World Test");
 
     // What a level designer's tile holds: boxes that the path finder reads (walkable ground on the
     // pf_walkable layer, or a blocker); then the path map is rebuilt as after a tile load.
