@@ -45,7 +45,7 @@ namespace Start
                         // The event's values, as the game sends them: whole numbers as ints, the rest as text.
                         string[] e = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                         object[] values = e.Skip(1).Select(v => int.TryParse(v, out int n) ? (object)n : v).ToArray();
-                        Photon.Pun.PhotonNetwork.DeliverEvent(byte.Parse(e[0]), values, 2);
+                        if (!Photon.Pun.PhotonNetwork.DeliverEvent(byte.Parse(e[0]), values, 2)) Console.WriteLine("no room joined: the event is not delivered");
                         Scenes.Frames(1);
                         break;
                     case "quit": Application.Quit(); break;

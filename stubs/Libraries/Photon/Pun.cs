@@ -1,7 +1,8 @@
 // Stand-in for Photon PUN (the game's multiplayer server): an in-process server. Connecting, the lobby and
 // rooms succeed at once and fire the registered callbacks; the local player is the master client and alone
 // in the room. RaiseEvent is recorded in SentEvents; DeliverEvent hands an event to the IOnEventCallback
-// targets as if another player (who then counts as in the room) had sent it. Destroyed targets are dropped.
+// targets as if another player (who then counts as in the room) had sent it; as on the real service, events
+// arrive only inside a room, so with no room joined it delivers nothing. Destroyed targets are dropped.
 using System;
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
@@ -95,12 +96,14 @@ namespace Photon.Pun
             return true;
         }
 
-        public static void DeliverEvent(byte code, object content, int senderActor)
+        public static bool DeliverEvent(byte code, object content, int senderActor)
         {
-            if (InRoom && !CurrentRoom.Players.Exists(p => p.ActorNumber == senderActor))
+            if (!InRoom) return false;
+            if (!CurrentRoom.Players.Exists(p => p.ActorNumber == senderActor))
                 CurrentRoom.Players.Add(new Player(senderActor));
             EventData data = new EventData { Code = code, Sender = senderActor, CustomData = content };
             Fire<IOnEventCallback>(c => c.OnEvent(data));
+            return true;
         }
     }
 
