@@ -43,6 +43,7 @@ public class NetworkHandler : MonoBehaviourPunCallbacks
         InvokeRepeating(nameof(CheckBugReportResponses), 2f, 60f);
 
         serverStatusAddress = "https://game-services.example/CB/status.txt";
+        LoadThings();
     }
 
     string serverStatusAddress = "";

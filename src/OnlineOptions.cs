@@ -86,7 +86,7 @@ public class OnlineOptions : MonoBehaviour
 			onlineName = UI_Options.instance.online_inputField_onlineName.GetText()
 		};
 		// The shard name is not part of Options, so it is never written to the file.
-		NetworkHandler.instance.selectedShardName = UI_Options.instance.online_inputField_shardName.GetText();
+		if (NetworkHandler.instance != null) NetworkHandler.instance.selectedShardName = UI_Options.instance.online_inputField_shardName.GetText();
 		Debug.Log("set " + options.onlineName);
 	}
 

@@ -229,8 +229,8 @@ public class UI_MainMenu : MonoBehaviour
         string deletedSavesFolder = Application.persistentDataPath + "/Data/Saves/DeletedSaves/";
 
         // Get files from both folders with the required prefixes
-        string[] backupFiles = Directory.GetFiles(backupFolder, "bu-*.txt");
-        string[] deletedSaveFiles = Directory.GetFiles(deletedSavesFolder, "deletedSave-*.txt");
+        string[] backupFiles = Directory.Exists(backupFolder) ? Directory.GetFiles(backupFolder, "bu-*.txt") : new string[0];
+        string[] deletedSaveFiles = Directory.Exists(deletedSavesFolder) ? Directory.GetFiles(deletedSavesFolder, "deletedSave-*.txt") : new string[0];
 
         // Combine the files and order them by last modified time in descending order
         string[] saves = backupFiles.Concat(deletedSaveFiles).OrderByDescending(f => File.GetLastWriteTime(f)).ToArray();

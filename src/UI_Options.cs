@@ -588,7 +588,7 @@ public class UI_Options : MonoBehaviour
     /// </summary>
     void Reconnect(object[] vars = null)
     {
-        NetworkHandler.instance.selectedShardName = online_inputField_shardName.GetText();
+        if (NetworkHandler.instance != null) NetworkHandler.instance.selectedShardName = online_inputField_shardName.GetText();
         Photon.Pun.PhotonNetwork.Disconnect();
     }
 

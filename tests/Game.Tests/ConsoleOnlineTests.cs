@@ -92,6 +92,10 @@ public class ConsoleOnlineTests
     [Fact]
     public void OnlinePastTheSteamCheckOthersAppearChatAndAreInspected()
     {
+        var services = new GameServicesServer(); // its online.txt says "1": online is enabled
+        services.Start(0);
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(GameRun).TypeHandle); // its settings first, then ours
+        Environment.SetEnvironmentVariable("GAME_SERVICES_URL", services.Url);
         GameRun.IntoTheWorld("Online");
         PhotonNetwork.SentEvents.Clear();
         try
@@ -150,6 +154,8 @@ public class ConsoleOnlineTests
         {
             SteamManager.SetInitializedForTest(false);
             PhotonNetwork.Disconnect();
+            Environment.SetEnvironmentVariable("GAME_SERVICES_URL", GameRun.NoServices);
+            services.Stop();
         }
     }
 }

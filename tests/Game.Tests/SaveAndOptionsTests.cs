@@ -93,6 +93,20 @@ public class SaveAndOptionsTests
     }
 
     [Fact]
+    public void BackupIsListedWhenNoSaveWasEverDeleted()
+    {
+        GameRun.NewGame("Save Five");
+        GameRun.Until(() => SaveHandler.instance.loaded, 10); // loading a save writes its backup
+        QuitGame();
+        Restart();
+        Assert.False(Directory.Exists(Application.persistentDataPath + "/Data/Saves/DeletedSaves"));
+        Click("Options");
+        Click("Restore save backup");
+        Assert.Contains("[Save Five (Backup)]", UiHost.ScreenLines());
+        Assert.Empty(GameRun.Exceptions);
+    }
+
+    [Fact]
     public void CorruptSaveIsRestoredFromItsBackup()
     {
         GameRun.NewGame("Save Three");

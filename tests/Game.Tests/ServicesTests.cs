@@ -42,4 +42,16 @@ public class ServicesTests : IDisposable
         string sent = Directory.GetDirectories(Path.Combine(www, "received"), "*SendBugReport*").Single();
         Assert.Contains("The wolves are too strong", File.ReadAllText(Path.Combine(sent, "form", "report")));
     }
+
+    [Fact]
+    public void StatusBanListAndOnlineFlagAreLoadedAtStart()
+    {
+        File.WriteAllText(Path.Combine(www, "CB", "status.txt"), "Maintenance at noon");
+        File.WriteAllText(Path.Combine(www, "CB", "bl.txt"), "111,222");
+        File.WriteAllText(Path.Combine(www, "CB", "online.txt"), "0");
+        GameRun.NewGame("Status Test");
+        NetworkHandler n = NetworkHandler.instance;
+        GameRun.Until(() => n.serverStatus == "Maintenance at noon" && n.bannedSteamIds.Count == 2 && !n.onlineEnabled, 10);
+        Assert.Equal(new[] { "111", "222" }, n.bannedSteamIds);
+    }
 }
