@@ -13,8 +13,11 @@ namespace Start
     /// </summary>
     public static class Program
     {
-        public static void Main()
+        public static void Main(string[] args)
         {
+            // The editor's two tools: print their result and exit.
+            if (args.Length > 0 && args[0] == "wordcount") { Console.WriteLine(XMLWordCounter.CountWordsInXML()); return; }
+            if (args.Length > 0 && args[0] == "datalists") { Console.Write(Tools.DataLists()); return; }
             Scenes.Register();
             SceneManager.LoadScene("MainMenu");
             Scenes.Frames(2);
