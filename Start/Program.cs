@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -28,9 +29,19 @@ namespace Start
                     case "": break;
                     case "frames": Scenes.Frames(int.Parse(arg)); break;
                     case "wait": Scenes.Frames((int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) / Scenes.FrameLength)); break;
-                    case "screen": foreach (string s in UiHost.ScreenLines()) Console.WriteLine("  " + s); break;
+                    case "screen": foreach (string s in UiHost.ScreenLines(true)) Console.WriteLine("  " + s); break;
+                    case "point": UiHost.Point(Point(arg)); Scenes.Frames(1); break;
                     case "click":
-                        if (!UiHost.ClickLabel(arg)) Console.WriteLine("no button: " + arg);
+                    case "rclick":
+                        var button = parts[0] == "click" ? PointerEventData.InputButton.Left : PointerEventData.InputButton.Right;
+                        if (!IsPoint(arg)) { if (!UiHost.ClickLabel(arg, button)) Console.WriteLine("no button: " + arg); }
+                        // Where no UI is under the point, the world's input takes the press.
+                        else if (!UiHost.ClickAt(Point(arg), button)) EngineHost.PressMouseButton((int)button);
+                        Scenes.Frames(1);
+                        break;
+                    case "drag":
+                        string[] d = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        if (!UiHost.Drag(Point(d[0] + " " + d[1]), Point(d[2] + " " + d[3]))) Console.WriteLine("nothing to drag there");
                         Scenes.Frames(1);
                         break;
                     case "key":
@@ -42,16 +53,22 @@ namespace Start
                         Scenes.Frames(1);
                         break;
                     case "event":
-                        // The event's values, as the game sends them: whole numbers as ints, the rest as text.
+                        // The event's values, as the game sends them: whole numbers as ints, x,y,z as a Vector3, the rest
+                        // as text. It arrives at the start of the next frame, where a throw in its handler is logged.
                         string[] e = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                        object[] values = e.Skip(1).Select(v => int.TryParse(v, out int n) ? (object)n : v).ToArray();
-                        Photon.Pun.PhotonNetwork.DeliverEvent(byte.Parse(e[0]), values, 2);
+                        object[] values = e.Skip(1).Select(v => int.TryParse(v, out int n) ? n : v.Split(',') is { Length: 3 } xyz && xyz.All(c => float.TryParse(c, NumberStyles.Float, CultureInfo.InvariantCulture, out _))
+                            ? new Vector3(F(xyz[0]), F(xyz[1]), F(xyz[2])) : (object)v).ToArray();
+                        new AsyncOperation(() => Photon.Pun.PhotonNetwork.DeliverEvent(byte.Parse(e[0]), values, 2));
                         Scenes.Frames(1);
                         break;
                     case "quit": Application.Quit(); break;
-                    default: Console.WriteLine("commands: frames N, wait S, screen, click LABEL, key NAME, type TEXT, event CODE [VALUE ...], quit"); break;
+                    default: Console.WriteLine("commands: frames N, wait S, screen, point X Y, click LABEL|X Y, rclick LABEL|X Y, drag X1 Y1 X2 Y2, key NAME, type [TEXT], event CODE [VALUE ...], quit"); break;
                 }
             }
         }
+
+        static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+        static bool IsPoint(string s) => s.Split(' ') is { Length: 2 } p && p.All(c => float.TryParse(c, NumberStyles.Float, CultureInfo.InvariantCulture, out _));
+        static Vector2 Point(string s) { string[] p = s.Split(' ', StringSplitOptions.RemoveEmptyEntries); return new Vector2(F(p[0]), F(p[1])); }
     }
 }

@@ -138,6 +138,9 @@ namespace UnityEngine
             RunInvokes();
             Resume(y => !(y is WaitForFixedUpdate || y is WaitForEndOfFrame));
             Broadcast(2);
+            GUI.BeginFrame();
+            Broadcast(3);
+            GUI.EndFrame();
             Resume(y => y is WaitForEndOfFrame);
             Flush();
         }
@@ -251,7 +254,7 @@ namespace UnityEngine
             }
         }
 
-        static readonly string[] loopMessages = { "FixedUpdate", "Update", "LateUpdate" };
+        static readonly string[] loopMessages = { "FixedUpdate", "Update", "LateUpdate", "OnGUI" };
         static readonly Dictionary<Type, MethodInfo[]> loops = new Dictionary<Type, MethodInfo[]>();
 
         static MethodInfo[] Loop(Type t)
@@ -260,14 +263,14 @@ namespace UnityEngine
             return m;
         }
 
-        // The behaviours that have FixedUpdate, Update, LateUpdate, in order of creation.
-        static readonly List<MonoBehaviour>[] loopLists = { new List<MonoBehaviour>(), new List<MonoBehaviour>(), new List<MonoBehaviour>() };
+        // The behaviours that have FixedUpdate, Update, LateUpdate, OnGUI, in order of creation.
+        static readonly List<MonoBehaviour>[] loopLists = { new List<MonoBehaviour>(), new List<MonoBehaviour>(), new List<MonoBehaviour>(), new List<MonoBehaviour>() };
 
         internal static void Add(MonoBehaviour mb)
         {
             mb.loop = Loop(mb.GetType());
             behaviours.Add(mb);
-            for (int i = 0; i < 3; i++) if (mb.loop[i] != null) loopLists[i].Add(mb);
+            for (int i = 0; i < loopLists.Length; i++) if (mb.loop[i] != null) loopLists[i].Add(mb);
         }
 
         static void Broadcast(int message)

@@ -12,12 +12,14 @@ namespace UnityEngine
         Vector3 lp = Vector3.zero, ls = Vector3.one;
         Quaternion lr = Quaternion.identity;
 
-        public Vector3 localPosition { get => lp; set => lp = value; }
+        // A RectTransform keeps its place from its anchors instead (below).
+        internal virtual Vector3 LocalPos { get => lp; set => lp = value; }
+        public Vector3 localPosition { get => LocalPos; set => LocalPos = value; }
         public Quaternion localRotation { get => lr; set => lr = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
         public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
 
-        public Vector3 position { get => parentT == null ? lp : parentT.TransformPoint(lp); set => lp = parentT == null ? value : parentT.InverseTransformPoint(value); }
+        public Vector3 position { get => parentT == null ? LocalPos : parentT.TransformPoint(LocalPos); set => LocalPos = parentT == null ? value : parentT.InverseTransformPoint(value); }
         public Quaternion rotation { get => parentT == null ? lr : parentT.rotation * lr; set => lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
@@ -29,13 +31,13 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p)
         {
-            Vector3 q = lp + lr * Vector3.Scale(ls, p);
+            Vector3 q = LocalPos + lr * Vector3.Scale(ls, p);
             return parentT == null ? q : parentT.TransformPoint(q);
         }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             if (parentT != null) p = parentT.InverseTransformPoint(p);
-            return Div(Quaternion.Inverse(lr) * (p - lp), ls);
+            return Div(Quaternion.Inverse(lr) * (p - LocalPos), ls);
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
@@ -102,7 +104,7 @@ namespace UnityEngine
             parentT = null;
         }
 
-        internal virtual void CopyFrom(Transform t) { lp = t.lp; lr = t.lr; ls = t.ls; }
+        internal virtual void CopyFrom(Transform t) { LocalPos = t.LocalPos; lr = t.lr; ls = t.ls; }
     }
 
     // Every GameObject here gets a RectTransform, so UI code that casts or asks for one always finds it.
@@ -111,21 +113,25 @@ namespace UnityEngine
         Vector2 min = new Vector2(0.5f, 0.5f), max = new Vector2(0.5f, 0.5f), piv = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100, 100);
 
-        // Changing the anchors or the pivot keeps the anchored position, so the rect moves.
-        public Vector2 anchorMin { get => min; set { Vector2 a = anchoredPosition; min = value; anchoredPosition = a; } }
-        public Vector2 anchorMax { get => max; set { Vector2 a = anchoredPosition; max = value; anchoredPosition = a; } }
-        public Vector2 pivot { get => piv; set { Vector2 a = anchoredPosition; piv = value; anchoredPosition = a; } }
+        // The pivot's offset from its anchor reference point in the parent's rect: the place moves
+        // with the parent's rect, as the engine's layout does. Changing the anchors or the pivot
+        // keeps the anchored position, so the rect moves.
+        Vector2 anchored;
+        float z;
+        public Vector2 anchorMin { get => min; set => min = value; }
+        public Vector2 anchorMax { get => max; set => max = value; }
+        public Vector2 pivot { get => piv; set => piv = value; }
+        public Vector2 anchoredPosition { get => anchored; set => anchored = value; }
 
-        // The pivot's position from its anchor reference point in the parent's rect.
-        public Vector2 anchoredPosition
+        internal override Vector3 LocalPos
         {
-            get => (Vector2)localPosition - AnchorReference();
-            set { Vector2 p = AnchorReference() + value; localPosition = new Vector3(p.x, p.y, localPosition.z); }
+            get { Vector2 p = AnchorReference() + anchored; return new Vector3(p.x, p.y, z); }
+            set { anchored = (Vector2)value - AnchorReference(); z = value.z; }
         }
 
         Vector2 AnchorReference()
         {
-            if (!(parentT is RectTransform p)) return Vector2.zero;
+            if (!(parentT is RectTransform p) || (min == max && p.piv == min)) return Vector2.zero;
             Rect r = p.rect;
             return new Vector2(r.xMin + r.width * Mathf.Lerp(min.x, max.x, piv.x), r.yMin + r.height * Mathf.Lerp(min.y, max.y, piv.y));
         }
@@ -178,7 +184,7 @@ namespace UnityEngine
         internal override void CopyFrom(Transform t)
         {
             base.CopyFrom(t);
-            if (t is RectTransform r) { min = r.min; max = r.max; piv = r.piv; sizeDelta = r.sizeDelta; }
+            if (t is RectTransform r) { min = r.min; max = r.max; piv = r.piv; sizeDelta = r.sizeDelta; anchored = r.anchored; z = r.z; }
         }
     }
 }

@@ -145,7 +145,7 @@ namespace UnityEngine.UI
         public virtual void OnSubmit(BaseEventData eventData) { Press(); }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
         public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
         [Serializable] public class SliderEvent : UnityEvent<float> { }
@@ -161,6 +161,23 @@ namespace UnityEngine.UI
         public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value, true); } }
         public float value { get => m_Value; set => Set(value, true); }
         public void SetValueWithoutNotify(float input) { Set(input, false); }
+
+        // A press or drag of the left button sets the value where the pointer is along the handle's
+        // slide area (the slider's own rect when it has no handle).
+        public virtual void OnPointerDown(PointerEventData eventData) { FromPointer(eventData); }
+        public virtual void OnDrag(PointerEventData eventData) { FromPointer(eventData); }
+
+        void FromPointer(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
+            var area = (handleRect != null && handleRect.parent is RectTransform p ? p : transform) as RectTransform;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(area, eventData.position, null, out Vector2 local);
+            Rect r = area.rect;
+            bool vertical = direction == Direction.BottomToTop || direction == Direction.TopToBottom;
+            float t = vertical ? (local.y - r.y) / r.height : (local.x - r.x) / r.width;
+            if (direction == Direction.RightToLeft || direction == Direction.TopToBottom) t = 1f - t;
+            value = Mathf.Lerp(m_MinValue, m_MaxValue, Mathf.Clamp01(t));
+        }
 
         void Set(float input, bool notify)
         {
@@ -261,22 +278,22 @@ namespace UnityEngine.UI
 
         public virtual void OnDeselect(BaseEventData eventData) { DeactivateInputField(); }
         void OnDisable() { DeactivateInputField(); }
+
+        // Backspace removes the last character, or the whole text while it is all selected.
+        void LateUpdate()
+        {
+            if (!isFocused || !Input.GetKeyDown(KeyCode.Backspace)) return;
+            text = allSelected || m_Text.Length == 0 ? "" : m_Text.Substring(0, m_Text.Length - 1);
+            allSelected = false;
+        }
     }
 
     public class GraphicRaycaster : BaseRaycaster
     {
-        // The graphics under the pointer, topmost first: the hovered object and the raycast targets
-        // above it on this canvas.
+        // The raycast targets on this canvas under the pointer's position, topmost first.
         public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
-            if (!EventSystem.PointerOver) return;
-            var hits = new List<RaycastResult>();
-            for (Transform t = EventSystem.hovered.transform; t != null; t = t.parent)
-            {
-                Graphic g = t.GetComponent<Graphic>();
-                if (g != null && g.raycastTarget && g.isActiveAndEnabled) hits.Add(new RaycastResult { gameObject = t.gameObject });
-                if (t == transform) { resultAppendList.AddRange(hits); return; }
-            }
+            foreach (GameObject g in UiHost.Hits(eventData.position, transform)) resultAppendList.Add(new RaycastResult { gameObject = g });
         }
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for the UnityEngine engine: the UI-related engine types (Canvas, fonts, sprites, textures,
 // RectTransformUtility, immediate-mode GUI). Textures keep their pixels in an array; nothing is drawn.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 
@@ -201,14 +202,45 @@ namespace UnityEngine
 
     public sealed class GUISkin { public GUIStyle label = new GUIStyle(); }
 
-    // Immediate-mode GUI: nothing is drawn and no button is ever pressed.
+    // Immediate-mode GUI: nothing is drawn. The host calls OnGUI once a frame; what it shows is
+    // kept for the host's screen until the next frame's OnGUI, and a button the host clicked
+    // returns true in the next frame's OnGUI.
     public static class GUI
     {
         public static Color color = Color.white;
         public static GUISkin skin { get; } = new GUISkin();
+        internal static List<string> shown = new List<string>(), drawing = new List<string>();
+        static string pressed;
+
+        internal static void BeginFrame() { drawing = new List<string>(); }
+        internal static void EndFrame() { shown = drawing; pressed = null; }
+
+        internal static void Show(string text)
+        {
+            foreach (string line in (text ?? "").Split('\n')) if (line.Trim().Length > 0) drawing.Add(line.Trim());
+        }
+
+        internal static bool Button(string text)
+        {
+            drawing.Add("[" + text + "]");
+            if (pressed != text) return false;
+            pressed = null;
+            return true;
+        }
+
+        // Picks the shown button whose text is the label, or else contains it.
+        internal static bool ClickLabel(string label)
+        {
+            string b = shown.Find(s => string.Equals(s, "[" + label + "]", StringComparison.OrdinalIgnoreCase))
+                ?? shown.Find(s => s.StartsWith("[") && s.IndexOf(label, StringComparison.OrdinalIgnoreCase) >= 0);
+            if (b == null) return false;
+            pressed = b.Substring(1, b.Length - 2);
+            return true;
+        }
+
         public static void DrawTexture(Rect position, Texture image) { }
-        public static void Label(Rect position, string text) { }
-        public static void Box(Rect position, string text) { }
+        public static void Label(Rect position, string text) => Show(text);
+        public static void Box(Rect position, string text) => Show(text);
     }
 
     public static class GUILayout
@@ -223,9 +255,9 @@ namespace UnityEngine
         public static void EndHorizontal() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
         public static void EndScrollView() { }
-        public static bool Button(string text, params GUILayoutOption[] options) => false;
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+        public static bool Button(string text, params GUILayoutOption[] options) => GUI.Button(text);
+        public static void Label(string text, params GUILayoutOption[] options) => GUI.Show(text);
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Show(text);
         public static void Space(float pixels) { }
     }
 }
