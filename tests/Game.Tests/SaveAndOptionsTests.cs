@@ -74,9 +74,8 @@ public class SaveAndOptionsTests
         QuitGame();
         Restart();
         Click("Load game");
-        var saveButton = UnityEngine.Object.FindObjectsOfType<Text>().First(t => t.text == "Save Two").transform.parent;
-        ExecuteEvents.Execute(saveButton.GetComponentInChildren<LUI_EventTrigger_MouseClick>().gameObject,
-            new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right }, ExecuteEvents.pointerDownHandler);
+        Assert.True(UiHost.ClickLabel("Save Two", PointerEventData.InputButton.Right)); // the save's right-click menu
+        GameRun.Frames(1);
         Click("Delete");
         Click("Yes");
         Assert.DoesNotContain("[Save Two]", UiHost.ScreenLines());
@@ -90,6 +89,22 @@ public class SaveAndOptionsTests
         Assert.Contains("[Save Two]", UiHost.ScreenLines());
         Assert.Equal("Save Two", SaveHandler.instance.GetSave("Save Two").saveName);
         Assert.Empty(GameRun.Exceptions);
+    }
+
+    [Fact]
+    public void EmptySaveNameIsRefused()
+    {
+        GameRun.MainMenu();
+        GameRun.Until(() => UiHost.ScreenLines().Contains("[New game]"), 30);
+        Click("New game");
+        Click("New Game 1");
+        EngineHost.PressKey(KeyCode.Backspace); // empties the name field
+        GameRun.Frames(1);
+        Assert.True(UiHost.Type(""));
+        Click("Create game");
+        Assert.Contains("Invalid save name", UiHost.ScreenLines());
+        GameRun.Seconds(1);
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name); // no new game
     }
 
     [Fact]

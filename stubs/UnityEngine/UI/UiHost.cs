@@ -126,14 +126,14 @@ namespace UnityEngine.UI
             var labelled = new HashSet<GameObject>();
             foreach (Graphic g in shown)
                 if (g is Text t && Shown(t) && ClickableOf(t) is GameObject c && Rank(c) < 2 && OneLine(t.shownText).Length > 0) labelled.Add(c);
-            var listed = new HashSet<GameObject>();
+            var listed = new HashSet<GameObject>(labelled);
             foreach (Graphic g in shown)
             {
                 if (g is Text t && Shown(t))
                 {
                     GameObject c = ClickableOf(t);
                     if (c == null || Rank(c) >= 2) { foreach (string line in t.shownText.Split('\n')) if (line.Trim().Length > 0) lines.Add(line.Trim()); }
-                    else if (OneLine(t.shownText).Length > 0 && listed.Add(c)) lines.Add("[" + OneLine(t.shownText) + "]" + (points ? At(RaycastTarget(c) ?? c) : ""));
+                    else if (OneLine(t.shownText).Length > 0) lines.Add("[" + OneLine(t.shownText) + "]" + (points ? At(RaycastTarget(c) ?? c) : ""));
                 }
                 if (!points || !Raycastable(g.gameObject) || UnderLabelled(g.gameObject, labelled)) continue;
                 GameObject h = HandlerOf(g.gameObject);
