@@ -96,14 +96,13 @@ namespace Photon.Pun
             return true;
         }
 
-        public static bool DeliverEvent(byte code, object content, int senderActor)
+        public static void DeliverEvent(byte code, object content, int senderActor)
         {
-            if (!InRoom) return false;
+            if (!InRoom) return;
             if (!CurrentRoom.Players.Exists(p => p.ActorNumber == senderActor))
                 CurrentRoom.Players.Add(new Player(senderActor));
             EventData data = new EventData { Code = code, Sender = senderActor, CustomData = content };
             Fire<IOnEventCallback>(c => c.OnEvent(data));
-            return true;
         }
     }
 
