@@ -30,9 +30,18 @@ namespace Start
                     case "wait": Scenes.Frames((int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) / Scenes.FrameLength)); break;
                     case "screen": foreach (string s in UiHost.ScreenLines()) Console.WriteLine("  " + s); break;
                     case "click":
-                        if (!UiHost.ClickLabel(arg)) Console.WriteLine("no button: " + arg);
+                    case "rclick":
+                        string[] xy = arg.Split(' ');
+                        if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+                        {
+                            // A screen point: the pointer goes there and the button is down for a frame; the game's own input takes it.
+                            EngineHost.SetMousePosition(new Vector3(x, y, 0));
+                            EngineHost.PressMouseButton(parts[0] == "click" ? 0 : 1);
+                        }
+                        else if (!UiHost.ClickLabel(arg)) Console.WriteLine("no button: " + arg);
                         Scenes.Frames(1);
                         break;
+                    case "world": foreach (string s in World()) Console.WriteLine("  " + s); break;
                     case "key":
                         EngineHost.PressKey(Enum.Parse<KeyCode>(arg, true));
                         Scenes.Frames(1);
@@ -49,9 +58,31 @@ namespace Start
                         Scenes.Frames(1);
                         break;
                     case "quit": Application.Quit(); break;
-                    default: Console.WriteLine("commands: frames N, wait S, screen, click LABEL, key NAME, type TEXT, event CODE [VALUE ...], quit"); break;
+                    default: Console.WriteLine("commands: frames N, wait S, screen, click LABEL|X Y, rclick X Y, world, key NAME, type TEXT, event CODE [VALUE ...], quit"); break;
                 }
             }
+        }
+
+        // The player and the objects with a collider within 40 units of him, nearest first: the name (an
+        // NPC's or an interactable's, else the object's), world position and the screen point of the
+        // collider's middle, where a click hits it.
+        static string[] World()
+        {
+            Camera cam = Camera.main;
+            if (Player.instance == null || cam == null) return new[] { "no world in view" };
+            Vector3 p = Player.instance.transform.position;
+            string F(float v) => v.ToString("0.#", CultureInfo.InvariantCulture);
+            string Line(string name, Vector3 w, Vector3 at)
+            {
+                Vector3 s = cam.WorldToScreenPoint(at);
+                string where = s.z < cam.nearClipPlane ? " (behind the camera)" : s.x < 0 || s.y < 0 || s.x > Screen.width || s.y > Screen.height ? " (off screen)" : "";
+                return $"{name} at ({F(w.x)}, {F(w.y)}, {F(w.z)}) screen {F(s.x)} {F(s.y)}{where}";
+            }
+            float Distance(Collider c) => Vector3.Distance(Vector3.Max(c.bounds.min, Vector3.Min(c.bounds.max, p)), p);
+            return new[] { Line("Player", p, p + Vector3.up) }.Concat(UnityEngine.Object.FindObjectsOfType<Collider>()
+                .Where(c => c.enabled && c.gameObject.activeInHierarchy && Distance(c) < 40)
+                .OrderBy(Distance)
+                .Select(c => Line(c.GetComponentInParent<NPC>()?.npcName ?? c.GetComponentInParent<Interactable>()?.objectName ?? c.name, c.transform.position, c.bounds.center))).ToArray();
         }
     }
 }

@@ -85,9 +85,10 @@ namespace Start
                 foreach (string loop in new[] { "CityLoop", "RiverLoop", "SeaLoop" }) new GameObject(loop, typeof(AudioSource));
             });
             EngineHost.RegisterScene("DialogueCameraPositions", () => new GameObject("DialogueCameraPositions"));
-            // The open world's tiles: where a new game starts, and Eastfield (their content is the level's, not written here).
-            EngineHost.RegisterScene("8_14", () => { });
-            EngineHost.RegisterScene("16_1", () => { });
+            // The open world's tiles: where a new game starts, and Eastfield. The level is not written:
+            // a blank ground stands in for it, at the height of the tile's data (Data/XMLs).
+            EngineHost.RegisterScene("8_14", () => Ground(8, 14, 55));
+            EngineHost.RegisterScene("16_1", () => Ground(16, 1, 35));
             EngineHost.RegisterScene("OnlineAreas", () =>
             {
                 // One area where playing online is possible: a box of 400 x 400 round the start.
@@ -97,6 +98,15 @@ namespace Start
                 box.position = new Vector3(850, 55, 1450); // where a new game starts (SaveHandler)
                 box.localScale = new Vector3(400, 100, 400);
             });
+        }
+
+        // One walkable box over the 100 x 100 tile, its top at the given height, as the path finder reads it.
+        static void Ground(int x, int y, float height)
+        {
+            var ground = new GameObject("Ground") { layer = LayerMask.NameToLayer("pf_walkable") };
+            ground.transform.position = new Vector3(x * 100 + 50, height - 0.5f, y * 100 + 50);
+            ground.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
+            ground.AddComponent<PathFinderTerrain>().walkable = true;
         }
 
         static void Roots(Type[] types)

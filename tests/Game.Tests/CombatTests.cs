@@ -5,18 +5,8 @@ using Xunit;
 
 public class CombatTests
 {
-    // A new game through character creation, standing in the village.
-    internal static Player IntoTheWorld()
-    {
-        GameRun.IntoTheWorld("Combat Test");
-        // The village's ground (the level's terrain): a walkable box, the path map rebuilt as after a tile load.
-        var ground = new GameObject("ground") { layer = LayerMask.NameToLayer("pf_walkable") };
-        ground.transform.position = Player.instance.transform.position + new Vector3(0, -0.5f, 0);
-        ground.AddComponent<BoxCollider>().size = new Vector3(80, 1, 80);
-        ground.AddComponent<PathFinderTerrain>().walkable = true;
-        FenreTo.RayCasterGrid.instance.ForceUpdateMap();
-        return Player.instance;
-    }
+    // A new game through character creation, standing in the village on its tile's ground.
+    internal static Player IntoTheWorld() => GameRun.IntoTheWorld("Combat Test");
 
     [Fact]
     public void PlayerKillsARatThatDropsLootAndRespawns()

@@ -12,12 +12,6 @@ public class ToolsTests
     public void RatHuntMacroKillsTheRatAndLootsItsTail()
     {
         GameRun.IntoTheWorld("Macro Test");
-        // Walkable ground under the village and the rats' field, as the open world's terrain would give.
-        var ground = new GameObject("ground") { layer = LayerMask.NameToLayer("pf_walkable") };
-        ground.transform.position = new Vector3(858, 54.5f, 1445);
-        ground.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
-        ground.AddComponent<PathFinderTerrain>().walkable = true;
-        FenreTo.RayCasterGrid.instance.ForceUpdateMap();
         GameHandler.devBuild = true; // the console's macro commands are for dev builds (Data/devbuild.txt)
         try
         {

@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Game data (job 5), moving (7), interactables (18) and fast travel (19). The open-world tiles load
-// empty here, so a test lays down what a tile would hold: ground, a wall, a door.
+// Game data (job 5), moving (7), interactables (18) and fast travel (19). The open-world tiles hold
+// only a blank ground here, so a test lays down what else a tile would hold: a wall, a door.
 public class WorldMovementTests
 {
     static void IntoTheWorld() => GameRun.IntoTheWorld("World Test");
@@ -20,14 +20,15 @@ public class WorldMovementTests
         return go;
     }
 
-    // Ground in the start tile away from the village's people, the player teleported onto it as the game's doors and carts do.
+    // The start tile's ground away from the village's people, the player teleported onto it as the game's
+    // doors and carts do; the path map rebuilt there at once (the grid follows the player within a second).
     static Vector3 Ground()
     {
         var p = new Vector3(825, 55, 1480);
         Player.instance.commands.AddCommand(new PlayerCommands.Command_Teleport { pos = p, overrideQueue = true });
         GameRun.Until(() => Player.instance.commands.IsIdle(), 5);
         Assert.Equal(p, Player.instance.transform.position);
-        Box("ground", p + new Vector3(0, -0.5f, 0), new Vector3(40, 1, 40));
+        FenreTo.RayCasterGrid.instance.ForceUpdateMap();
         return p;
     }
 
@@ -119,7 +120,6 @@ public class WorldMovementTests
     public void TheCartDriverRidesThePlayerToTheWoodsCamp()
     {
         IntoTheWorld();
-        Box("ground", Player.instance.transform.position + new Vector3(0, -0.5f, 0), new Vector3(40, 1, 40));
         // The cart driver of the village's spawners (Data/Spawners), clicked once in view.
         NPC driver = null;
         GameRun.Until(() => (driver = NPCHandler.instance.activeNpcs.Find(n => n != null && n.npcTypeId == 5)) != null, 20);
