@@ -65,7 +65,7 @@ namespace Start
 
         // The player and the objects with a collider within 40 units of him, nearest first: the name (an
         // NPC's or an interactable's, else the object's), world position and the screen point of the
-        // collider's middle, where a click hits it.
+        // collider's middle (see Aim), where a click hits it.
         static string[] World()
         {
             Camera cam = Camera.main;
@@ -82,7 +82,9 @@ namespace Start
             return new[] { Line("Player", p, p + Vector3.up) }.Concat(UnityEngine.Object.FindObjectsOfType<Collider>()
                 .Where(c => c.enabled && c.gameObject.activeInHierarchy && Distance(c) < 40)
                 .OrderBy(Distance)
-                .Select(c => Line(c.GetComponentInParent<NPC>()?.npcName ?? c.GetComponentInParent<Interactable>()?.objectName ?? c.name, c.transform.position, c.bounds.center))).ToArray();
+                .Select(c => Line(c.GetComponentInParent<NPC>()?.npcName ?? c.GetComponentInParent<Interactable>()?.objectName ?? c.name, c.transform.position, Aim(c.bounds)))).ToArray();
+            // The middle of the collider, or for what the player stands on, its point under him.
+            Vector3 Aim(Bounds b) => b.Contains(new Vector3(p.x, b.center.y, p.z)) ? Vector3.Max(b.min, Vector3.Min(b.max, p)) : b.center;
         }
     }
 }

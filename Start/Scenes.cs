@@ -85,10 +85,11 @@ namespace Start
                 foreach (string loop in new[] { "CityLoop", "RiverLoop", "SeaLoop" }) new GameObject(loop, typeof(AudioSource));
             });
             EngineHost.RegisterScene("DialogueCameraPositions", () => new GameObject("DialogueCameraPositions"));
-            // The open world's tiles: where a new game starts, and Eastfield. The level is not written:
-            // a blank ground stands in for it, at the height of the tile's data (Data/XMLs).
+            // The open world's tiles: where a new game starts, Eastfield and the woods camp (the carts' stop).
+            // The level is not written: a blank ground stands in for it, at the height of the tile's data (Data/XMLs).
             EngineHost.RegisterScene("8_14", () => Ground(8, 14, 55));
             EngineHost.RegisterScene("16_1", () => Ground(16, 1, 35));
+            EngineHost.RegisterScene("6_12", () => Ground(6, 12, 40));
             EngineHost.RegisterScene("OnlineAreas", () =>
             {
                 // One area where playing online is possible: a box of 400 x 400 round the start.
