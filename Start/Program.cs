@@ -47,6 +47,7 @@ namespace Start
                         if (!UiHost.Drag(Point(d[0] + " " + d[1]), Point(d[2] + " " + d[3]))) Console.WriteLine("nothing to drag there");
                         Scenes.Frames(1);
                         break;
+                    case "world": foreach (string s in World()) Console.WriteLine("  " + s); break;
                     case "key":
                         EngineHost.PressKey(Enum.Parse<KeyCode>(arg, true));
                         Scenes.Frames(1);
@@ -66,9 +67,33 @@ namespace Start
                         Scenes.Frames(1);
                         break;
                     case "quit": Application.Quit(); break;
-                    default: Console.WriteLine("commands: frames N, wait S, screen, point X Y, click LABEL|X Y, rclick LABEL|X Y, drag X1 Y1 X2 Y2, key NAME, type [TEXT], event CODE [VALUE ...], quit"); break;
+                    default: Console.WriteLine("commands: frames N, wait S, screen, point X Y, click LABEL|X Y, rclick LABEL|X Y, world, drag X1 Y1 X2 Y2, key NAME, type [TEXT], event CODE [VALUE ...], quit"); break;
                 }
             }
+        }
+
+        // The player and the objects with a collider within 40 units of him, nearest first: the name (an
+        // NPC's or an interactable's, else the object's), world position and the screen point of the
+        // collider's middle (see Aim), where a click hits it.
+        static string[] World()
+        {
+            Camera cam = Camera.main;
+            if (Player.instance == null || cam == null) return new[] { "no world in view" };
+            Vector3 p = Player.instance.transform.position;
+            string F(float v) => v.ToString("0.#", CultureInfo.InvariantCulture);
+            string Line(string name, Vector3 w, Vector3 at)
+            {
+                Vector3 s = cam.WorldToScreenPoint(at);
+                string where = s.z < cam.nearClipPlane ? " (behind the camera)" : s.x < 0 || s.y < 0 || s.x > Screen.width || s.y > Screen.height ? " (off screen)" : "";
+                return $"{name} at ({F(w.x)}, {F(w.y)}, {F(w.z)}) screen {F(s.x)} {F(s.y)}{where}";
+            }
+            float Distance(Collider c) => Vector3.Distance(Vector3.Max(c.bounds.min, Vector3.Min(c.bounds.max, p)), p);
+            return new[] { Line("Player", p, p + Vector3.up) }.Concat(UnityEngine.Object.FindObjectsOfType<Collider>()
+                .Where(c => c.enabled && c.gameObject.activeInHierarchy && Distance(c) < 40)
+                .OrderBy(Distance)
+                .Select(c => Line(c.GetComponentInParent<NPC>()?.npcName ?? c.GetComponentInParent<Interactable>()?.objectName ?? c.name, c.transform.position, Aim(c.bounds)))).ToArray();
+            // The middle of the collider, or for what the player stands on, its point under him.
+            Vector3 Aim(Bounds b) => b.Contains(new Vector3(p.x, b.center.y, p.z)) ? Vector3.Max(b.min, Vector3.Min(b.max, p)) : b.center;
         }
 
         static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
