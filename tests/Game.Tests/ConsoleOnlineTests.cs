@@ -92,10 +92,7 @@ public class ConsoleOnlineTests
     [Fact]
     public void OnlinePastTheSteamCheckOthersAppearChatAndAreInspected()
     {
-        var services = new GameServicesServer(); // its online.txt says "1": online is enabled
-        services.Start(0);
-        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(GameRun).TypeHandle); // its settings first, then ours
-        Environment.SetEnvironmentVariable("GAME_SERVICES_URL", services.Url);
+        var services = GameRun.StartServices(); // its shipped online.txt says "1": online is enabled
         GameRun.IntoTheWorld("Online");
         PhotonNetwork.SentEvents.Clear();
         try
@@ -154,8 +151,7 @@ public class ConsoleOnlineTests
         {
             SteamManager.SetInitializedForTest(false);
             PhotonNetwork.Disconnect();
-            Environment.SetEnvironmentVariable("GAME_SERVICES_URL", GameRun.NoServices);
-            services.Stop();
+            GameRun.StopServices(services);
         }
     }
 }

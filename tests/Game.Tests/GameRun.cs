@@ -76,6 +76,23 @@ public static class GameRun
         return Player.instance;
     }
 
+    /// <summary>Starts the services stand-in on the given folder (its shipped www when none), recording
+    /// under the folder's "received", and sends the game's web requests to it.</summary>
+    public static GameServicesServer StartServices(string www = null)
+    {
+        var server = new GameServicesServer();
+        server.Start(0, www, www == null ? null : Path.Combine(www, "received"));
+        Environment.SetEnvironmentVariable("GAME_SERVICES_URL", server.Url);
+        return server;
+    }
+
+    /// <summary>Stops the services stand-in; the game's web requests stay on this machine again.</summary>
+    public static void StopServices(GameServicesServer server)
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVICES_URL", NoServices);
+        server.Stop();
+    }
+
     public static void Frames(int n) => Start.Scenes.Frames(n);
 
     public static void Seconds(float s) => Frames((int)Math.Round(s / Start.Scenes.FrameLength));

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,22 +10,16 @@ using Xunit;
 /// window with its save, screenshot and error log uploads, the developers' answer, analytics, the event log.</summary>
 public class ReportsTests : IDisposable
 {
-    readonly GameServicesServer server = new GameServicesServer();
+    readonly GameServicesServer server;
     readonly string www = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 
     public ReportsTests()
     {
         Directory.CreateDirectory(Path.Combine(www, "CB", "BugReportResponses"));
-        server.Start(0, www, Path.Combine(www, "received"));
-        RuntimeHelpers.RunClassConstructor(typeof(GameRun).TypeHandle); // its settings first, then ours
-        Environment.SetEnvironmentVariable("GAME_SERVICES_URL", server.Url);
+        server = GameRun.StartServices(www);
     }
 
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("GAME_SERVICES_URL", GameRun.NoServices);
-        server.Stop();
-    }
+    public void Dispose() => GameRun.StopServices(server);
 
     static bool ChatSays(string text) => UI_Chatbox.instance.chatMessages.Any(m => m.text.Contains(text));
 

@@ -7,23 +7,17 @@ using Xunit;
 /// <summary>The game's web services, answered by the local stand-in (stubs/GameServices).</summary>
 public class ServicesTests : IDisposable
 {
-    readonly GameServicesServer server = new GameServicesServer();
+    readonly GameServicesServer server;
     readonly string www = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 
     public ServicesTests()
     {
-        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(GameRun).TypeHandle);
         Directory.CreateDirectory(Path.Combine(www, "CB"));
         File.WriteAllText(Path.Combine(www, "CB", "ver.txt"), "0.0-old");
-        server.Start(0, www, Path.Combine(www, "received"));
-        Environment.SetEnvironmentVariable("GAME_SERVICES_URL", server.Url);
+        server = GameRun.StartServices(www);
     }
 
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("GAME_SERVICES_URL", GameRun.NoServices);
-        server.Stop();
-    }
+    public void Dispose() => GameRun.StopServices(server);
 
     static bool ChatSays(string text) => UI_Chatbox.instance.chatMessages.Any(m => m.text.Contains(text));
 
