@@ -75,11 +75,13 @@ public class AudioOptions : MonoBehaviour {
         sw.Close();
     }
     /// <summary>
-    /// Builds a fresh Options, so master and dialogue fall back to zero here; dialogue zero maps to
-    /// -80 on the next ApplyOptions.
+    /// Builds a fresh Options from the tab's controls; master and dialogue, which the tab has no
+    /// control for, keep their values.
     /// </summary>
     public void SetOptionsFromUI() {
         options = new Options {
+            master = options.master,
+            dialogue = options.dialogue,
             sfx = (int) UI_Options.instance.audio_slider_sounds.GetValue(),
             music = (int) UI_Options.instance.audio_slider_music.GetValue(),
             ambience = (int) UI_Options.instance.audio_slider_ambience.GetValue(),

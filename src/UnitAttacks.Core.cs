@@ -92,6 +92,9 @@ public partial class UnitAttacks : MonoBehaviour
 
     public void StartAttack(int _overrideAbilityAnimation)
     {
+        // A newly selected ability cuts a swing that is still winding up, so the swing's hit cannot
+        // clear the consumable chosen for it; after the hit it waits for the recovery.
+        AttemptCancelAttack();
         if (attackTimer > 0 || selectedAbility == null)
         {
             return;

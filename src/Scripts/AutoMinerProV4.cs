@@ -156,7 +156,7 @@ namespace Scripts
 		/// </summary>
 		public void TriggerCondition(ConditionType conditionType, params object[] vars)
 		{
-			if (active && currentScript.phases[currentPhaseIndex] is Condition currentPhase)
+			if (active && currentScript.phases.ElementAtOrDefault(currentPhaseIndex) is Condition currentPhase)
 			{
 				if (currentPhase.conditionType == conditionType)
 				{
@@ -379,7 +379,7 @@ namespace Scripts
 
 					// At most one phase is handled per cooldown expiry, which gives the game at
 					// least one second between steps.
-					if (currentScript.phases[currentPhaseIndex] is Action currentAction)
+					if (currentScript.phases.ElementAtOrDefault(currentPhaseIndex) is Action currentAction)
 					{
 						ExecuteAction(currentAction);
 						currentPhaseIndex++;
@@ -388,7 +388,7 @@ namespace Scripts
 						// again.
 						retryPreviousActionTimer = 3;
 					}
-					else if (currentScript.phases[currentPhaseIndex] is Condition currentCondition)
+					else if (currentScript.phases.ElementAtOrDefault(currentPhaseIndex) is Condition currentCondition)
 					{
 						if (CheckCondition(currentCondition))
 						{
@@ -448,8 +448,8 @@ namespace Scripts
 
 
 
-					// Checked after every advance, so the index is back at 0 before the next
-					// Update or OnGUI reads phases[currentPhaseIndex].
+					// Checked after every advance here; a last phase met in TriggerCondition leaves
+					// the index past the end, which reads as no phase, until this check.
 					if (currentPhaseIndex > currentScript.phases.Count - 1)
 					{
 						currentPhaseIndex = 0;
@@ -701,9 +701,9 @@ namespace Scripts
 					}
 
 					GUILayout.Label("Current phase: " + currentPhaseIndex.ToString(), labelStyle);
-					// Safe to index because a finished macro has already reset currentPhaseIndex
-					// to 0 in Update.
-					if (currentScript.phases[currentPhaseIndex] is Action a)
+					// A last phase met in TriggerCondition reads as no phase until Update resets
+					// currentPhaseIndex to 0.
+					if (currentScript.phases.ElementAtOrDefault(currentPhaseIndex) is Action a)
 					{
 						GUILayout.Label("A: " + a.actionType, labelStyle);
 						foreach (var item2 in a.variables)
@@ -711,7 +711,7 @@ namespace Scripts
 							GUILayout.Label(item2.Key + "-" + item2.Value);
 						}
 					}
-					else if (currentScript.phases[currentPhaseIndex] is Condition c)
+					else if (currentScript.phases.ElementAtOrDefault(currentPhaseIndex) is Condition c)
 					{
 						GUILayout.Label("C: " + c.conditionType, labelStyle);
 						foreach (var item2 in c.variables)

@@ -98,4 +98,19 @@ public class CombatTests
         Assert.DoesNotContain(UI_Buffs.instance.buffs, b => b.target == player && b.typeId == 25);
         Assert.Empty(GameRun.Exceptions);
     }
+
+    [Fact]
+    public void DraughtChosenDuringASwingIsDrunk()
+    {
+        Player player = IntoTheWorld();
+        UI_Inventory.instance.AddItem(169, 2);
+        UI_ActionBar.instance.DragItemToSlot(1, 169);
+        NPC rat = NPCHandler.instance.SpawnNpc(2, player.transform.position + new Vector3(2, 0, 0));
+        player.commands.AddCommand(new PlayerCommands.Command_Attack { target = rat, overrideQueue = true });
+        GameRun.Until(() => player.attacks.attackTimer > 0 && !player.attacks.attacked, 10); // the swing winds up
+        EngineHost.PressKey(KeyCode.Alpha2);
+        GameRun.Until(() => player.buffs.HasBuff(25), 10);
+        Assert.False(UI_Inventory.instance.HasItem(169, 2));
+        Assert.Empty(GameRun.Exceptions);
+    }
 }

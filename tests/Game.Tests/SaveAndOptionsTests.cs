@@ -201,6 +201,7 @@ public class SaveAndOptionsTests
         Assert.True(AccessibilityOptions.instance.options.dialogueTTS);
         Assert.True(AudioOptions.instance.options.muteAll);
         Assert.Equal(30, AudioOptions.instance.options.music);
+        Assert.Equal(70, AudioOptions.instance.options.dialogue); // the tab has no control for it
         Assert.False(GameplayOptions.instance.options.autoRetaliate);
         Assert.Equal(0.6f, VideoOptions.instance.options.drawDistance, 3);
         Assert.Equal("Tester", OnlineOptions.instance.options.onlineName);

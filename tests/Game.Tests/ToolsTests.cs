@@ -21,7 +21,7 @@ public class ToolsTests
             GameRun.Until(() => ChatSays("AutoMiner QUEUE FINISHED"), 120);
         }
         finally { GameHandler.devBuild = false; }
-        GameRun.Until(() => UI_Inventory.instance.HasItem(400), 20);
+        Assert.True(UI_Inventory.instance.HasItem(400)); // finished only once the tail is taken
         Assert.Empty(GameRun.Exceptions);
     }
 
