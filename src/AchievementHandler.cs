@@ -88,7 +88,7 @@ public class AchievementHandler : MonoBehaviour
     {
         yield return new WaitForSeconds(1f);
 
-        if (SteamManager.Initialized)
+        if (SteamManager.Initialized && syncSteamList.Count > 0)
         {
             // Takes the head of the queue; the null-coalesce only covers a null entry, not an
             // empty list, so this runs only while the list has at least one id.
@@ -808,7 +808,11 @@ public class AchievementHandler : MonoBehaviour
                 totalReqCount++;
             }
 
-            // An achievement with no requirements divides by zero here.
+            // An achievement with no requirements is full once unlocked and empty before.
+            if (totalReqCount == 0)
+            {
+                return AchievementHandler.instance.HasAchievement(id) ? 100 : 0;
+            }
             return Mathf.Clamp(totalReqCompletion / totalReqCount, 0, 100);
         }
     }
