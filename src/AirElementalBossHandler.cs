@@ -192,6 +192,10 @@ public class AirElementalBossHandler : MonoBehaviour
 			CreateExplosion();
 			explosionTimer = Utils.Random(1, 4);
 		}
+		else
+		{
+			explosionTimer -= Time.deltaTime;
+		}
         foreach (Explosion item in explosions)
         {
 			if (item.active)
