@@ -23,6 +23,14 @@ public class AreaSoundChecker : MonoBehaviour
 		list.Add(this);
     }
 
+    private void OnDestroy()
+    {
+		if(list != null)
+        {
+			list.Remove(this);
+        }
+    }
+
     private void Update()
     {
         
