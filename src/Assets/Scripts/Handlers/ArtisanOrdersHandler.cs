@@ -88,9 +88,7 @@ namespace Assets.Scripts.Handlers
         public void Trade(object[] vars)
         {
             Order order = (Order)vars[0];
-            // The order is recorded as completed before the item check, so it is recorded even
-            // when neither branch below pays out.
-            completedTasks.Add(order);
+            // The order is recorded as completed only when one of the branches below pays out.
 
             if (UI_Inventory.instance.HasItem(order.requiredItemId, order.requiredItemAmount))
             {
@@ -102,6 +100,11 @@ namespace Assets.Scripts.Handlers
                 UI_Inventory.instance.RemoveItem(order.requiredItemId + 1000000, order.requiredItemAmount);
                 UI_Inventory.instance.AddItem(order.rewardItemId, order.rewardItemAmount, true);
             }
+            else
+            {
+                return;
+            }
+            completedTasks.Add(order);
             UI_ArtisanOrders.instance.Activate();
 
             UI_Chatbox.instance.AddChatMessage("You have successfully completed an order!", UI_Chatbox.MessageType.gameplay);
