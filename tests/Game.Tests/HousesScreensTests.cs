@@ -88,6 +88,13 @@ public class HousesScreensTests
         Assert.Equal(1, UI_Inventory.instance.CountItem(1756));
         Assert.False(builder.buildingModeEnabled());
         Assert.NotNull(GameObject.Find(chair.uniqueId));
+
+        // Picking the chair up takes it back into the bag and leaves the house standing.
+        builder.InteractConstructable(GameObject.Find(chair.uniqueId).GetComponent<Assets.Scripts.Construction.ConstructableBase>(), Assets.Scripts.Handlers.ConstructablesHandler.InteractionAction.PICK_UP);
+        GameRun.Frames(1);
+        Assert.Null(GameObject.Find(chair.uniqueId));
+        Assert.True(house != null);
+        Assert.Equal(2, UI_Inventory.instance.CountItem(1756));
         Assert.Empty(GameRun.Exceptions);
     }
 

@@ -457,7 +457,11 @@ namespace Assets.Scripts.Handlers
             instantiatedPrefab.transform.SetParent(this.transform);
             instantiatedPrefab.transform.Rotate(new Vector3(0, currentPrefabRotationY, 0));
 
-            instantiatedPrefab.GetComponent<POHFurnitureAnimation>().preview = true;
+            var previewAnimation = instantiatedPrefab.GetComponent<POHFurnitureAnimation>();
+            if (previewAnimation != null)
+            {
+                previewAnimation.preview = true;
+            }
             instantiatedPrefab.GetComponent<ConstructableBase>().preview = true;
             instantiatedPrefab.GetComponent<ConstructableBase>().prefabId = constructableId;
 
@@ -665,9 +669,9 @@ namespace Assets.Scripts.Handlers
 
                                 //add item to player inventory
                                 UI_Inventory.instance.AddItem(template.id, 1, true);
-                                // The parent object is destroyed, so a ConstructableBase is
-                                // expected on a child of the instantiated prefab root.
-                                Destroy(constBase.gameObject.transform.parent.gameObject);
+                                // The ConstructableBase sits on the instantiated prefab root,
+                                // so that object is destroyed.
+                                Destroy(constBase.gameObject);
                                 AudioHandler.instance.Play2DSound(819);
                                 if (template.removeSfx.Count > 0)
                                 {
