@@ -42,7 +42,7 @@ namespace Assets.Scripts
 		/// <summary>
 		/// Runs every 3 seconds; activeTimer counts down 3 per call, so the 120 set on fishing xp
 		/// keeps the quest active for about 40 calls. Once activeTimer is at or below zero, active
-		/// keeps its last value.
+		/// is set to false.
 		/// </summary>
 		void CheckActive()
         {
@@ -57,6 +57,10 @@ namespace Assets.Scripts
                 {
                     active = true;
                 }
+            }
+            else
+            {
+                active = false;
             }
         }
 
