@@ -720,7 +720,7 @@ public class AudioHandler : MonoBehaviour
                     audiosource_music.volume -= (0.2f + (speedUpTimer > 0 ? 1 : 0)) * Time.deltaTime;
                     if (audiosource_music.volume <= 0)
                     {
-                        if (!loadingAsyncMusic)
+                        if (!loadingAsyncMusic && loadedMusic.ContainsKey(changeToMusic))
                         {
                             audiosource_music.clip = GetMusic(changeToMusic);
                             changingMusic = false;
