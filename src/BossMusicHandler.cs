@@ -324,8 +324,13 @@ public class BossMusicHandler : MonoBehaviour
                 continue;
             }
 
-            if (!currentLoop.isPlaying)
+            // A loop left below its default level by an interrupted fade is restarted at full
+            // volume, and a fake-death sting still fading with it is stopped.
+            if (!currentLoop.isPlaying || currentLoop.volume < GetDefaultVolume(currentLoop))
+            {
+                StopAudioSource(fakeDeathTransition);
                 PlayLoop(currentLoop);
+            }
 
             int previousSample = currentLoop.timeSamples;
 
