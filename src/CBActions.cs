@@ -1905,6 +1905,7 @@ public class CBActions : MonoBehaviour
                     dataToCalculateLevel = spawner.itemId + ", " + spawner.scene;
                 }
                 Debug.LogError("Check (var:" + check.var + ", value:" + check.value + ") from " + source.GetType().ToString() + " (" + dataToCalculateLevel + ") error: " + ex);
+                return false;
             }
         }
 
