@@ -620,9 +620,8 @@ public class CBCameraController : MonoBehaviour
             {
                 this.zoom -= zoomInput * (float)this.zoomSpeed;
                 this.ClampZoom();
-                // A map cap applies only on positive input and only when the map sets a nonzero
-                // value.
-                if (zoomInput * (float)this.zoomSpeed > 0f && EnvironmentAreaHandler.instance.currentMap.maxCameraZoom != 0)
+                // A map cap applies only when the map sets a nonzero value.
+                if (EnvironmentAreaHandler.instance.currentMap.maxCameraZoom != 0)
                 {
                     this.zoom = Mathf.Clamp(this.zoom, (float)this.minZoom, (float)EnvironmentAreaHandler.instance.currentMap.maxCameraZoom);
                 }
