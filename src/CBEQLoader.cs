@@ -33,11 +33,10 @@ public class CBEQLoader : MonoBehaviour
     public int gender;
     public bool isChild;
     /// <summary>
-    /// Color takes 0..1 floats, so these values are above 1 in every channel rather than byte
-    /// colors.
+    /// Color takes 0..1 floats, so these byte colors are given as Color32 and converted.
     /// </summary>
-    public Color skinColor = new Color(128, 103, 61);
-    public Color hairColor = new Color(65, 52, 39);
+    public Color skinColor = new Color32(128, 103, 61, 255);
+    public Color hairColor = new Color32(65, 52, 39, 255);
 
     public GameObject armature;
     public bool fadeItems;

@@ -1,4 +1,4 @@
-// Stand-in for the UnityEngine engine (see README): Color, Rect, Bounds, Ray, Matrix4x4, AnimationCurve, written from src/'s calls.
+// Stand-in for the UnityEngine engine (see README): Color, Color32, Rect, Bounds, Ray, Matrix4x4, AnimationCurve, written from src/'s calls.
 using System;
 using System.Globalization;
 using System.Runtime.CompilerServices;
@@ -36,6 +36,13 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Color c && Equals(c);
         public override int GetHashCode() => HashCode.Combine(r, g, b, a);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+    }
+
+    public struct Color32
+    {
+        public byte r, g, b, a;
+        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
     }
 
     public struct Rect : IEquatable<Rect>
