@@ -27,6 +27,9 @@ public class CartFollower : MonoBehaviour {
     private void CheckActive() {
         if(target == null) {
             active = false;
+            foreach (Renderer r in GetComponentsInChildren<Renderer>()) {
+                r.enabled = false;
+            }
         }
 
         bool found = false;
