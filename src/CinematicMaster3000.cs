@@ -414,7 +414,7 @@ public class CinematicMaster3000 : MonoBehaviour
 		// active entry exists per cinematic id.
 		foreach (ActiveCinematic c in activeCinematics)
         {
-			if(c.currentCinematicId == id)
+			if(c.currentCinematicId == id && c.active)
             {
 				Deactivate(c);
             }
@@ -1551,8 +1551,8 @@ public class CinematicMaster3000 : MonoBehaviour
 										else if(a.actionType == ActionTypes.setCameraFov)
 										{
 											// The field of view changes by at most speed degrees
-											// per tick toward the target value. In this setup path
-											// that happens only once.
+											// per tick toward the target value. This setup path
+											// takes the first step and the per-tick code continues.
 											CBUI.instance.mainCamera.fieldOfView = Mathf.MoveTowards(CBUI.instance.mainCamera.fieldOfView, a.value , a.speed);
 										}
 										else if(a.actionType == ActionTypes.CreateChatAtObject)
@@ -1962,6 +1962,30 @@ public class CinematicMaster3000 : MonoBehaviour
 											}
 										}
 									}
+									else if(a.actionType == ActionTypes.followPosRot)
+									{
+										a.actionGameObject.transform.rotation = a.otherObject.transform.rotation;
+										a.actionGameObject.transform.position = a.otherObject.transform.position;
+									}
+									else if(a.actionType == ActionTypes.rotateObject)
+									{
+										if(a.smooth)
+										{
+											a.actionGameObject.transform.rotation = Quaternion.Slerp(a.actionGameObject.transform.rotation, Quaternion.Euler(a.rotation), a.speed * playbackSpeed * Time.deltaTime);
+										}
+										else
+										{
+											a.actionGameObject.transform.rotation = Quaternion.RotateTowards(a.actionGameObject.transform.rotation, Quaternion.Euler(a.rotation), a.speed * playbackSpeed * Time.deltaTime);
+										}
+									}
+									else if(a.actionType == ActionTypes.copyRotation)
+									{
+										a.actionGameObject.transform.rotation = Quaternion.RotateTowards(a.actionGameObject.transform.rotation, a.otherObject.transform.rotation, a.speed * playbackSpeed * Time.deltaTime);
+									}
+									else if(a.actionType == ActionTypes.setCameraFov)
+									{
+										CBUI.instance.mainCamera.fieldOfView = Mathf.MoveTowards(CBUI.instance.mainCamera.fieldOfView, a.value , a.speed);
+									}
 									else if(a.actionType == ActionTypes.lookAtObject)
 									{
 										if(a.smooth)
@@ -2034,16 +2058,16 @@ public class CinematicMaster3000 : MonoBehaviour
 									{
 										if(a.smooth)
 										{
-											a.actionGameObject.transform.position = Vector3.Slerp(a.actionGameObject.transform.position, a.otherObject.transform.position, a.speed * playbackSpeed * Time.deltaTime);
+											a.actionGameObject.transform.position = Vector3.Slerp(a.actionGameObject.transform.position, a.otherObject.transform.position + a.offset, a.speed * playbackSpeed * Time.deltaTime);
 										}
 										else
 										{
-											a.actionGameObject.transform.position = Vector3.MoveTowards(a.actionGameObject.transform.position, a.otherObject.transform.position, a.speed * playbackSpeed * Time.deltaTime);
+											a.actionGameObject.transform.position = Vector3.MoveTowards(a.actionGameObject.transform.position, a.otherObject.transform.position + a.offset, a.speed * playbackSpeed * Time.deltaTime);
 										}
 
 										// Arrival is tested within 0.1 units. The offset read from
-										// XML is not used in this movement.
-										if(Vector3.Distance(a.actionGameObject.transform.position, a.otherObject.transform.position) < 0.1f)
+										// XML is added to the target position.
+										if(Vector3.Distance(a.actionGameObject.transform.position, a.otherObject.transform.position + a.offset) < 0.1f)
 										{
 											if(a.endPhaseWhenReachedTarget)
 											{
