@@ -97,8 +97,10 @@ public class DelayedActions : MonoBehaviour {
                 a.unit.TakeDamage(a.damage);
             }
         } else if (a.actionType == ActionType.ShowTemporaryHandItem) {
-            // Unlike the other unit actions, this one has no null check on unit.
-            a.unit.ShowTemporaryHandItem(a.itemName, a.time);
+            // Like the other unit actions, this one is skipped when the unit is gone.
+            if (a.unit != null) {
+                a.unit.ShowTemporaryHandItem(a.itemName, a.time);
+            }
         } else if (a.actionType == ActionType.PlaySfx2D) {
             AudioHandler.instance.Play2DSound(a.sfxId);
         } else if (a.actionType == ActionType.RemoveNpc) {
