@@ -338,13 +338,14 @@ public class DemonBossHandler : MonoBehaviour
                     Player.instance.transform.position = Vector3.MoveTowards(Player.instance.transform.position, playerPositionDuringPlatformFall.position, 10f * Time.deltaTime);
                     Player.instance.LookAtPositionSmooth(playerPositionDuringPlatformFall.position);
                 }
-                // ChangeState to normal runs first, so StateEnd for changeStage restores input and
-                // sets stage 1. Jump then uses its fixed-target branch, because currentState is no
-                // longer changeStage.
+                // Jump runs while currentState is still changeStage, so it uses its fixed-target
+                // branch. Its state change runs StateEnd for changeStage, which restores input and
+                // sets stage 1.
                 if (stateTimer > 7f) {
-                    ChangeState(State.normal);
                     // play boss jump
                     Jump();
+                    if (currentState == State.changeStage)
+                        ChangeState(State.normal);
                     NPCAI.instance.ChangeNpcAiBehavior(boss, 43);
                 }
                 if (stateTimer > 5f && stateTimer < 5.5f) {
