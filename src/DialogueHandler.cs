@@ -212,7 +212,7 @@ public class DialogueHandler : MonoBehaviour
             }
         }
 
-        // A pending chat counts down and is removed from the list once its timer reaches zero.
+        // A pending chat counts down; at zero it is shown as a bubble over its NPC and removed.
         for (int i = 0; i < delayedNpcDialogueChat.Count; i++)
         {
             DelayedNpcDialogueChat delayedChat = delayedNpcDialogueChat[i];
@@ -236,10 +236,11 @@ public class DialogueHandler : MonoBehaviour
                                 finalString += nodeTextArray[j] + " ";
                             }
 
-                            finalString.Remove(finalString.Length - 1);
+                            finalString = finalString.Remove(finalString.Length - 1);
                             finalString += "...";
                         }
 
+                        UI_NPCChatBubbles.instance.AddChatBubble(finalString, delayedChat.npc.transform);
                         delayedNpcDialogueChat.Remove(delayedChat);
                     }
                 }
@@ -1239,6 +1240,7 @@ public class DialogueHandler : MonoBehaviour
         }
 
         dialogueActive = false;
+        playNpcAnimationTimer = 0f;
         // Clearing currentNode makes the next StartDialogue treat its line as an opening.
         currentNode = null;
         AudioHandler.instance.EndDialogue();
@@ -1437,7 +1439,7 @@ public class DialogueHandler : MonoBehaviour
                     // "intro-12" gives dialogue "intro", node 12. Only the first two
                     // hyphen-separated parts are used, and a plain number stays in the current
                     // dialogue.
-                    if (optionNode.Attributes["next"].Value.Contains("-"))
+                    if (optionNode.Attributes["next"].Value.IndexOf('-') > 0)
                     {
                         o.nextNode.dialogueId = optionNode.Attributes["next"].Value.Split('-')[0];
                         o.nextNode.nodeId =
@@ -1773,7 +1775,7 @@ public class DialogueHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// A line queued for later. Update counts timer down in seconds and drops the entry at zero.
+    /// A line queued for later. At zero Update shows it as a bubble over npc and drops the entry.
     /// </summary>
     public class DelayedNpcDialogueChat
     {
