@@ -195,6 +195,7 @@ public class DragonBossHandler : MonoBehaviour
             isJumping = false;
             jumpTimer = 0f;
             rushTimer = 0f;
+            isRushing = false;
 
             // Leaving during the empowered phase gets its own sound before the state is reset
             // below.
