@@ -174,6 +174,7 @@ public class DragonSlayerGolemBossHandler : MonoBehaviour
 
         // Stat changes
         NormalResistanceValue -= 100;
+        ApplyState(magicResistState);
 
         boss.stats.AddStat(StatsHandler.StatType.damagePhysical, DamagePerPowerup);
         boss.stats.AddStat(StatsHandler.StatType.accuracyPhysical, AccuracyPerPowerup);
