@@ -9,6 +9,7 @@ public class FadeInMesh : MonoBehaviour
 {
     List<Renderer> rends = new List<Renderer>();
     private List<Renderer> checkingRends = new List<Renderer>();
+    private List<Material> switchedMats = new List<Material>();
     public List<Saved> saveds = new List<Saved>();
     public bool active;
     float alpha;
@@ -26,6 +27,7 @@ public class FadeInMesh : MonoBehaviour
                 if(m.shader.name == "Jalvetra/Standard")
                 {
                     checkingRends.Add(r);
+                    switchedMats.Add(m);
                     m.shader = Shader.Find("Standard");
                     active = true;
 
@@ -60,8 +62,8 @@ public class FadeInMesh : MonoBehaviour
                 {
                     foreach(Material m in r.materials)
                     {
-                        // Standard materials not switched in Awake on the same renderers also have
-                        // their alpha driven here.
+                        // Standard materials on the same renderers have their alpha driven too;
+                        // only materials switched in Awake get the opaque Jalvetra shader back.
                         if(m.shader.name == "Standard" && m.HasProperty("_Color"))
                         {
                             m.color = new Color(m.color.r, m.color.g, m.color.b, alpha);
@@ -69,7 +71,7 @@ public class FadeInMesh : MonoBehaviour
                             // Opaque settings are restored, queue 2000. The component disables
                             // itself after the first material completes, and the loop finishes
                             // this frame so the other materials reach the same alpha.
-                            if(m.color.a >= 0.99f)
+                            if(m.color.a >= 0.99f && switchedMats.Contains(m))
                             {
                                 m.shader = Shader.Find("Jalvetra/Standard");
                                 m.SetFloat("_Mode", 0);
