@@ -132,7 +132,7 @@ namespace FenreTo
                                                                         _settings.heightMaxY, 
                                                                         _settings.startPos.z + z  * _settings.separation);
                     RaycastHit[] rayHits;
-                    rayHits = Physics.RaycastAll(vector3, Vector3.down, 1000f);
+                    rayHits = Physics.RaycastAll(vector3, Vector3.down, Mathf.Abs(_settings.heightMaxY - _settings.heightMinY));
 
 
                     PathFinderTerrain bestTerrFinderRef = null; 
