@@ -461,6 +461,7 @@ namespace FenreTo {
                             slope = item.slope,
                         };
                         linkedNodesDic.Add(x.ToString() + "_" + y.ToString(), node);
+                        linkedNodes.Add(node);
                     }
                 }
             }
@@ -687,7 +688,7 @@ namespace FenreTo {
                         slope = heightsData.GetInterpolatedSlopeAngle(pos.x, pos.z)
                     };
 
-                    if (hit.terrain.walkable) /*not blocked, at least walkable type*/ {
+                    if (hit.terrain != null && hit.terrain.walkable) /*not blocked, at least walkable type*/ {
                         n.nodeType = 2;
                     } else /*blocked*/ {
                         n.nodeType = 1;
