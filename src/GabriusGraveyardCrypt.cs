@@ -135,6 +135,7 @@ public class GabriusGraveyardCrypt : MonoBehaviour
     void Start()
     {
         bridge.OnInteract += AttemptShootRope;
+        dmgStone.OnInteract += InteractDamageStone;
 
         // The saved variable restores the lowered bridge on load; OpenBridge writes it again,
         // which is harmless.
