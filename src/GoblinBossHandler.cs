@@ -102,6 +102,7 @@ public class GoblinBossHandler : MonoBehaviour
         active = true;
         spawnTimer = 0;
         spawnedAdds = false;
+        changePhaseTimer = 0f;
 
         foreach (var npc in spawnedNpcs) {
             if (npc != null)
