@@ -49,7 +49,10 @@ namespace Handlers
             if (CanSalvage(item))
             {
                 int total = 0;
-                if (item.hasCrafting)
+                if (item.hasCrafting && (!item.IsEquippable()
+                    || item.craftingRecipe[0].skill == SkillsHandler.SkillType.blacksmithy
+                    || item.craftingRecipe[0].skill == SkillsHandler.SkillType.tailoring
+                    || item.craftingRecipe[0].skill == SkillsHandler.SkillType.carpentry))
                 {
                     // The reward material follows the first recipe's skill, not item.skill that
                     // CanSalvage checked.
