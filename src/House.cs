@@ -75,7 +75,7 @@ public class House : MonoBehaviour
     {
         List<string> excluded = new List<string>{"Shadows", "Floors", "Others", "ExitPosition", "Roof", "CameraColliders" };
 
-        foreach (Transform object1 in transform)
+        foreach (Transform object1 in transform.Cast<Transform>().ToList())
         {
             if (!excluded.Contains(object1.gameObject.name))
             {
