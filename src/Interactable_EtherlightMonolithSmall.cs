@@ -60,7 +60,7 @@ public class Interactable_EtherlightMonolithSmall : Interactable
                 QuestHandler.instance.UpdateQuest(DataLists.Quests._74, 3);
             }
         }
-        else if (itemId == DataLists.Items._824)
+        else if (itemId == DataLists.Items._824 && active)
         {
             UI_Inventory.instance.RemoveItem(DataLists.Items._824);
             UI_Inventory.instance.AddItem(chargedOrbItemId);
