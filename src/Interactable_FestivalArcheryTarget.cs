@@ -148,6 +148,7 @@ public class Interactable_FestivalArcheryTarget : Interactable
 			this.randomMovement = false;
 			this.speed = (float)(1400 - Player.instance.levels.GetSkill(SkillsHandler.SkillType.archery).GetLevel() * 20);
 		}
+		this.velocity = this.RandomDirection() * this.speed;
 	}
 
 	private void DeactivateUI()
