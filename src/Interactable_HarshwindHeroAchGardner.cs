@@ -22,6 +22,7 @@ public class Interactable_HarshwindHeroAchGardner : Interactable
 			stonePatch.SetActive(false);
 			flowers.SetActive(true);
 			bedBorder.SetActive(true);
+			DisableInteractable();
 		}
 	}
 
