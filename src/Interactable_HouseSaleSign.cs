@@ -20,8 +20,8 @@ public class Interactable_HouseSaleSign : Interactable
 		}
 
 		houseTemplate = PlayerHouseHandler.instance.GetHouseTemplate(houseId);
-		// Checks visibility again every 2s after 5s. While the object is inactive, Unity does not
-		// run InvokeRepeating, so a hidden sign stays hidden until something else activates it.
+		// Checks visibility again every 2s after 5s. Failed checks only hide renderers and colliders,
+		// so the check keeps running; an owned house's sign is deactivated and stays hidden.
 		InvokeRepeating("CheckActive", 5f, 2f);
 	}
 
@@ -35,13 +35,22 @@ public class Interactable_HouseSaleSign : Interactable
 		{
 			if(!CBActions.instance.CheckCBChecks(visibilityChecks, this))
 			{
-				gameObject.SetActive(false);
+				SetVisible(false);
 			}
 			else
 			{
+				SetVisible(true);
 				gameObject.SetActive(true);
 			}
 		}
+	}
+
+	private void SetVisible(bool visible)
+	{
+		foreach(Renderer r in GetComponentsInChildren<Renderer>(true))
+			r.enabled = visible;
+		foreach(Collider c in GetComponentsInChildren<Collider>(true))
+			c.enabled = visible;
 	}
 
 	public void BuyHouse(object[] vars)
