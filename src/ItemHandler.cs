@@ -571,8 +571,8 @@ public class ItemHandler : MonoBehaviour
                             try
                             {
                                 // A missing ingredient id makes GetItem return null. The exception
-                                // is logged here, but the check below dereferences the same null
-                                // again.
+                                // is logged here, and the check below skips the missing
+                                // ingredient.
                                 tempPrice += ri.amount * GetItem(ri.itemId).price;
                             }
                             catch
@@ -580,7 +580,7 @@ public class ItemHandler : MonoBehaviour
                                 Debug.Log("fail lol  " + (i.typeId).ToString() + " " + i.itemName + " crafting:" + ri.itemId.ToString());
                             }
 
-                            if (!GetItem(ri.itemId).setupPrice)
+                            if (GetItem(ri.itemId) != null && !GetItem(ri.itemId).setupPrice)
                             {
                                 failed = false;
                                 break;
