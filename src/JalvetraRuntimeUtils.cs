@@ -53,7 +53,7 @@ public class JalvetraRuntimeUtils : MonoBehaviour
 	{
 		// Rounds to hundredths. For example, 2.004 becomes 200 and is an int, while 2.3 gives 230
 		// % 100 = 30 and is not. Every call logs.
-		if ((int)(f * 100f + 0.5) % 100 == 0)
+		if (Mathf.RoundToInt(f * 100f) % 100 == 0)
 		{
 			Debug.Log("int: " + f);
 			return true;
