@@ -973,12 +973,14 @@ public class KeyboardInputs : MonoBehaviour
                     Interactable_SalvagingWorkbench.instance.DeactivateUI();
 
                 bool anyActive = false;
+                HashSet<object> toggledWindows = new HashSet<object>();
                 foreach (RaycastResult r in LUI_RayCaster.instance.RayCastAll())
                 {
                     if (r.gameObject.GetComponentInParent<LUI_ToggleWindow>() != null)
                     {
                         anyActive = true;
-                        r.gameObject.GetComponentInParent<LUI_ToggleWindow>().dragWindow.ToggleWindow();
+                        if (toggledWindows.Add(r.gameObject.GetComponentInParent<LUI_ToggleWindow>().dragWindow))
+                            r.gameObject.GetComponentInParent<LUI_ToggleWindow>().dragWindow.ToggleWindow();
                     }
                 }
             }
@@ -988,7 +990,7 @@ public class KeyboardInputs : MonoBehaviour
     /// <summary>
     /// Matches each saved key name against every KeyCode name, then applies it to every binding of
     /// that name. Saved entries with unknown names or key codes are ignored, and bindings missing
-    /// from the save keep their current code. Note the JSON stores key names as strings, not enum
+    /// from the save take their default code. Note the JSON stores key names as strings, not enum
     /// numbers.
     /// </summary>
     void LoadInputs()
@@ -997,7 +999,9 @@ public class KeyboardInputs : MonoBehaviour
 
         KeyCode[] vKeys = (KeyCode[])Enum.GetValues(typeof(KeyCode));
 
-        foreach (SavedKey savedKey in savedInput.savedKeys)
+        List<SavedKey> keysToApply = new List<SavedKey>(defaultKeys);
+        keysToApply.AddRange(savedInput.savedKeys);
+        foreach (SavedKey savedKey in keysToApply)
         {
             for (int i = 0; i < vKeys.Length; i++)
             {
