@@ -483,7 +483,7 @@ namespace LUI
 			lUI_Button.text = LUI_Core.AddText(14, TextAnchor.MiddleCenter, LUI_Core.Position.topLeft, LUI_Core.Position.topLeft, Vector2.zero, Vector2.zero, gameObject.transform, buttonText);
 			lUI_Button.text.SetHorizontalOverflow(HorizontalWrapMode.Overflow);
 			lUI_Button.text.SetVerticalOverflow(VerticalWrapMode.Overflow);
-			lUI_Button.text.SetTextColor(new Color(CBUI.instance.defaultFontColor.r + 20f, CBUI.instance.defaultFontColor.g + 20f, CBUI.instance.defaultFontColor.b + 20f, 1f));
+			lUI_Button.text.SetTextColor(new Color(CBUI.instance.defaultFontColor.r + 20f / 255f, CBUI.instance.defaultFontColor.g + 20f / 255f, CBUI.instance.defaultFontColor.b + 20f / 255f, 1f));
 			lUI_Button.text.SetStretch(0f, 1f, 0f, 1f, 5f, 5f, 0f, 0f);
 			// The click trigger goes on the child image, because that image is the raycast target
 			// (raycast true above); the button root has no graphic of its own to receive pointer
