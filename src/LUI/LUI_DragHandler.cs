@@ -38,6 +38,7 @@ namespace LUI
         public void StartDrag(LUIRect d)
         {
             Debug.Log("StartDrag");
+            if (!dragging) draggingRect = null;
             ResetDrag();
             // The drag trigger is fetched before the null-safe checks, so the rect must already
             // carry an LUI_EventTrigger_Drag.
