@@ -74,9 +74,8 @@ namespace LUI
 
             if (soundAction != null)
             {
-                // Unlike TriggerLeftClick, this dereferences the drag handler without a null
-                // check, so a sound action needs LUI_DragHandler in the scene.
-                if (!LUI_DragHandler.instance.IsDragging())
+                // As in TriggerLeftClick, the sound is skipped while a drag is in progress.
+                if (!LUI_DragHandler.instance || !LUI_DragHandler.instance.IsDragging())
                 {
                     soundAction(soundActionVars);
                 }     
