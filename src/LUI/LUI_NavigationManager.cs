@@ -134,6 +134,7 @@ namespace LUI
             }
 
             selectedItem = item;
+            selectedItemVisualsActive = false;
             UpdateSelectedItemVisualState();
         }
 
