@@ -207,7 +207,7 @@ public class LootHandler : MonoBehaviour
 		}
 		foreach (LootSpawner lootSpawner in this.lootSpawners)
 		{
-			if (!lootSpawner.isStaticLootSpawner && lootSpawner.itemId == itemTypeId)
+			if (!lootSpawner.isStaticLootSpawner && lootSpawner.itemId == itemTypeId && !Player.instance.visibleLootIds.Contains(lootSpawner.uniqueId))
 			{
 				num += lootSpawner.amount;
 			}
@@ -563,13 +563,17 @@ public class LootHandler : MonoBehaviour
 
 	public void UnloadScene(Vector2 scene)
 	{
-		foreach (Interactable_Loot interactable_Loot in this.lootBags)
+		for (int i = this.lootBags.Count - 1; i >= 0; i--)
 		{
+			Interactable_Loot interactable_Loot = this.lootBags[i];
 			// Destroyed bags compare equal to null in Unity, so the null checks elsewhere skip
 			// them.
 			if (interactable_Loot != null && interactable_Loot.gameObject != null && Utils.GetMapPos(interactable_Loot.transform.position) == scene)
 			{
+				Player.instance.visibleLootIds.Remove(interactable_Loot.uniqueLootId);
+				UI_Minimap.instance.RemoveMapIcon(interactable_Loot.gameObject.transform, UI_Minimap.MapIconType.loot);
 				UnityEngine.Object.Destroy(interactable_Loot.gameObject);
+				this.lootBags.RemoveAt(i);
 			}
 		}
 	}
@@ -587,6 +591,10 @@ public class LootHandler : MonoBehaviour
 			foreach (object obj in ((XmlNode)xmlDocument["loot"]).ChildNodes)
 			{
 				XmlNode xmlNode = (XmlNode)obj;
+				if (xmlNode.NodeType != XmlNodeType.Element)
+				{
+					continue;
+				}
 				LootHandler.DropTable dropTable = new LootHandler.DropTable();
 				if (xmlNode.Attributes["name"] != null)
 				{

@@ -63,6 +63,7 @@ public class ItemsTests
         ClickWith(KeyCode.LeftShift, Icon(238));
         Assert.Equal(0, inv.CountItem(238));
         var bag = LootHandler.instance.lootBags.Single(b => b.itemId == 238 && b.droppedByPlayer);
+        Assert.False(ItemHandler.instance.ItemExistsGlobal(238, 2)); // the bag on the ground counts once
         Player.instance.interact.StartInteractCommand(bag);
         GameRun.Seconds(2);
         Assert.Equal(1, inv.CountItem(238));
