@@ -52,6 +52,8 @@ namespace MantisLODEditor
         private float currentTimeToInterval = 0;
         private bool culled = false;
         private bool working = false;
+        // How many enabled objects use each shared ProgressiveMesh's built levels.
+        private static readonly Dictionary<ProgressiveMesh, int> lodUsers = new Dictionary<ProgressiveMesh, int>();
         
         /// <summary>
         /// Blend shape data indexed [shape][frame], with one delta per vertex in each frame.
@@ -538,6 +540,7 @@ namespace MantisLODEditor
                 // each object over different frames.
                 currentTimeToInterval = Random.value * updateInterval;
                 current_lod = -1;
+                lodUsers[progressiveMesh] = (lodUsers.TryGetValue(progressiveMesh, out int users) ? users : 0) + 1;
                 working = true;
             }
         }
@@ -580,9 +583,23 @@ namespace MantisLODEditor
                     allBasicRenderers = null;
                     allFilters = null;
                     allRenderers = null;
-                    // Clearing the built levels means the next enable rebuilds them from the
-                    // original meshes.
-                    progressiveMesh.lod_meshes = null;
+                    // The last user to disable destroys and clears the built levels, so the next
+                    // enable rebuilds them from the original meshes.
+                    lodUsers[progressiveMesh]--;
+                    if (lodUsers[progressiveMesh] <= 0 && progressiveMesh.lod_meshes != null)
+                    {
+                        foreach (Lod_Mesh[] lod_meshes0 in progressiveMesh.lod_meshes.Values)
+                        {
+                            foreach (Lod_Mesh lod_mesh in lod_meshes0)
+                            {
+                                if (lod_mesh != null && lod_mesh.mesh != null)
+                                {
+                                    Destroy(lod_mesh.mesh);
+                                }
+                            }
+                        }
+                        progressiveMesh.lod_meshes = null;
+                    }
                     working = false;
                 }
                 catch (System.Exception ex)
