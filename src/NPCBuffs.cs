@@ -59,10 +59,10 @@ public class NPCBuffs : MonoBehaviour
 
     public void setBuffKeepAmount(int id, float time)
     {
-        // Keeps the current amount only in name: setBuff ignores ids already present.
+        // Keeps the current amount and updates the timer of an id already present.
         NpcBuff buff = getBuff(id);
         if (buff != null)
-            setBuff(id, buff.amount, time, null);
+            buff.timer = time;
         else
             setBuff(id, 0f, time, null);
     }
