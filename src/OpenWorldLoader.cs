@@ -110,9 +110,8 @@ public class OpenWorldLoader : MonoBehaviour
 
     public void UnloadAll()
     {
-        // UnloadScene removes from loadedScenes, which is also being enumerated here, so this
-        // throws after the first tile once any tile is loaded.
-        foreach (Vector2 v in loadedScenes)
+        // UnloadScene removes from loadedScenes, so a copy of the list is enumerated here.
+        foreach (Vector2 v in new List<Vector2>(loadedScenes))
         {
             UnloadScene(v);
         }
