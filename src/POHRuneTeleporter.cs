@@ -20,6 +20,15 @@ public class POHRuneTeleporter : MonoBehaviour
         SaveHandler.onSaveLoaded += SaveHandler_onSaveLoaded;
     }
 
+    void OnDestroy()
+    {
+        SaveHandler.onSaveLoaded -= SaveHandler_onSaveLoaded;
+        if (Player.instance != null && Player.instance.attacks != null)
+        {
+            Player.instance.attacks.OnUseAbility -= OnUseAbility;
+        }
+    }
+
     private void SaveHandler_onSaveLoaded(SaveHandler.Save obj)
     {
         MakeGfx();
