@@ -346,10 +346,12 @@ public class PlayerCommands : MonoBehaviour
                 || DistanceToTargetWithoutHeight(exactTargetPosition) < 0.1f)
             {
                 End(null);
+                return;
             }
             if (DistanceToTargetWithoutHeight(targetNodePosition) < 0.1f)
             {
                 End(null);
+                return;
             }
 
             // Following re-paths only when the followed transform has moved more than 0.5 units
