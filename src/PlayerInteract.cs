@@ -27,9 +27,8 @@ public class PlayerInteract : MonoBehaviour
     }
     public void AttemptStartInteract(object target, System.Action method, string _customOption)
     {
-        // Stored before the null and busy checks, so a rejected attempt still replaces the
-        // previous callback.
-        methodToCall = method;
+        // Stored after the null and busy checks, so a rejected attempt keeps the previous
+        // callback.
         if (target == null)
         {
             return;
@@ -39,6 +38,7 @@ public class PlayerInteract : MonoBehaviour
         {
             return;
         }
+        methodToCall = method;
 
         interactingTarget = target;
         interacted = false;
@@ -135,7 +135,7 @@ public class PlayerInteract : MonoBehaviour
                         {
                             // The woodcutting speed stat is a percentage off the timer, e.g. a 4
                             // second chop with 25 becomes 3 seconds; 100 or more leaves zero or
-                            // less, and the interaction ends on the next update.
+                            // less, and the interaction then fires and ends at once.
                             interactTimer = interactTimer * (1f - player.stats.GetStatValue(StatsHandler.StatType.harvestingSpeedWoodcutting) / 100f);
                         
                         }
@@ -144,6 +144,11 @@ public class PlayerInteract : MonoBehaviour
                         if (interactDelay > interactTimer)
                         {
                             interactDelay = interactTimer;
+                        }
+                        if (interactTimer <= 0f)
+                        {
+                            Interact();
+                            EndInteract();
                         }
                     }
                     else //generic interactable
