@@ -168,6 +168,7 @@ public class ProjectileHandler : MonoBehaviour
         Projectile projectile = Create(id, startPos, null, null, endGfx, endSfx, speed, null);
         projectile.simpleProjectile = true;
         projectile.simpleProjectileTargetTransform = targetTransform;
+        projectile.simpleProjectileTargetPosition = targetTransform.position;
         projectile.startingDistance = Vector3.Distance(startPos, targetTransform.position);
         if (height == 0)
         {
@@ -269,7 +270,7 @@ public class ProjectileHandler : MonoBehaviour
                                 if (p.simpleProjectileTargetTransform == null)
                                     pTarget = p.simpleProjectileTargetPosition;
                                 else
-                                    pTarget = p.simpleProjectileTargetTransform.position;
+                                    pTarget = p.simpleProjectileTargetPosition = p.simpleProjectileTargetTransform.position;
                             }
                             else
                                 pTarget = p.targetUnit.transform.position + new Vector3(0, 1, 0) + p.targetUnit.height;
