@@ -386,7 +386,9 @@
 					foreach(NPC n in crystals) {
 						if(n != null) {
 							n.immuneToDamage = false;
-							shieldedCrystals.Add(n);
+							if(n.dead == false) {
+								shieldedCrystals.Add(n);
+							}
 						}
 					}
 					if(shieldedCrystals.Count > 0) {
