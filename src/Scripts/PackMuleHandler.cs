@@ -180,7 +180,7 @@ public class PackMuleHandler : MonoBehaviour
         {
             AudioHandler.instance.Play2DSound(967);
 
-            if (Player.instance.followers.followerId == 1080)
+            if (Variables.instance.GetVarIntValue("PackMuleCd") > 0 || Player.instance.followers.followerId == 1080)
             {
                 int cd = Variables.instance.GetVarIntValue("PackMuleCd");
                 int mins = cd / 60;
