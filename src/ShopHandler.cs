@@ -67,9 +67,9 @@ public class ShopHandler : MonoBehaviour
 			shop2.id = 53;
 			shop2.name = "Scavenger";
 			shop2.priceModifier = 1f;
-			// Shop 53 is rebuilt on every call. Its old stock entry is dropped and a new one is
-			// made at full amounts, so stock for this shop lasts only as long as nobody calls
-			// GetShop(53) again.
+			// Shop 53 is rebuilt on every call. Its old stock entry is replaced; fixed items keep their
+			// earlier amounts and timers, scavenged goods take theirs from ScavengerShopHandler.
+			List<ShopStock> oldStocks = shopStocks.FindAll((ShopStock x) => x.shopId == 53);
 			shopStocks.RemoveAll((ShopStock x) => x.shopId == 53);
 			ShopStock shopStock = new ShopStock();
 			shopStock.shopId = 53;
@@ -642,6 +642,25 @@ public class ShopHandler : MonoBehaviour
                     }
 				}
 			}
+			foreach (ShopStockItem newItem in shopStock.shopStockItems)
+			{
+				newItem.restockTimer = newItem.restockTime;
+				if (ScavengerShopHandler.instance.items.Exists((ScavengerShopHandler.Item s) => s.itemId == newItem.itemId))
+				{
+					continue;
+				}
+				foreach (ShopStock oldStock in oldStocks)
+				{
+					foreach (ShopStockItem oldItem in oldStock.shopStockItems)
+					{
+						if (oldItem.itemId == newItem.itemId)
+						{
+							newItem.currentAmount = oldItem.currentAmount;
+							newItem.restockTimer = oldItem.restockTimer;
+						}
+					}
+				}
+			}
 			return shop2;
 		}
 		// Id 54 lists every constructable item at price 1 and is rebuilt on every call.
@@ -716,7 +735,7 @@ public class ShopHandler : MonoBehaviour
             int ShopID = selectedShopId;
 
             // For shop 53 this call rebuilds the stock list, so the amount removed below comes off
-            // freshly rebuilt entries.
+            // rebuilt entries that keep their earlier amounts.
             Shop shop = GetShop(ShopID);
 
             if (shop != null)
