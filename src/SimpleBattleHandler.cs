@@ -71,6 +71,7 @@ public class SimpleBattleHandler : MonoBehaviour
 
             foreach (Unit u in s.units)
             {
+                if (u == null || u.unitNpc == null) { continue; }
 
                 u.unitNpc.aggressive = true;
                 u.unitNpc.aggroDistance = 10;
