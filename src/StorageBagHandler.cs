@@ -49,10 +49,10 @@ public class StorageBagHandler : MonoBehaviour
     }
     else
     {
-      // Only a slot holding exactly the requested amount matches, and a miss returns null, so the
-      // caller must ask for a stack's full current amount.
-      Slot slot = storageBag.FindSlotByItemId(itemId, amount);
-      int itemsToTake = Mathf.Min(amount, slot.amount);
+      // A slot holding exactly the requested amount is preferred; otherwise the first stack of the
+      // item is used, and nothing is taken if the bag holds none.
+      Slot slot = storageBag.FindSlotByItemId(itemId, amount) ?? storageBag.slots.FirstOrDefault(s => s.itemId == itemId && s.amount > 0);
+      int itemsToTake = slot == null ? 0 : Mathf.Min(amount, slot.amount);
       if (itemsToTake > 0)
       {
         if (UI_Inventory.instance.CanAddItem(slot.itemId, itemsToTake))
