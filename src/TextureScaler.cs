@@ -13,9 +13,10 @@ public class TextureScaler
     Texture2D result = new Texture2D(width, height, TextureFormat.ARGB32, true);
     result.Reinitialize(width, height);
     // ReadPixels copies from the active render target that _gpu_scale set, so these calls must
-    // come straight after it. The result is never applied, so its pixels stay on the CPU side
-    // only.
+    // come straight after it. The result is then applied, so its pixels are uploaded to the GPU.
     result.ReadPixels(texR, 0, 0, true);
+    result.Apply(true);
+    _release_target();
     return result;
   }
 
@@ -27,6 +28,7 @@ public class TextureScaler
     //Update new texture
     tex.Reinitialize(width, height);
     tex.ReadPixels(texR, 0, 0, true);
+    _release_target();
     tex.Apply(true);
   }
 
@@ -47,5 +49,13 @@ public class TextureScaler
     //Then clear & draw the texture to fill the entire RTT.
     GL.Clear(true, true, new Color(0, 0, 0, 0));
     Graphics.DrawTexture(new Rect(0, 0, 1, 1), src);
+  }
+
+  static void _release_target()
+  {
+    RenderTexture rtt = RenderTexture.active;
+    RenderTexture.active = null;
+    rtt.Release();
+    Object.Destroy(rtt);
   }
 }

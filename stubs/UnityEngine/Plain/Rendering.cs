@@ -210,7 +210,9 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
+        public static RenderTexture active;
         public RenderTexture(int width, int height, int depth) : base(width, height) { }
+        public void Release() { }
     }
 
     public enum LightShadows { None, Hard, Soft }
@@ -299,7 +301,7 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        public static void SetRenderTarget(RenderTexture rt) { }
+        public static void SetRenderTarget(RenderTexture rt) => RenderTexture.active = rt;
         public static void DrawTexture(Rect r, Texture t) { }
     }
 }
