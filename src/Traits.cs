@@ -978,10 +978,14 @@ public class Traits : MonoBehaviour
 
 			foreach (XmlNode _node in _xmlRoot.ChildNodes)
 			{
+				if (_node.NodeType != XmlNodeType.Element)
+				{
+					continue;
+				}
 				Trait traitToRegister = new Trait();
 
-				// The id attribute is required on every child node, and comment nodes are included
-				// in ChildNodes.
+				// The id attribute is required on every element node. Comment and other
+				// non-element nodes in ChildNodes are skipped above.
 				int templateid = Utils.StringToInt(_node.Attributes["id"].Value);
 
 				if (_node.Attributes["name"] != null)
