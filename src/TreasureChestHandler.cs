@@ -19,6 +19,7 @@ public class TreasureChestHandler : MonoBehaviour
 
     public List<RespawningChest> respawningChests = new List<RespawningChest>();
     public List<Interactable> chests = new List<Interactable>();
+    private HashSet<Vector3> emptiedBefore = new HashSet<Vector3>();
 
     private void Awake()
     {
@@ -51,8 +52,8 @@ public class TreasureChestHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// The first emptying of a chest starts a 900-second wait (15 minutes); later ones reset an
-    /// existing record to 7200 seconds (2 hours).
+    /// The first emptying of a chest starts a 900-second wait (15 minutes); later ones set its
+    /// record to 7200 seconds (2 hours).
     /// </summary>
     void SetCooldown(Interactable i)
     {
@@ -73,7 +74,8 @@ public class TreasureChestHandler : MonoBehaviour
         {
             var newC = new RespawningChest();
             newC.pos = i.transform.position;
-            newC.respawnTimer = 900; // 900
+            newC.respawnTimer = emptiedBefore.Contains(newC.pos) ? 7200 : 900; // 900
+            emptiedBefore.Add(newC.pos);
             respawningChests.Add(newC);
         }
     }
