@@ -50,8 +50,8 @@ public class TrollArena : MonoBehaviour
     }
 
     /// <summary>
-    /// Every 3 seconds. Once the arena is active both sparring trolls are removed for good; when
-    /// inactive they trade one blow, and in the inactive branch they are assumed to exist.
+    /// Every 3 seconds. Once the arena is active both sparring trolls are removed; when inactive
+    /// a missing troll is spawned back, and otherwise they trade one blow.
     /// </summary>
     void FightingTrolls()
     {
@@ -71,6 +71,19 @@ public class TrollArena : MonoBehaviour
         }
         else
         {
+            if (troll1 == null || troll2 == null)
+            {
+                if (troll1 == null)
+                    troll1 = NPCHandler.instance.SpawnNpc(186, arenaPosition.position + new Vector3(0f, 0f, 2f));
+                if (troll2 == null)
+                    troll2 = NPCHandler.instance.SpawnNpc(187, arenaPosition.position + new Vector3(0f, 0f, -2f));
+                troll1.LookAtPositionSmooth(troll2.transform.position);
+                troll2.LookAtPositionSmooth(troll1.transform.position);
+                troll1.customBehaviour = true;
+                troll2.customBehaviour = true;
+                return;
+            }
+
             bool chatBubble = false;
             // Range(0, 101) gives 0 to 100, so values 81 to 100 make 20 of 101 outcomes, about a
             // 20% chance of chat.
@@ -278,7 +291,10 @@ public class TrollArena : MonoBehaviour
                                 UI_FadeToBlack.instance.FadeOutOfBlack();
                                 Player.instance.Teleport(endPosition.position);
                                 DialogueHandler.instance.StartDialogue(1730, NPCHandler.instance.GetNpcByTypeId(178));
-                                QuestHandler.instance.getQuestPhase(28);
+                                if (QuestHandler.instance.getQuestPhase(28) == 4)
+                                {
+                                    QuestHandler.instance.UpdateQuest(28, 5);
+                                }
                             }
                             else
                             {
