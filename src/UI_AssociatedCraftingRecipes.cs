@@ -414,7 +414,7 @@ public class UI_AssociatedCraftingRecipes: LUI_DragWindow {
 
 				// The ingredient row is parented to the scroll content, the row container's
 				// parent, so it scrolls with its recipe row.
-				LUIRect container_ItemsToCraft = LUI_Core.instance.AddContainer("Items", Position.topLeft, Position.topLeft, new Vector2(50, -25), new Vector2(craftingRecipe.items.Count * 20, 20), container_Item2.GetParentTransform());
+				LUIRect container_ItemsToCraft = LUI_Core.instance.AddContainer("Items", Position.topLeft, Position.topLeft, new Vector2(50, -25 - (containerSpan * innerCount)), new Vector2(craftingRecipe.items.Count * 20, 20), container_Item2.GetParentTransform());
 				List<object> itemRects = new List<object>();
 				foreach (CraftingHandler.CraftingRecipeItem craftingRecipeItem in craftingRecipe.items)
 				{
