@@ -165,11 +165,10 @@ public class UI_Bank : MonoBehaviour
 			if (input != "")
 			{
 				//check if its the same as our current search word
-				if (input != currentKeyword)
+				if (input.ToLower() != currentKeyword)
 				{
-					// The keyword is stored lowercased, but the raw input is compared against it.
-					// Any input containing capitals never equals the stored keyword, so that
-					// search reruns on every tick.
+					// The keyword is stored lowercased, and the lowercased input is compared
+					// against it, so a search only reruns when the text changes.
 					currentKeyword = input.ToLower();
 					//this is a new one, search for it
 
@@ -704,8 +703,12 @@ public class UI_Bank : MonoBehaviour
 		{
 			if (slot.itemId != 0)
 			{
+				bool hasSpace = FindSlotByItemId(slot.itemId) != null || FindNextEmptySlot() != null;
 				AddItem(slot.itemId);
-				Player.instance.equipment.UnequipSlot(slot.slotType, false);
+				if (hasSpace)
+				{
+					Player.instance.equipment.UnequipSlot(slot.slotType, false);
+				}
 			}
 		}
 
@@ -717,8 +720,13 @@ public class UI_Bank : MonoBehaviour
 		{
 			// Empty inventory slots pass id 0 here. AddItem drops them only if item 0 does not
 			// resolve.
+			int bankId = slot.itemId > 1000000 ? slot.itemId - 1000000 : slot.itemId;
+			bool hasSpace = FindSlotByItemId(bankId) != null || FindNextEmptySlot() != null;
 			AddItem(slot.itemId, slot.itemAmount);
-			slot.ClearSlot();
+			if (hasSpace)
+			{
+				slot.ClearSlot();
+			}
 		}
 	}
 

@@ -129,6 +129,13 @@ public class ItemsTests
         Assert.True(UiHost.ClickLabel("Deposit inventory"));
         Assert.Equal(0, inv.itemSlots.Count(s => s.itemId != 0));
         Assert.Equal((5, 1), (bank.CountItem(105), bank.CountItem(238)));
+
+        // With every bank slot taken, a new item stays in the inventory.
+        foreach (UI_Bank.ItemSlot s in bank.itemSlots.Where(s => s.itemId == 0))
+            s.AddItem(1, 1);
+        inv.AddItem(33);
+        Assert.True(UiHost.ClickLabel("Deposit inventory"));
+        Assert.Equal((1, 0), (inv.CountItem(33), bank.CountItem(33)));
         Assert.Empty(GameRun.Exceptions);
     }
 
