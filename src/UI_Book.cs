@@ -1632,6 +1632,7 @@ public class UI_Book : MonoBehaviour
             container.Destroy();
         }
         active = false;
+        changingPage = false;
         AudioHandler.instance.Play2DSound(487);
 
         if (OnClose != null)
