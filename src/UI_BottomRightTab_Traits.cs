@@ -82,8 +82,8 @@ public class UI_BottomRightTab_Traits : UI_BottomRightTab
     {
         int rowIndex = 0;
 
-        // GetTemplate is used here without a null check, unlike in AddTrait.
-        Traits.instance.unlockedTraits = Traits.instance.unlockedTraits.OrderBy(x => Traits.instance.GetTemplate(x).name).ToList();
+        // Ids with no template sort with a null name, and AddTrait skips them.
+        Traits.instance.unlockedTraits = Traits.instance.unlockedTraits.OrderBy(x => Traits.instance.GetTemplate(x)?.name).ToList();
         foreach (int traitId in Traits.instance.unlockedTraits)
         {
             AddTrait(rowIndex, traitId);
