@@ -153,6 +153,8 @@ public class UI_Crafting : MonoBehaviour
 		// OrderBy is a stable sort, so recipes of equal level keep item order.
 		List<CraftingHandler.CraftingRecipe> list2 = list.OrderBy(x => x.level).ToList();
 		int k = 0;
+		bool selected = false;
+		selectedRecipe = null;
 
 		for(int i = 0; i < list2.Count; i++)
 		{
@@ -244,11 +246,12 @@ public class UI_Crafting : MonoBehaviour
 								text3.SetTextColor(Color.gray);
 							}
 
-							// Only the first listed recipe is auto-selected, and only if it is
-							// within level; otherwise the previous selection stays.
-							if(k == 0 && hasLevel)
+							// The first listed recipe that is within level is auto-selected;
+							// if none is, nothing is selected.
+							if(!selected && hasLevel)
 							{
 								SelectItem(new object[] { cr });
+								selected = true;
 							}
 
 							k++;
@@ -293,6 +296,12 @@ public class UI_Crafting : MonoBehaviour
 	/// </summary>
 	void Craft(object[] vars)
 	{
+		if (selectedRecipe == null)
+		{
+			keepCrafting = false;
+			return;
+		}
+
 		if (craftingTimer <= 0)
 		{
 			button_cancel.SetActive(true);
