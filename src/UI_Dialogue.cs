@@ -170,6 +170,8 @@ public class UI_Dialogue : MonoBehaviour
 		List<LUI_Button> activeButtons = new List<LUI_Button>();
 		foreach (DialogueHandler.Option o in options)
 		{
+			if (!DialogueHandler.instance.OptionIsAvailable(o) && !o.showGreyedOutOption)
+				continue;
 			OptionButton ob = optionButtons[index];
 			activeButtons.Add(ob.button);
 			ob.button.SetActive(true);
