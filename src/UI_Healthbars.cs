@@ -296,7 +296,10 @@ public class UI_Healthbars : MonoBehaviour
 						unitTag.container.SetScale(1f, 1f);
 						// Focus lasts 3 seconds after the unit stops being the target, keeping the
 						// tag at full scale meanwhile.
-						unitTag.focusTimer = 3f;
+						if (unitTag.unit.unitPlayer != null || (Player.instance.attacks.attackTarget != null && Player.instance.attacks.attackTarget.gameObject.Equals(unitTag.owner)))
+						{
+							unitTag.focusTimer = 3f;
+						}
 					}
 					else
 					{
