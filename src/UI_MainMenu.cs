@@ -55,8 +55,8 @@ public class UI_MainMenu : MonoBehaviour
             LUI_Core.AddText(18, TextAnchor.UpperCenter, Position.topMiddle, Position.topMiddle, new Vector2(0, -50), new Vector2(600, 30), image_window.GetParentTransform(), "A save file named " + Path.GetFileNameWithoutExtension(SaveHandler.instance.corruptSavePath) + " was corrupted, likely due to an unexpected computer crash. Please select an option below to proceed.");
             LUI_Core.instance.AddButton("DefaultUI/Button", "Restore backup", 12, Position.topMiddle, Position.topMiddle, new Vector2(0, -120), new Vector2(150, 25), (object[] x) =>
             {
-                // The corrupt file's name without extension is the filter. Any backup whose name
-                // contains it qualifies, and the newest by write time wins.
+                // The corrupt file's name without extension is the filter. Any backup named
+                // "bu-" followed by it and a dash qualifies, and the newest by write time wins.
                 string fileName = Path.GetFileNameWithoutExtension(SaveHandler.instance.corruptSavePath);
 
                 // Define the folder paths
@@ -67,7 +67,7 @@ public class UI_MainMenu : MonoBehaviour
                 {
                     // Find the latest backup with the filter in the backup folder
                     var latestBackup = new DirectoryInfo(backupFolderPath).GetFiles()
-                                         .Where(f => f.Name.Contains(fileName))
+                                         .Where(f => f.Name.StartsWith("bu-" + fileName + "-"))
                                          .OrderByDescending(f => f.LastWriteTime)
                                          .FirstOrDefault();
 

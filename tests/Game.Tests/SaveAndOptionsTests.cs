@@ -128,6 +128,11 @@ public class SaveAndOptionsTests
         GameRun.Until(() => SaveHandler.instance.loaded, 10);
         QuitGame();
         File.WriteAllText(SaveHandler.GetSaveFilePath("Save Three"), "not a save");
+        // A later backup of a save whose name only starts the same is not taken for it.
+        string backups = Path.Combine(Application.persistentDataPath, "Data/Saves/Backups");
+        string other = Path.Combine(backups, "bu-Save Threes-" + Guid.NewGuid() + ".txt");
+        File.WriteAllText(other, File.ReadAllText(Directory.GetFiles(backups, "bu-Save Three-*.txt")[0]).Replace("Save Three", "Save Threes"));
+        File.SetLastWriteTime(other, DateTime.Now.AddMinutes(1));
         Restart();
         Assert.Contains("A save file named Save Three was corrupted, likely due to an unexpected computer crash. Please select an option below to proceed.", UiHost.ScreenLines());
         Click("Restore backup");
