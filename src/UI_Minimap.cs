@@ -142,10 +142,10 @@ public class UI_Minimap : MonoBehaviour
     public void SetupUI()
     {
         // Zoom steps are map pixel sizes: a larger value shows more detail over a smaller area.
-        // Index 3 (5000) is the starting step, but minimapSize_minimized is only assigned once
-        // MinimapZoom runs.
+        // Index 3 (5000) is the starting step, and minimapSize_minimized is set to match it.
         minimapZoomValues = new List<int>() { 2000, 3000, 4000, 5000, 7000, 10000, 15000 };
         currentMinimapZoomIndex = 3;
+        minimapSize_minimized = minimapZoomValues[currentMinimapZoomIndex];
 
         // The coordinate refresh and icon cleanups run on timers, not every frame. Their method
         // names are strings, so renaming those methods breaks the timers silently.
@@ -324,12 +324,12 @@ public class UI_Minimap : MonoBehaviour
             item.img.Destroy();
         }
         HDMapSquares.Clear();
+        loadedMinimapTiles.Clear();
     }
     public void LoadMinimapTile(Vector2 pos)
     {
-        // Tiles are recorded by position so each one is built only once. The record is kept even
-        // after UnloadAllMaps clears HDMapSquares, so an unloaded position is not rebuilt by this
-        // method.
+        // Tiles are recorded by position so each one is built only once. UnloadAllMaps clears the
+        // record along with HDMapSquares, so an unloaded position can be rebuilt by this method.
         if (!loadedMinimapTiles.Contains(pos))
         {
             loadedMinimapTiles.Add(pos);
@@ -518,10 +518,9 @@ public class UI_Minimap : MonoBehaviour
             // The return value is ignored. If the point falls outside the rectangle, imgPos stays
             // (0,0) and the move targets the map origin.
             UI_Minimap.GetPositionOnImage01(mapImage.image, eventData.position, out imgPos);
-            // The click is turned into a 0..1 fraction of the map image and scaled by mapWorldSize
-            // alone. mapWorldPosition is not added, so the target equals world coordinates only
-            // when the map's origin is at zero.
-            Vector2 mouseClickLocation2D = imgPos * mapWorldSize;
+            // The click is turned into a 0..1 fraction of the map image, scaled by mapWorldSize
+            // and offset by mapWorldPosition to give world coordinates.
+            Vector2 mouseClickLocation2D = mapWorldPosition + imgPos * mapWorldSize;
             if (!Player.instance.inputs.disableInput)
             {
                 // Keeps the player's current height, because the map only gives X and Z.
