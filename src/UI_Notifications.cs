@@ -253,8 +253,8 @@ public class UI_Notifications : MonoBehaviour
         var newVars = new List<object>();
         newVars.Add((int)slider_amountConfirmation.GetValue());
         // vars always has two elements here. When no extra vars were given, vars[1] is null, and
-        // AddRange is handed that null.
-        if (vars.Length > 1 )
+        // nothing more is added.
+        if (vars.Length > 1 && vars[1] != null)
             newVars.AddRange((object[])vars[1]);
         foreach (var check in vars)
             Debug.Log("Var " + check);
@@ -281,7 +281,7 @@ public class UI_Notifications : MonoBehaviour
         var confirmationAction = (System.Action<object[]>)vars[0];
         var newVars = new List<object>();
         newVars.Add(inputField_textInput.GetText());
-        if (vars.Length > 1)
+        if (vars.Length > 1 && vars[1] != null)
             newVars.AddRange((object[])vars[1]);
         foreach (var check in vars)
             Debug.Log("Var " + check);
@@ -595,6 +595,7 @@ public class UI_Notifications : MonoBehaviour
                     if(Vector3.Distance(check.worldPosition, check.target.transform.position + new Vector3(0,2, 0)) < 0.2f || check.deathTimer <= 0)
                     {
                         check.active = false;
+                        check.deathTimer = 0;
                         check.container.Destroy();
                     }
                 }
