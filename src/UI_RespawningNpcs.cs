@@ -136,10 +136,10 @@ public class UI_RespawningNpcs : MonoBehaviour
 
             // Sorting writes back to the shared list, so NPCHandler sees it in soonest-first order
             // from here on.
-            NPCHandler.instance.respawningNpcs = NPCHandler.instance.respawningNpcs.OrderBy(x => x.time).ToList();
+            NPCHandler.instance.respawningNpcs = NPCHandler.instance.respawningNpcs.OrderBy(x => x?.time).ToList();
             foreach (NPCHandler.RespawningNpc respawningNpc in NPCHandler.instance.respawningNpcs)
             {
-                if (respawningNpc.time > 2 && JalvetraRuntimeUtils.DistanceToPlayer(respawningNpc.pos) < 15)
+                if (respawningNpc != null && respawningNpc.time > 2 && JalvetraRuntimeUtils.DistanceToPlayer(respawningNpc.pos) < 15)
                 {
                     if (CBActions.instance.CheckCBChecks(NPCHandler.instance.FindNpcSpawnerById(respawningNpc.npcTypeId).visibilityChecks, this))
                     {
@@ -187,7 +187,7 @@ public class UI_RespawningNpcs : MonoBehaviour
     {
         foreach(NPCHandler.RespawningNpc npc in NPCHandler.instance.respawningNpcs)
         {
-            if(JalvetraRuntimeUtils.DistanceToPlayer(npc.pos) < 15)
+            if(npc != null && JalvetraRuntimeUtils.DistanceToPlayer(npc.pos) < 15)
             {
                 npc.time = 2;
             }
