@@ -74,6 +74,10 @@ public class UI_SelectableAchievementXpReward : LUI.LUI_DragWindow
 
             UI_Chatbox.instance.AddChatMessage("You have gained " + this.xpAmount + " experience in " + SkillsHandler.instance.GetSkillName(selectSkillType) + ".", UI_Chatbox.MessageType.gameplay);
         }
+        else
+        {
+            this.Close(null);
+        }
 
         // The item is removed whether or not it was found, and itemIdToRemove is reset so the next
         // opening starts clean.
@@ -186,7 +190,7 @@ public class UI_SelectableXpReward : LUI.LUI_DragWindow
 
         this.itemIdToRemove = 0;
         // The window closes after every pick, even when no experience was given; the achievement
-        // version closes only inside its reward branch.
+        // version closes after every pick as well.
         this.Close(null);
     }
 
