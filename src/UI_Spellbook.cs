@@ -338,10 +338,11 @@ public class UI_Spellbook : MonoBehaviour
 
     /// <summary>
     /// Briefly marks the panel as active so the usability flags refresh and the selection can run,
-    /// then sets it inactive again. The panel's visibility is not changed.
+    /// then restores its previous state. The panel's visibility is not changed.
     /// </summary>
     public void SelectSpellById(int id)
     {
+        bool wasActive = active;
         active = true;
         UpdateAvailableSpells();
 
@@ -352,7 +353,7 @@ public class UI_Spellbook : MonoBehaviour
                 SelectSpell(new object[] { slot });
             }
         }
-        active = false;
+        active = wasActive;
     }
 
     /// <summary>
