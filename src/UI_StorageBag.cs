@@ -54,10 +54,15 @@ public class UI_StorageBag : LUI.LUI_DragWindow
         int slots = ItemHandler.instance.GetItem(storageBagId).storageSize;
 
         // Tags the background itself with the bag id, so items dropped anywhere on the window land
-        // in this bag. Because DrawItems runs on every take, another copy of this component is
-        // added each time.
-        image_windowbackground.spawnedObject.AddComponent<UI_StorageInventorySlot>().bagId = storageBagId;
-        image_windowbackground.AddDragToArea();
+        // in this bag. Because DrawItems runs on every take, the existing component is reused.
+        UI_StorageInventorySlot backgroundSlot = image_windowbackground.spawnedObject.GetComponent<UI_StorageInventorySlot>();
+        if (backgroundSlot == null)
+        {
+            backgroundSlot = image_windowbackground.spawnedObject.AddComponent<UI_StorageInventorySlot>();
+        }
+        backgroundSlot.bagId = storageBagId;
+        if (image_windowbackground.spawnedObject.GetComponent<LUI_DragToArea>() == null)
+            image_windowbackground.AddDragToArea();
         image_windowbackground.image.raycastTarget = true;
 
         List<Slot> inventorySlots = new List<Slot>();
@@ -202,11 +207,11 @@ public class UI_StorageBag : LUI.LUI_DragWindow
 
         }
 
-        // Height uses whole rows only. 12 slots give Floor(2.4)=2 rows, a 100 content height, so a
-        // partly filled last row is not counted.
-        SetWindowSize(new Vector2(5 + width * 50, 50 + Mathf.Floor((float)slots / (float)width) * 50));
+        // Height rounds rows up. 12 slots give Ceil(2.4)=3 rows, a 150 content height, so a
+        // partly filled last row is counted.
+        SetWindowSize(new Vector2(5 + width * 50, 50 + Mathf.Ceil((float)slots / (float)width) * 50));
 
-        scrollView_Inventory.SetContentHeight(Mathf.Floor((float)slots / (float)width) * 50);
+        scrollView_Inventory.SetContentHeight(Mathf.Ceil((float)slots / (float)width) * 50);
 
     }
 
