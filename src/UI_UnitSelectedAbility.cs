@@ -58,11 +58,11 @@ public class UI_UnitSelectedAbility : MonoBehaviour
                         if (unit.attacks.selectedAbility.weaponAbility == false)
                         {
                             // Any earlier entry for the same unit loses its target, so the next
-                            // Update destroys its icon and only the new one stays. abi.target is
-                            // dereferenced here, so every entry must still hold a target.
+                            // Update destroys its icon and only the new one stays. Entries whose
+                            // target is already cleared are skipped here.
                             foreach (var abi in selectedAbilities)
                             {
-                                if (abi.target.Equals(unit))
+                                if (abi.target != null && abi.target.Equals(unit))
                                 {
                                     abi.target = null;
                                 }
