@@ -19,13 +19,14 @@ public class UnitSquad : MonoBehaviour {
 
     public Action<UnitSquad> OnSquadDead;
     /// <summary>
-    /// The leader is the first non-null unit. Each call also subscribes OnNpcDeath again, so the
-    /// handler may run several times per death. With no units left, the squad destroys itself and
+    /// The leader is the first non-null unit. Each call keeps a single OnNpcDeath subscription on
+    /// the leader, so the handler runs once per death. With no units left, the squad destroys itself and
     /// returns null.
     /// </summary>
     public NPC GetLeaderNpc() {
         foreach (NPC n in units) {
             if (n != null) {
+                n.OnNpcDeath -= OnNpcDeath;
                 n.OnNpcDeath += OnNpcDeath;
                 return n;
             }
