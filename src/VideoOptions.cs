@@ -118,7 +118,18 @@ public class VideoOptions : MonoBehaviour
         if (File.Exists(Application.dataPath + "/Data/Options/video.txt"))
         {
             string fileText = System.IO.File.ReadAllText(Application.dataPath + "/Data/Options/video.txt");
-            options = JsonUtility.FromJson<Options>(fileText);
+            try
+            {
+                options = JsonUtility.FromJson<Options>(fileText);
+            }
+            catch (Exception)
+            {
+                options = null;
+            }
+            if (options == null)
+            {
+                SetDefault();
+            }
         }
         else
         {
