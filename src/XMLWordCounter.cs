@@ -41,10 +41,10 @@ public class XMLWordCounter : MonoBehaviour
         int count = 0;
 
         // Count words in the inner text of the current node
-        if (!string.IsNullOrEmpty(node.InnerText))
+        if ((node.NodeType == XmlNodeType.Text || node.NodeType == XmlNodeType.CDATA) && !string.IsNullOrEmpty(node.InnerText))
         {
-            // InnerText includes all descendant text, and the children are counted again below, so
-            // nested text is counted once per enclosing element.
+            // Only text nodes are counted here, so nested text is counted once and not again for
+            // each enclosing element.
             count += node.InnerText.Split(new[] { ' ', '\t', '\n', '\r' }, System.StringSplitOptions.RemoveEmptyEntries).Length;
         }
 
