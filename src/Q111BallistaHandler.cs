@@ -36,16 +36,16 @@ public class Q111BallistaHandler : MonoBehaviour
             if (shootCooldownTimer <= 0)
             {
                 // The shot lands at the player's x and y with z fixed at 1462.
-                Vector3 player = new Vector3(JalvetraRuntimeUtils.PlayerPosition().x, JalvetraRuntimeUtils.PlayerPosition().y, 1462);
+                Vector3 targetPosition = new Vector3(JalvetraRuntimeUtils.PlayerPosition().x, JalvetraRuntimeUtils.PlayerPosition().y, 1462);
                 // Integer Random.Range excludes the upper bound, so damage is 25 to 29.
                 int damage = UnityEngine.Random.Range(25, 30);
                 DamageHandler.DamageType type = DamageHandler.DamageType.physical;
                 DamageHandler.Damage dmg = new DamageHandler.Damage() { damage = damage, damageType = type, attackerAccuracy = 999, damageFlags = new DamageHandler.DamageFlags() { aoeDamage = true, aoeDamageRadius = 2.5f } };
                 // Damage is held in a ground-damage entry that the projectile triggers on impact,
                 // not dealt directly.
-                DamageHandler.GroundDamage ground = DamageHandler.instance.AddGroundDamage(dmg, 2.5f, player, 999, 34, 0);
+                DamageHandler.GroundDamage ground = DamageHandler.instance.AddGroundDamage(dmg, 2.5f, targetPosition, 999, 34, 0);
                 // Height 3 overrides the distance-based arc.
-                ProjectileHandler.Projectile spawnedProjectile = ProjectileHandler.instance.CreateSimpleProjectile(61, shootFromPosition.position, player, 0, 1087, 30, 3);
+                ProjectileHandler.Projectile spawnedProjectile = ProjectileHandler.instance.CreateSimpleProjectile(61, shootFromPosition.position, targetPosition, 0, 1087, 30, 3);
                 spawnedProjectile.groundDamageToActivate = ground;
                 GFXHandler.instance.PlayEffect(250, shootFromPosition.position);
                 AudioHandler.instance.Play2DSound(950);

@@ -118,8 +118,8 @@ public class UI_Chatbox : MonoBehaviour
     {
         // vars[0] must be a boxed int. Each step changes the height by 50 within the range
         // 150–500, for example 200 → 250 with +1. The button bar is moved to follow the top edge.
-        int vector = (int)vars[0];
-        chatSize += 50 * vector;
+        int steps = (int)vars[0];
+        chatSize += 50 * steps;
         chatSize = Mathf.Clamp(chatSize, 150, 500);
         scrollview.SetSize(scrollview.GetSize().x, chatSize);
         buttonsBg.SetPosition(buttonsBg.GetPosition().x, chatSize);

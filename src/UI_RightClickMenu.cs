@@ -624,18 +624,18 @@ public class UI_RightClickMenu : MonoBehaviour
         foreach (var item in list)
         {
             GameObject itemObject = item.collider.gameObject;
-            Interactable_Loot script = itemObject.GetComponentInParent<Interactable_Loot>();
-            Interactable script2 = itemObject.GetComponentInParent<Interactable>();
-            NPC script3 = itemObject.GetComponentInParent<NPC>();
+            Interactable_Loot lootScript = itemObject.GetComponentInParent<Interactable_Loot>();
+            Interactable interactableScript = itemObject.GetComponentInParent<Interactable>();
+            NPC npcScript = itemObject.GetComponentInParent<NPC>();
             NetworkPlayer netPlayerScript = itemObject.GetComponentInParent<NetworkPlayer>();
             Football footballScript = itemObject.GetComponentInParent<Football>();
             ConstructableBase baseCtblScript = itemObject.GetComponentInParent<Assets.Scripts.Construction.ConstructableBase>();
-            if (script != null)
+            if (lootScript != null)
             {
                 lootAmount++;
                 // Item ids above 1000000 get a banknote backdrop. The item icon is drawn over it
                 // at 22 pixels, shifted by 1 pixel, and at 0.7 alpha.
-                if (script.itemId > 1000000)
+                if (lootScript.itemId > 1000000)
                 {
                     LUI_Core.instance.AddImage(
                                            "Inventory/Banknote",
@@ -646,7 +646,7 @@ public class UI_RightClickMenu : MonoBehaviour
                                            container.GetParentTransform()
                                           );
                     LUI_Core.instance.AddImage(
-                                              UI_Inventory.instance.GetItemIcon(script.itemId),
+                                              UI_Inventory.instance.GetItemIcon(lootScript.itemId),
                                               Position.topLeft,
                                               Position.topLeft,
                                               new Vector2(6, -5 - (counter * 25) - 1),
@@ -657,7 +657,7 @@ public class UI_RightClickMenu : MonoBehaviour
                 else
                 {
                     LUI_Core.instance.AddImage(
-                                              UI_Inventory.instance.GetItemIcon(script.itemId),
+                                              UI_Inventory.instance.GetItemIcon(lootScript.itemId),
                                               Position.topLeft,
                                               Position.topLeft,
                                               new Vector2(5, (-5) - (counter * 25)),
@@ -665,14 +665,14 @@ public class UI_RightClickMenu : MonoBehaviour
                                               container.GetParentTransform()
                                              );
                 }
-                if (script.amount > 1)
+                if (lootScript.amount > 1)
                 {
                     // The text starts at x 30 so it clears the 25-pixel icon drawn at x 5.
-                    AddButton("Take - " + script.amount + " " + ItemHandler.instance.GetItem(script.itemId).GetItemName(), new Vector2(30, (-5) - (counter * 25)), Interact, new object[] { script });
+                    AddButton("Take - " + lootScript.amount + " " + ItemHandler.instance.GetItem(lootScript.itemId).GetItemName(), new Vector2(30, (-5) - (counter * 25)), Interact, new object[] { lootScript });
                 }
                 else
                 {
-                    AddButton("Take - " + ItemHandler.instance.GetItem(script.itemId).GetItemName(), new Vector2(30, (-5) - (counter * 25)), Interact, new object[] { script });
+                    AddButton("Take - " + ItemHandler.instance.GetItem(lootScript.itemId).GetItemName(), new Vector2(30, (-5) - (counter * 25)), Interact, new object[] { lootScript });
                 }
                 counter++;
             }
@@ -685,59 +685,59 @@ public class UI_RightClickMenu : MonoBehaviour
                 AddButton("Strong kick", new Vector2(5, (-5) - (counter * 25)), Football, new object[] { 2, footballScript.interactable, footballScript });
                 counter++;
             }
-            else if (script2 != null)
+            else if (interactableScript != null)
             {
                 // Both null and empty action names fall through to the default labels.
-                if (script2.actionName != null && script2.actionName != "")
+                if (interactableScript.actionName != null && interactableScript.actionName != "")
                 {
-                    AddButton(script2.actionName + " - " + script2.objectName, new Vector2(5, (-5) - (counter * 25)), Interact, new object[] { script2 });
+                    AddButton(interactableScript.actionName + " - " + interactableScript.objectName, new Vector2(5, (-5) - (counter * 25)), Interact, new object[] { interactableScript });
                 }
-                else if (script2 is Interactable_TeleporterDoor)
+                else if (interactableScript is Interactable_TeleporterDoor)
                 {
-                    AddButton("Enter - " + script2.objectName, new Vector2(5, (-5) - (counter * 25)), Interact, new object[] { script2 });
+                    AddButton("Enter - " + interactableScript.objectName, new Vector2(5, (-5) - (counter * 25)), Interact, new object[] { interactableScript });
                 }
                 else
                 {
-                    AddButton("Interact - " + script2.objectName, new Vector2(5, (-5) - (counter * 25)), Interact, new object[] { script2 });
+                    AddButton("Interact - " + interactableScript.objectName, new Vector2(5, (-5) - (counter * 25)), Interact, new object[] { interactableScript });
                 }
                 counter++;
             }
-            else if (script3 != null)
+            else if (npcScript != null)
             {
-                if (script3.interactable)
+                if (npcScript.interactable)
                 {
-                    AddButton("Talk to - " + script3.npcName, new Vector2(5, (-5) - (counter * 25)), Interact, new object[] { script3 });
+                    AddButton("Talk to - " + npcScript.npcName, new Vector2(5, (-5) - (counter * 25)), Interact, new object[] { npcScript });
                     counter++;
                 }
                 // Attack needs both canFight and no disableAttackOption. Inspect below needs only
                 // canFight.
-                if (script3.canFight && !script3.disableAttackOption)
+                if (npcScript.canFight && !npcScript.disableAttackOption)
                 {
-                    AddButton("Attack - " + script3.npcName + " (Lv. " + script3.level + ")", new Vector2(5, (-5) - (counter * 25)), Attack, new object[] { script3 });
+                    AddButton("Attack - " + npcScript.npcName + " (Lv. " + npcScript.level + ")", new Vector2(5, (-5) - (counter * 25)), Attack, new object[] { npcScript });
                     counter++;
                 }
-                foreach (var rightClickOption in script3.rightClickOptions)
+                foreach (var rightClickOption in npcScript.rightClickOptions)
                 {
                     if (CBActions.instance.CheckCBChecks(rightClickOption.checks, this))
                     {
-                        AddButton(rightClickOption.optionName + " - " + script3.npcName, new Vector2(5, -5 - (counter * 25)), NpcRightClickOption, new object[] { script3, rightClickOption.optionName });
+                        AddButton(rightClickOption.optionName + " - " + npcScript.npcName, new Vector2(5, -5 - (counter * 25)), NpcRightClickOption, new object[] { npcScript, rightClickOption.optionName });
                         counter++;
                     }
                 }
 
-                if (script3.canFight)
+                if (npcScript.canFight)
                 {
-                    AddButton("Inspect - " + script3.npcName, new Vector2(5, (-5) - (counter * 25)), InspectNpc, new object[] { script3 });
+                    AddButton("Inspect - " + npcScript.npcName, new Vector2(5, (-5) - (counter * 25)), InspectNpc, new object[] { npcScript });
                     counter++;
                 }
                 // A null description also passes this check, and Examine substitutes "" for it.
-                if (script3.description != "")
+                if (npcScript.description != "")
                 {
-                    AddButton("Examine - " + script3.npcName, new Vector2(5, (-5) - (counter * 25)), Examine, new object[] { script3 });
+                    AddButton("Examine - " + npcScript.npcName, new Vector2(5, (-5) - (counter * 25)), Examine, new object[] { npcScript });
                     counter++;
                 }
 
-                NpcExtraOptions(script3, ref counter);
+                NpcExtraOptions(npcScript, ref counter);
             }
             else if (netPlayerScript != null)
             {

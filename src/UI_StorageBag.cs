@@ -94,8 +94,8 @@ public class UI_StorageBag : LUI.LUI_DragWindow
             int x2 = 5 + (index % width) * (slotSize2 + slotPaddingInbetween2);
             int y2 = -10 - (index / width) * (slotSize2 + slotPaddingInbetween2);
 
-            LUI.LUIRect fekr2 = LUI.LUI_Core.instance.AddContainer("Item", LUI.Position.topLeft, LUI.Position.topLeft, new Vector2(x2, y2), new Vector2(slotSize2, slotSize2), scrollView_Inventory.GetContentTransform());
-            LUI.LUI_Image slotAdd2 = LUI.LUI_Core.instance.AddImage("InventorySlot", LUI.Position.center, LUI.Position.center, Vector2.zero, new Vector2(slotSize2, slotSize2), fekr2);
+            LUI.LUIRect emptySlotContainer = LUI.LUI_Core.instance.AddContainer("Item", LUI.Position.topLeft, LUI.Position.topLeft, new Vector2(x2, y2), new Vector2(slotSize2, slotSize2), scrollView_Inventory.GetContentTransform());
+            LUI.LUI_Image slotAdd2 = LUI.LUI_Core.instance.AddImage("InventorySlot", LUI.Position.center, LUI.Position.center, Vector2.zero, new Vector2(slotSize2, slotSize2), emptySlotContainer);
             slotAdd2.spawnedObject.AddComponent<UI_StorageInventorySlot>().bagId = storageBagId;
             slotAdd2.AddDragToArea();
             slotAdd2.image.raycastTarget = true;
@@ -141,18 +141,18 @@ public class UI_StorageBag : LUI.LUI_DragWindow
                 slot_base.bagId = storageBagId;
 
 
-                LUI.LUIRect fekr = LUI.LUI_Core.instance.AddContainer("Item", LUI.Position.topLeft, LUI.Position.topLeft, new Vector2(x, y), new Vector2(slotSize, slotSize), scrollView_Inventory.GetContentTransform());
-                LUI.LUI_Core.instance.AddImage("InventorySlotWhite", LUI.Position.center, LUI.Position.center, Vector2.zero, new Vector2(slotSize, slotSize), fekr);
+                LUI.LUIRect itemSlotContainer = LUI.LUI_Core.instance.AddContainer("Item", LUI.Position.topLeft, LUI.Position.topLeft, new Vector2(x, y), new Vector2(slotSize, slotSize), scrollView_Inventory.GetContentTransform());
+                LUI.LUI_Core.instance.AddImage("InventorySlotWhite", LUI.Position.center, LUI.Position.center, Vector2.zero, new Vector2(slotSize, slotSize), itemSlotContainer);
 
 
-                LUI.LUI_Image backgroundItem = LUI.LUI_Core.instance.AddImage(UI_Inventory.instance.GetItemIcon(itemId), LUI.Position.center, LUI.Position.center, Vector2.zero, new Vector2(slotSize, slotSize), fekr);
+                LUI.LUI_Image backgroundItem = LUI.LUI_Core.instance.AddImage(UI_Inventory.instance.GetItemIcon(itemId), LUI.Position.center, LUI.Position.center, Vector2.zero, new Vector2(slotSize, slotSize), itemSlotContainer);
 
                 backgroundItem.AddMouseHover(UI_ItemTooltips.instance.ItemTooltip, new object[] { itemId, backgroundItem }, UI_ItemTooltips.instance.Deactivate);
                 backgroundItem.AddRightClickDown(RightClickItem, new object[] { slot_base });
 
                 backgroundItem.AddClickDown(ClickItem, new object[] { slot_base });
 
-                LUI.LUI_Core.instance.AddImage("Common/SkillIconFrame", LUI.Position.center, LUI.Position.center, Vector2.zero, new Vector2(slotSize, slotSize), fekr);
+                LUI.LUI_Core.instance.AddImage("Common/SkillIconFrame", LUI.Position.center, LUI.Position.center, Vector2.zero, new Vector2(slotSize, slotSize), itemSlotContainer);
 
                 if (finalamount > 0)
                 {

@@ -20,17 +20,17 @@ public partial class UnitAttacks : MonoBehaviour
         int currentAbilityId = currentAbility.abilityId;
 
 
-        var ing = UI_Inventory.instance;
+        var inventory = UI_Inventory.instance;
 
-        if (ing.HasItem(oreId))
+        if (inventory.HasItem(oreId))
         {
-            ing.RemoveItem(oreId);
-            ing.AddItem(refinedId, 1);
+            inventory.RemoveItem(oreId);
+            inventory.AddItem(refinedId, 1);
 
             player.levels.AddXp(skill, HarvestablesHandler.instance.GetHarvestingXp(skill, ItemHandler.instance.GetItem(oreId).level));
 
             //if can refine again, force reset attack and select ability
-            if (ing.HasItem(oreId))
+            if (inventory.HasItem(oreId))
             {
                 ForceResetAttack();
                 SelectAbility(currentAbilityId);
@@ -663,8 +663,7 @@ public partial class UnitAttacks : MonoBehaviour
                             {
                                 if (!player.buffs.HasBuff(9))
                                 {
-                                    var asd = attackTarget.transform.position;
-                                    PlayerChaseMoveTo(asd);
+                                    PlayerChaseMoveTo(attackTarget.transform.position);
                                 }
                             }
                             else

@@ -40,8 +40,8 @@ namespace LUI
         {
             // This throws if the _meta.config file is absent, and Awake then stops before the
             // missing icon is loaded.
-            string ass = File.ReadAllText(Application.dataPath + "/Data/Textures/_meta.config");
-          SavedSprites savedSprites = JsonUtility.FromJson<SavedSprites>(ass);
+            string metaJson = File.ReadAllText(Application.dataPath + "/Data/Textures/_meta.config");
+          SavedSprites savedSprites = JsonUtility.FromJson<SavedSprites>(metaJson);
 
             // Each entry pairs a sprite id with the stretchable border that overrides any border
             // passed in.
@@ -376,19 +376,19 @@ namespace LUI
         {
             for (int i = 0; i < loadedTextures.Count; i++)
             {
-                string id2 = "";
+                string cachedId = "";
 
-                if (loadedTextures[i].id != null) id2 = loadedTextures[i].id.ToString();
-
-
-
-                string fdt = "";
-
-                if (id != null) fdt = id.ToString();
+                if (loadedTextures[i].id != null) cachedId = loadedTextures[i].id.ToString();
 
 
 
-                if (id2 == fdt)
+                string wantedId = "";
+
+                if (id != null) wantedId = id.ToString();
+
+
+
+                if (cachedId == wantedId)
                 {
                     return loadedTextures[i];
                 }
