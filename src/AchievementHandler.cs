@@ -942,18 +942,18 @@ public class AchievementHandler : MonoBehaviour
                         int reqHouseCount = JalvetraRuntimeUtils.StringToInt(generatedChecks[0].value);
 
                         //make a count of houses, disluding our base 'hut' house we got at start, as thats not an house we got ourselfs 
-                        int hOWned = 0;
+                        int ownedHouseCount = 0;
                         foreach (var item in PlayerHouseHandler.instance.unlockedHouses)
                         {
                             // House 5 is the starting hut and is not counted towards the owned
                             // houses.
                             if (item != 5)
                             {
-                                hOWned++;
+                                ownedHouseCount++;
                             }
                         }
 
-                        return Mathf.Clamp((int)(hOWned / (float)reqHouseCount * 100), 0, 100);
+                        return Mathf.Clamp((int)(ownedHouseCount / (float)reqHouseCount * 100), 0, 100);
                     }
                 }
 

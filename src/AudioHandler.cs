@@ -771,13 +771,13 @@ public class AudioHandler : MonoBehaviour
             {
                 if (a != null && a.sound == 1) 
                 {
-                    float tsd = Vector3.Distance(a.transform.position, p.transform.position);
+                    float checkerDistance = Vector3.Distance(a.transform.position, p.transform.position);
                     // d starts at -1 to mean "none found", so the first checker under 100 units
                     // always takes it. Checkers 100 or more units away are ignored, and only the
                     // nearest one counts.
-                    if (tsd < d || d == -1) 
+                    if (checkerDistance < d || d == -1) 
                     {
-                        if (tsd < 100) d = tsd;
+                        if (checkerDistance < 100) d = checkerDistance;
                     }
                 }
             }
@@ -806,10 +806,10 @@ public class AudioHandler : MonoBehaviour
             {
                 if (a != null && a.sound == 2)
                 {
-                    float tsd = Vector3.Distance(a.transform.position, p.transform.position);
-                    if (tsd < d || d == -1)
+                    float checkerDistance = Vector3.Distance(a.transform.position, p.transform.position);
+                    if (checkerDistance < d || d == -1)
                     {
-                        if (tsd < 100) d = tsd;
+                        if (checkerDistance < 100) d = checkerDistance;
                     }
                 }
             }
@@ -835,10 +835,10 @@ public class AudioHandler : MonoBehaviour
             {
                 if (a != null && a.sound == 3)
                 {
-                    float tsd = Vector3.Distance(a.transform.position, p.transform.position);
-                    if (tsd < d || d == -1)
+                    float checkerDistance = Vector3.Distance(a.transform.position, p.transform.position);
+                    if (checkerDistance < d || d == -1)
                     {
-                        if (tsd < 100) d = tsd;
+                        if (checkerDistance < 100) d = checkerDistance;
                     }
                 }
             }

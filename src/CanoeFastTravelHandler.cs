@@ -221,9 +221,9 @@ public class CanoeFastTravelHandler : MonoBehaviour
             xmlDocument.XmlResolver = null;
             xmlDocument.LoadXml(textAsset.text);
             // Each file needs a root element named locations, else the loop below throws on null.
-            XmlNode xmlnode10 = xmlDocument["locations"];
+            XmlNode locationsNode = xmlDocument["locations"];
 
-            foreach (XmlNode node in xmlnode10.ChildNodes)
+            foreach (XmlNode node in locationsNode.ChildNodes)
             {
                 FastTravelLocation f = new FastTravelLocation();
                 // id, name and pos attributes are required; a missing one throws.

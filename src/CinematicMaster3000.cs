@@ -187,9 +187,9 @@ public class CinematicMaster3000 : MonoBehaviour
 
 				if(a.actionGameObjectName.StartsWith("NPC_"))
 				{
-					int cutid = Utils.StringToInt(a.actionGameObjectName.Split('_')[1]);
-					NPCHandler.NPCTemplate cutt = NPCHandler.instance.getNpcTemplate(cutid);
-					idleAnim = cutt.anim_idle;
+					int npcTypeId = Utils.StringToInt(a.actionGameObjectName.Split('_')[1]);
+					NPCHandler.NPCTemplate npcTemplate = NPCHandler.instance.getNpcTemplate(npcTypeId);
+					idleAnim = npcTemplate.anim_idle;
 				}
 
 				a.actionGameObject.GetComponentInChildren<EasyAnimator>().PlayAnimation(idleAnim);
@@ -1837,13 +1837,13 @@ public class CinematicMaster3000 : MonoBehaviour
                                             // earlier started look-at of the same type on that
                                             // object, so two of them never fight over its
                                             // rotation.
-                                            foreach(Action aaa in phase.actions)
+                                            foreach(Action otherAction in phase.actions)
                                             {
-												if(aaa.actionType == a.actionType && a.actionGameObjectName == aaa.actionGameObjectName)
+												if(otherAction.actionType == a.actionType && a.actionGameObjectName == otherAction.actionGameObjectName)
                                                 {
-													if(aaa.actionStarted)
+													if(otherAction.actionStarted)
 													{
-														aaa.actionFinished = true;
+														otherAction.actionFinished = true;
 													}
                                                 }
                                             }

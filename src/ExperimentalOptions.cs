@@ -37,8 +37,8 @@ public class ExperimentalOptions : MonoBehaviour
     {
         if (System.IO.File.Exists(Application.dataPath + "/Data/Options/experimental.txt"))
         {
-            string temp = System.IO.File.ReadAllText(Application.dataPath + "/Data/Options/experimental.txt");
-            options =  JsonUtility.FromJson<Options>(temp);
+            string json = System.IO.File.ReadAllText(Application.dataPath + "/Data/Options/experimental.txt");
+            options =  JsonUtility.FromJson<Options>(json);
         }
         else
         {
@@ -66,9 +66,9 @@ public class ExperimentalOptions : MonoBehaviour
             System.IO.File.Delete(Application.dataPath + "/Data/Options/experimental.txt");
         }
 
-        System.IO.StreamWriter w1 = System.IO.File.CreateText(Application.dataPath + "/Data/Options/experimental.txt");
-        w1.WriteLine(JsonUtility.ToJson(options));
-        w1.Close();
+        System.IO.StreamWriter writer = System.IO.File.CreateText(Application.dataPath + "/Data/Options/experimental.txt");
+        writer.WriteLine(JsonUtility.ToJson(options));
+        writer.Close();
     }
 
     public void SetOptionsFromUI()

@@ -10,15 +10,15 @@ public class FurnitureLayoutRandomizer : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        List<GameObject> truths = new List<GameObject>();
+        List<GameObject> layouts = new List<GameObject>();
 
         foreach (Transform child in transform)
         {
-            truths.Add(child.gameObject);
+            layouts.Add(child.gameObject);
             child.gameObject.SetActive(false);
         }
 
-        truths[Random.Range(0, truths.Count)].SetActive(true);
+        layouts[Random.Range(0, layouts.Count)].SetActive(true);
     }
 
     // Update is called once per frame

@@ -547,7 +547,7 @@ public class ItemHandler : MonoBehaviour
         }
 
         // loop x amount of times to make sure shit works
-        int it1 = 0;
+        int pricingPass = 0;
         bool check = true;
         do
         {
@@ -615,8 +615,8 @@ public class ItemHandler : MonoBehaviour
             if (finished)
                 check = false;
 
-            it1++;
-        } while ( check == true && it1 <= 10);
+            pricingPass++;
+        } while ( check == true && pricingPass <= 10);
 
         // This pass runs after all base prices are settled. Exceptionals (ids 100001–199999)
         // re-derive 1.25× their base, so a base of 80 gives 100 and overrides the price copied at
@@ -1562,90 +1562,90 @@ public class ItemHandler : MonoBehaviour
                                 int itemAmount = 0;
                                 int itemAmountAdditional = 0;
                                 List<int> itemTypeIdAdditional = new List<int>();
-                                SkillsHandler.SkillType skIll = SkillsHandler.SkillType.none;
+                                SkillsHandler.SkillType craftingSkill = SkillsHandler.SkillType.none;
 
                                 if (handle == "copper")
                                 {
                                     itemTypeId = 161;
-                                    skIll = SkillsHandler.SkillType.blacksmithy;
+                                    craftingSkill = SkillsHandler.SkillType.blacksmithy;
                                 }
                                 if (handle == "iron")
                                 {
                                     itemTypeId = 227;
-                                    skIll = SkillsHandler.SkillType.blacksmithy;
+                                    craftingSkill = SkillsHandler.SkillType.blacksmithy;
                                 }
                                 if (handle == "imbersteel")
                                 {
                                     itemTypeId = 231;
-                                    skIll = SkillsHandler.SkillType.blacksmithy;
+                                    craftingSkill = SkillsHandler.SkillType.blacksmithy;
                                 }
                                 if (handle == "titanium")
                                 {
                                     itemTypeId = 232;
-                                    skIll = SkillsHandler.SkillType.blacksmithy;
+                                    craftingSkill = SkillsHandler.SkillType.blacksmithy;
                                 }
 
 
                                 if (handle == "spruce")
                                 {
                                     itemTypeId = 61;
-                                    skIll = SkillsHandler.SkillType.carpentry;
+                                    craftingSkill = SkillsHandler.SkillType.carpentry;
                                 }
                                 if (handle == "oak")
                                 {
                                     itemTypeId = 62;
-                                    skIll = SkillsHandler.SkillType.carpentry;
+                                    craftingSkill = SkillsHandler.SkillType.carpentry;
                                 }
                                 if (handle == "evark")
                                 {
                                     itemTypeId = 63;
-                                    skIll = SkillsHandler.SkillType.carpentry;
+                                    craftingSkill = SkillsHandler.SkillType.carpentry;
                                 }
                                 if (handle == "deadwood")
                                 {
                                     itemTypeId = 64;
-                                    skIll = SkillsHandler.SkillType.carpentry;
+                                    craftingSkill = SkillsHandler.SkillType.carpentry;
                                 }
 
                                 if (handle == "sheep")
                                 {
                                     itemTypeId = 93;
-                                    skIll = SkillsHandler.SkillType.tailoring;
+                                    craftingSkill = SkillsHandler.SkillType.tailoring;
                                 }
                                 if (handle == "troll")
                                 {
                                     itemTypeId = 312;
-                                    skIll = SkillsHandler.SkillType.tailoring;
+                                    craftingSkill = SkillsHandler.SkillType.tailoring;
                                 }
                                 if (handle == "ogre")
                                 {
                                     itemTypeId = 313;
-                                    skIll = SkillsHandler.SkillType.tailoring;
+                                    craftingSkill = SkillsHandler.SkillType.tailoring;
                                 }
                                 if (handle == "demon")
                                 {
                                     itemTypeId = 314;
-                                    skIll = SkillsHandler.SkillType.tailoring;
+                                    craftingSkill = SkillsHandler.SkillType.tailoring;
                                 }
                                 if (handle == "wool")
                                 {
                                     itemTypeId = 125;
-                                    skIll = SkillsHandler.SkillType.tailoring;
+                                    craftingSkill = SkillsHandler.SkillType.tailoring;
                                 }
                                 if (handle == "cotton")
                                 {
                                     itemTypeId = 126;
-                                    skIll = SkillsHandler.SkillType.tailoring;
+                                    craftingSkill = SkillsHandler.SkillType.tailoring;
                                 }
                                 if (handle == "flax")
                                 {
                                     itemTypeId = 128;
-                                    skIll = SkillsHandler.SkillType.tailoring;
+                                    craftingSkill = SkillsHandler.SkillType.tailoring;
                                 }
                                 if (handle == "jute")
                                 {
                                     itemTypeId = 127;
-                                    skIll = SkillsHandler.SkillType.tailoring;
+                                    craftingSkill = SkillsHandler.SkillType.tailoring;
                                 }
 
                                 // itemAmount is stored as the recipe's workbench id (1 for metal
@@ -1951,7 +1951,7 @@ public class ItemHandler : MonoBehaviour
                                 c.product = i.typeId;
                                 c.level = i.level;
                                 if (c.level == 0) { c.level = 1; }
-                                c.skill = skIll;
+                                c.skill = craftingSkill;
 
                                 // The unlock flag is read from the item element, not from the
                                 // generate node.

@@ -395,20 +395,20 @@ public class UI_Notifications : MonoBehaviour
                 check.mover++;
                 check.timer -= 0.5f;
             }
-        var texNot = new DefaultNotification();
+        var notification = new DefaultNotification();
         var col = Color.white;
-        texNot.img = LUI_Core.instance.AddImage("Common/MouseHoverBackground", Position.bottomMiddle, Position.bottomMiddle, new Vector2(0, -1000), new Vector2(1200, 50));
-        texNot.text = LUI_Core.AddText(col, 30, TextAnchor.MiddleCenter, Position.center, Position.center, new Vector2(0, 0), new Vector2(750, 100), texNot.img.GetParentTransform(), true, "" + s);
-        texNot.text.SetTextAlpha(0);
-        texNot.img.SetImageAlpha(0);
-        texNot.timer = time;
+        notification.img = LUI_Core.instance.AddImage("Common/MouseHoverBackground", Position.bottomMiddle, Position.bottomMiddle, new Vector2(0, -1000), new Vector2(1200, 50));
+        notification.text = LUI_Core.AddText(col, 30, TextAnchor.MiddleCenter, Position.center, Position.center, new Vector2(0, 0), new Vector2(750, 100), notification.img.GetParentTransform(), true, "" + s);
+        notification.text.SetTextAlpha(0);
+        notification.img.SetImageAlpha(0);
+        notification.timer = time;
         // The background is resized to the preferred height of the text so that wrapped messages
         // fit inside it.
-        texNot.img.SetSize(texNot.img.GetSize().x, texNot.text.GetPreferredHeight());
+        notification.img.SetSize(notification.img.GetSize().x, notification.text.GetPreferredHeight());
         // The newest message starts at slot 5. Its height is 60 * mover + 55, which gives 355 for
         // a new message, and older ones sit above it.
-        texNot.mover = 5;
-        defaultNotifications.Add(texNot);
+        notification.mover = 5;
+        defaultNotifications.Add(notification);
     }
     public void ShowXpDrop(int amount, SkillsHandler.SkillType skillType)
     {
@@ -417,34 +417,34 @@ public class UI_Notifications : MonoBehaviour
             {
                 check.mover++;
             }
-        var texNot = new XPDrop();
+        var notification = new XPDrop();
         var col = Color.white;
-        texNot.img = LUI_Core.instance.AddImage(55, Position.topMiddle, Position.topMiddle, new Vector2(0, -120), new Vector2(40, 40));
-        texNot.text = LUI_Core.AddText(col, 30, TextAnchor.MiddleCenter, Position.topLeft, Position.topLeft, new Vector2(45, 0), new Vector2(100, 40), texNot.img.GetParentTransform(), true, "+" + amount);
-        texNot.text.text.horizontalOverflow = HorizontalWrapMode.Overflow;
-        texNot.timer = 5;
-        xpDrops.Add(texNot);
+        notification.img = LUI_Core.instance.AddImage(55, Position.topMiddle, Position.topMiddle, new Vector2(0, -120), new Vector2(40, 40));
+        notification.text = LUI_Core.AddText(col, 30, TextAnchor.MiddleCenter, Position.topLeft, Position.topLeft, new Vector2(45, 0), new Vector2(100, 40), notification.img.GetParentTransform(), true, "+" + amount);
+        notification.text.text.horizontalOverflow = HorizontalWrapMode.Overflow;
+        notification.timer = 5;
+        xpDrops.Add(notification);
     }
     public void ShowOkNotification(string s)
     {
         Debug.Log("Showign ok " + s);
-        var texNot = new OkNotification();
+        var notification = new OkNotification();
 
         // The window is created 1000 units above its final spot, and Update slides it to the
         // center.
-        texNot.img = LUI_Core.instance.AddImage("DefaultUI/DefaultWindowBackground", Position.center, Position.center, new Vector2(0, 1000), new Vector2(400, 300), null);
+        notification.img = LUI_Core.instance.AddImage("DefaultUI/DefaultWindowBackground", Position.center, Position.center, new Vector2(0, 1000), new Vector2(400, 300), null);
 
 
-        var glow = LUI_Core.instance.AddImage("DefaultUI/WindowBarGlow", Position.topLeft, Position.topLeft, new Vector2(0, -2), new Vector2(0, 40), texNot.img.GetParentTransform());
+        var glow = LUI_Core.instance.AddImage("DefaultUI/WindowBarGlow", Position.topLeft, Position.topLeft, new Vector2(0, -2), new Vector2(0, 40), notification.img.GetParentTransform());
         glow.SetHorizontalStretch(0, 1, 4, 4);
         glow.SetImageColor(Color.cyan);
 
         LUI_Core.AddText(20, TextAnchor.MiddleCenter, Position.topMiddle, Position.topMiddle, Vector2.zero, new Vector2(300, 40), glow.GetParentTransform(), "Information");
 
-        LUI_Core.AddText(22, TextAnchor.MiddleCenter, Position.topLeft, Position.topLeft, new Vector2(0, 0), new Vector2(0, 0), texNot.img.GetParentTransform(), "" + s).SetStretch(0, 1, 0, 1, 10, 10, 50, 50);
+        LUI_Core.AddText(22, TextAnchor.MiddleCenter, Position.topLeft, Position.topLeft, new Vector2(0, 0), new Vector2(0, 0), notification.img.GetParentTransform(), "" + s).SetStretch(0, 1, 0, 1, 10, 10, 50, 50);
 
-        LUI_Core.instance.AddButton("DefaultUI/Button", "Ok", 12, Position.bottomMiddle, Position.bottomMiddle, new Vector2(0, 10), new Vector2(75, 25), OkNotificationButton, new object[1] { texNot }, texNot.img.GetParentTransform());
-        okNotifications.Add(texNot);
+        LUI_Core.instance.AddButton("DefaultUI/Button", "Ok", 12, Position.bottomMiddle, Position.bottomMiddle, new Vector2(0, 10), new Vector2(75, 25), OkNotificationButton, new object[1] { notification }, notification.img.GetParentTransform());
+        okNotifications.Add(notification);
 
     }
     /// <summary>
@@ -453,9 +453,9 @@ public class UI_Notifications : MonoBehaviour
     /// </summary>
     public void OkNotificationButton(object[] vars)
     {
-        var texNot = (OkNotification)vars[0];
-        texNot.img.Destroy();
-        okNotifications.Remove(texNot);
+        var notification = (OkNotification)vars[0];
+        notification.img.Destroy();
+        okNotifications.Remove(notification);
     }
     void Update()
     {

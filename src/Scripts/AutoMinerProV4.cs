@@ -160,35 +160,35 @@ namespace Scripts
 			{
 				if (currentPhase.conditionType == conditionType)
 				{
-					bool oknow = false;
+					bool conditionMet = false;
 
 					//NPC KILLED CONDITION
 					if (conditionType == ConditionType.NpcKilled && currentPhase.GetVariableInt("id") == (int)vars[0])
 					{
-						oknow = true;
+						conditionMet = true;
 					}
 
 					else if (conditionType == ConditionType.InteractObject && Vector3.Distance((Vector3)vars[0], currentPhase.GetVariableV3("pos")) < 1f)
 					{
-						oknow = true;
+						conditionMet = true;
 					}
 
 					else if (conditionType == ConditionType.InteractNpc && (int)vars[0] == currentPhase.GetVariableInt("id"))
 					{
-						oknow = true;
+						conditionMet = true;
 					}
 
 					else if (conditionType == ConditionType.LootItem && (int)vars[0] == currentPhase.GetVariableInt("id"))
 					{
-						oknow = true;
+						conditionMet = true;
 
 					}
 					else if (conditionType == ConditionType.CinematicEnd && (int)vars[0] == currentPhase.GetVariableInt("id"))
 					{
-						oknow = true;
+						conditionMet = true;
 
 					}
-					if (oknow)
+					if (conditionMet)
 					{
 						currentPhaseIndex++;
 						// The same one-second pause as a polled condition before the next phase

@@ -48,14 +48,14 @@ public class RaycastsHandler : MonoBehaviour
         {
             if (!(raycastHit.transform == null))
             {
-                var tpc = raycastHit.transform.gameObject.GetComponent<ConstructionTerrain>();
-                if (tpc != null)
+                var constructionTerrain = raycastHit.transform.gameObject.GetComponent<ConstructionTerrain>();
+                if (constructionTerrain != null)
                 {
                     // Returns the hit object's transform position, not the point where the ray
                     // hit.
                     raycastPosition = raycastHit.transform.position;
 
-                    return tpc;
+                    return constructionTerrain;
                 }
             }
         }
