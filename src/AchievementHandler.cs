@@ -925,7 +925,7 @@ public class AchievementHandler : MonoBehaviour
                         var bankHasCount = UI_Bank.instance.CountItem(reqItemId);
                         // Items in the inventory and in the bank are counted together against the
                         // required amount.
-                        return Mathf.Clamp((int)((float)((inventoryHasCount + bankHasCount) / (float)reqItemCount) * 100), 0, 100);
+                        return Mathf.Clamp((int)((inventoryHasCount + bankHasCount) / (float)reqItemCount * 100), 0, 100);
                     }
                     else if (generatedChecks[0].var.EndsWith("HouseOwned"))
                     {

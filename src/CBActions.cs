@@ -318,8 +318,7 @@ public class CBActions : MonoBehaviour
             }
             else if (action.var == "PlayerChatBubble")
             {
-                string lang = action.value;
-                UI_NPCChatBubbles.instance.AddChatBubble(lang, Player.instance.transform, true);
+                UI_NPCChatBubbles.instance.AddChatBubble(action.value, Player.instance.transform, true);
             }
             else if (action.var == "SetNpcInteractable")
             {
@@ -962,14 +961,14 @@ public class CBActions : MonoBehaviour
                     // stat gives a float division result rather than an exception.
                     if (check.var.StartsWith("!"))
                     {
-                        if ((float)selectedUnit.currentHealth / (float)selectedUnit.stats.GetStatValue(StatsHandler.StatType.health) > value / 100f)
+                        if (selectedUnit.currentHealth / selectedUnit.stats.GetStatValue(StatsHandler.StatType.health) > value / 100f)
                         {
                             return false;
                         }
                     }
                     else
                     {
-                        if ((float)selectedUnit.currentHealth / (float)selectedUnit.stats.GetStatValue(StatsHandler.StatType.health) < value / 100f)
+                        if (selectedUnit.currentHealth / selectedUnit.stats.GetStatValue(StatsHandler.StatType.health) < value / 100f)
                         {
                             return false;
                         }
@@ -1995,7 +1994,7 @@ public class CBActions : MonoBehaviour
             else if (check.var.Equals("TargetHealthLessThanPercentage"))
             {
                 Unit target = selectedUnit.attacks.attackTarget;
-                if (target != null && (float)target.currentHealth / (float)target.stats.GetStatValue(StatsHandler.StatType.health) < value / 100f)
+                if (target != null && target.currentHealth / target.stats.GetStatValue(StatsHandler.StatType.health) < value / 100f)
                 {
                     checkComplete = true;
                 }
@@ -2003,7 +2002,7 @@ public class CBActions : MonoBehaviour
             else if (check.var.Equals("TargetHealthMoreThanPercentage"))
             {
                 Unit target = selectedUnit.attacks.attackTarget;
-                if (target != null && (float)target.currentHealth / (float)target.stats.GetStatValue(StatsHandler.StatType.health) > value / 100f)
+                if (target != null && target.currentHealth / target.stats.GetStatValue(StatsHandler.StatType.health) > value / 100f)
                 {
                     checkComplete = true;
                 }
@@ -2022,7 +2021,7 @@ public class CBActions : MonoBehaviour
             {
                 if (selectedUnit != null)
                 {
-                    if ((float)selectedUnit.currentHealth / (float)selectedUnit.stats.GetStatValue(StatsHandler.StatType.health) < value / 100f)
+                    if (selectedUnit.currentHealth / selectedUnit.stats.GetStatValue(StatsHandler.StatType.health) < value / 100f)
                     {
                         checkComplete = true;
                     }
@@ -2032,7 +2031,7 @@ public class CBActions : MonoBehaviour
             {
                 if (selectedUnit != null)
                 {
-                    if ((float)selectedUnit.currentHealth / (float)selectedUnit.stats.GetStatValue(StatsHandler.StatType.health) > value / 100f)
+                    if (selectedUnit.currentHealth / selectedUnit.stats.GetStatValue(StatsHandler.StatType.health) > value / 100f)
                     {
                         checkComplete = true;
                     }

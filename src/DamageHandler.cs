@@ -225,8 +225,7 @@ public class DamageHandler : MonoBehaviour {
         }
 
         // roll defender
-        var maxDef = maxRollDefender;
-        if (maxDef > 0) {
+        if (maxRollDefender > 0) {
             rollDefender = Random.Range(0, maxRollDefender);
         } else {
             rollDefender = Random.Range(maxRollDefender, 2);

@@ -954,8 +954,7 @@ public class DragonBossHandler : MonoBehaviour
         jumpStart = FindNearestGridPosition(boss.transform.position);
         jumpEnd = FindNearestGridPosition(pos);
 
-        Vector3 startPos = jumpStart;
-        boss.transform.position = startPos;
+        boss.transform.position = jumpStart;
 
         boss.animations.PlayAnimation(megastomp_anim, 1f, true);
         // Animations stay locked during the leap so the stomp clip plays through. DoStompDamage

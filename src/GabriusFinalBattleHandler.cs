@@ -516,7 +516,7 @@ public class GabriusFinalBattleHandler : MonoBehaviour
             druidHealTimer = Utils.Random(20, 40);
 
             // The boss gains the heal buff only below 80% health, e.g. 790 of 1000.
-            if((float)boss.currentHealth / (float)boss.stats.GetStatValue(StatsHandler.StatType.health) < 0.8f)
+            if(boss.currentHealth / boss.stats.GetStatValue(StatsHandler.StatType.health) < 0.8f)
             {
                 boss.buffs.AddBuff(BuffHandler.Buff.FinalBossLadyBuff, 30, 10f);
             }

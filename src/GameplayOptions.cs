@@ -92,7 +92,7 @@ public class GameplayOptions : MonoBehaviour
     public void SetOptionsFromUI()
     {
         options = new Options();
-        options.cameraRotationSpeedMultiplier = (float)UI_Options.instance.gameplay_slider_cameraRotationSpeed.GetValue();
+        options.cameraRotationSpeedMultiplier = UI_Options.instance.gameplay_slider_cameraRotationSpeed.GetValue();
         options.autoRetaliate = UI_Options.instance.gameplay_toggle_autoretaliate.isOn;
         options.showSelectedAbilities = UI_Options.instance.gameplay_toggle_showselectedabilities.isOn;
         options.showXpTrackers = UI_Options.instance.gameplay_toggle_showXpTrackers.isOn;

@@ -108,9 +108,9 @@ public class Interactable_HWForestLootChest : Interactable
     /// </summary>
     void OverrideInteract(Interactable i)
     {
-        if (UI_Inventory.instance.HasItem((int)DataLists.Items._9076))
+        if (UI_Inventory.instance.HasItem(DataLists.Items._9076))
         {
-            UI_Inventory.instance.RemoveItem((int)DataLists.Items._9076);
+            UI_Inventory.instance.RemoveItem(DataLists.Items._9076);
             UI_NPCChatBubbles.instance.AddChatBubble("You open the chest and find some items...", transform);
 
             // Two independent picks, so the same entry can come up twice.

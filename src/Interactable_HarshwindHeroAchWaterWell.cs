@@ -31,7 +31,7 @@ public class Interactable_HarshwindHeroAchWaterWell : Interactable
 				{
 					overrideQueue = true, 
 					canBeCancelled = false, 
-					animationId = (int)DataLists.Animations.sit_to_crouch_settle_loop_0_3s, 
+					animationId = DataLists.Animations.sit_to_crouch_settle_loop_0_3s, 
 					timer = 1f,
 				});
 
@@ -68,7 +68,7 @@ public class Interactable_HarshwindHeroAchWaterWell : Interactable
 					{
 						stinkyCloud.SetActive(false);
 						UI_Inventory.instance.RemoveItem(485);
-						GFXHandler.instance.PlayEffect((int)DataLists.Particle.sweetPaw, transform.position+new Vector3(0,1,0));
+						GFXHandler.instance.PlayEffect(DataLists.Particle.sweetPaw, transform.position+new Vector3(0,1,0));
 						Variables.instance.IncreaseVarInt("HarshwindHeroAchWaterWell");
 						DisableInteractable();
 					},
@@ -80,7 +80,7 @@ public class Interactable_HarshwindHeroAchWaterWell : Interactable
 				Player.instance.commands.AddCommand(new Command_ShowChatBubble()
 				{
 					canBeCancelled = false,
-					target = NPCHandler.instance.GetNpcByTypeId((int)DataLists.NPCs.harshwindHeroAchWaterWellNpc).transform,
+					target = NPCHandler.instance.GetNpcByTypeId(DataLists.NPCs.harshwindHeroAchWaterWellNpc).transform,
 					text = "Amazing, thank you!",
 					timer = 0.1f,
 				});

@@ -32,7 +32,7 @@ public class Interactable_HarshwindHeroAchWinterWood : Interactable
 	{
 		if (Variables.instance.GetVarIntValue("HarshwindHeroAchWinterWood") == 1)
 		{		
-			if(UI_Inventory.instance.HasItem((int)DataLists.Items.logOakLog))
+			if(UI_Inventory.instance.HasItem(DataLists.Items.logOakLog))
 			{
 				// The confirm callback runs later, so GiveLogs counts the inventory again when it
 				// runs.
@@ -58,19 +58,19 @@ public class Interactable_HarshwindHeroAchWinterWood : Interactable
 
 	void GiveLogs(object[] vars)
 	{
-		int inventoryCount = UI_Inventory.instance.CountItem((int)DataLists.Items.logOakLog);
+		int inventoryCount = UI_Inventory.instance.CountItem(DataLists.Items.logOakLog);
 		// Only the missing amount is taken; with totalWood 20, availableWood 14 and 10 logs held,
 		// 6 are removed and 4 stay.
 		int neededWood = totalWood - availableWood;
 		if (neededWood >= inventoryCount)
 		{
-			UI_Inventory.instance.RemoveItem((int)DataLists.Items.logOakLog, inventoryCount);
+			UI_Inventory.instance.RemoveItem(DataLists.Items.logOakLog, inventoryCount);
 			availableWood += inventoryCount;
 			Variables.instance.SetVarInt("HarshwindHeroAchWinterWoodWoodCounter", availableWood);
 		}
 		else
 		{
-			UI_Inventory.instance.RemoveItem((int)DataLists.Items.logOakLog, neededWood);
+			UI_Inventory.instance.RemoveItem(DataLists.Items.logOakLog, neededWood);
 			availableWood += neededWood;
 			Variables.instance.SetVarInt("HarshwindHeroAchWinterWoodWoodCounter", availableWood);
 		}

@@ -18,7 +18,7 @@ public class Interactable_HaywindPrisonDoor : Interactable_Door
 			actionType = DelayedActions.ActionType.CallMethod,
 			methodToCall = delegate (object[] x)
 			{
-				UI_NPCChatBubbles.instance.AddChatBubble("Move along...", NPCHandler.instance.GetNpcByTypeId((int)DataLists.NPCs.haywindPrisonGuard).transform);
+				UI_NPCChatBubbles.instance.AddChatBubble("Move along...", NPCHandler.instance.GetNpcByTypeId(DataLists.NPCs.haywindPrisonGuard).transform);
 			},
 			timer = 0.75f
 		});
@@ -39,7 +39,7 @@ public class Interactable_HaywindPrisonDoor : Interactable_Door
 				actionType = DelayedActions.ActionType.CallMethod,
 				methodToCall = delegate (object[] x)
 				{
-					UI_NPCChatBubbles.instance.AddChatBubble("No visitors! Only guards are allowed in there!", NPCHandler.instance.GetNpcByTypeId((int)DataLists.NPCs.haywindPrisonGuard).transform);
+					UI_NPCChatBubbles.instance.AddChatBubble("No visitors! Only guards are allowed in there!", NPCHandler.instance.GetNpcByTypeId(DataLists.NPCs.haywindPrisonGuard).transform);
 				},
 				timer = 0.5f
 			});
@@ -51,13 +51,13 @@ public class Interactable_HaywindPrisonDoor : Interactable_Door
 			// 7950.
 			if (Player.instance.equipment.HasItemEquipped(2113))
 			{
-				NPCHandler.instance.InteractWithNpc((int)DataLists.NPCs.haywindPrisonGuard);
-				DialogueHandler.instance.StartDialogue(7900, NPCHandler.instance.GetNpcByTypeId((int)DataLists.NPCs.haywindPrisonGuard));
+				NPCHandler.instance.InteractWithNpc(DataLists.NPCs.haywindPrisonGuard);
+				DialogueHandler.instance.StartDialogue(7900, NPCHandler.instance.GetNpcByTypeId(DataLists.NPCs.haywindPrisonGuard));
 			}
 			else
 			{
-				NPCHandler.instance.InteractWithNpc((int)DataLists.NPCs.haywindPrisonGuard);
-				DialogueHandler.instance.StartDialogue(7950, NPCHandler.instance.GetNpcByTypeId((int)DataLists.NPCs.haywindPrisonGuard));
+				NPCHandler.instance.InteractWithNpc(DataLists.NPCs.haywindPrisonGuard);
+				DialogueHandler.instance.StartDialogue(7950, NPCHandler.instance.GetNpcByTypeId(DataLists.NPCs.haywindPrisonGuard));
 			}
 			// Returns false in phase 2 so the door itself never opens; only the dialogue starts.
 			return false;

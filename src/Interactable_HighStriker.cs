@@ -35,7 +35,7 @@ public class Interactable_HighStriker : Interactable
 			return;
 		}
 		// The game needs the potato as the weapon; other gear in both hands is unequipped first.
-		if(Player.instance.equipment.GetSlot(ItemHandler.ItemType.weapon).itemId != (int)DataLists.Items.potato)
+		if(Player.instance.equipment.GetSlot(ItemHandler.ItemType.weapon).itemId != DataLists.Items.potato)
 		{
 			Player.instance.equipment.UnequipSlot(ItemHandler.ItemType.weapon);
 			Player.instance.equipment.UnequipSlot(ItemHandler.ItemType.shield);
@@ -43,14 +43,14 @@ public class Interactable_HighStriker : Interactable
 			// the player is told to free their hands.
 			if(Player.instance.equipment.GetSlot(ItemHandler.ItemType.weapon).itemId == 0 && Player.instance.equipment.GetSlot(ItemHandler.ItemType.shield).itemId == 0)
 			{
-				if(UI_Inventory.instance.HasItem((int)DataLists.Items.potato))
+				if(UI_Inventory.instance.HasItem(DataLists.Items.potato))
 				{
-					Player.instance.equipment.EquipItem((int)DataLists.Items.potato);
+					Player.instance.equipment.EquipItem(DataLists.Items.potato);
 				}
 				else
 				{
 					// The true flag is used when the player has no potato in the inventory.
-					Player.instance.equipment.EquipItem((int)DataLists.Items.potato, true);
+					Player.instance.equipment.EquipItem(DataLists.Items.potato, true);
 				}
 			}
 			else
@@ -120,7 +120,7 @@ public class Interactable_HighStriker : Interactable
 		Player.instance.commands.AddCommand(new PlayerCommands.Command_PlayAnimation
 		{
 			canBeCancelled = false,
-			animationId = (int)DataLists.Animations.dartThrow,
+			animationId = DataLists.Animations.dartThrow,
 			timer = 3f
 		});
 		Player.instance.commands.AddCommand(new PlayerCommands.Command_CallMethod
@@ -128,7 +128,7 @@ public class Interactable_HighStriker : Interactable
 			canBeCancelled = false,
 			method2IdkWhyTheOtherOneDoesntWorkSomeoneTeachMePlsTy = delegate (object[] x)
 			{
-				AudioHandler.instance.Play2DSound((int)DataLists.SoundEffect.spong);
+				AudioHandler.instance.Play2DSound(DataLists.SoundEffect.spong);
 				animationActive = true;
 				goingUp = true;
 			},
@@ -147,8 +147,8 @@ public class Interactable_HighStriker : Interactable
 					UI_Chatbox.instance.AddChatMessage(string.Format("Hit! {0} points!", prize), UI_Chatbox.MessageType.gameplay);
 					// The crown points paid differ from the points shown: force 0.9 shows 5 points
 					// but pays RoundToInt(2) = 2, and the most paid is 3.
-					UI_Inventory.instance.AddItem((int)DataLists.Items.crownPoints, Mathf.RoundToInt(1f + (force-0.8f) * 10f), true, true);
-					AudioHandler.instance.Play2DSound((int)DataLists.SoundEffect.ding);
+					UI_Inventory.instance.AddItem(DataLists.Items.crownPoints, Mathf.RoundToInt(1f + (force-0.8f) * 10f), true, true);
+					AudioHandler.instance.Play2DSound(DataLists.SoundEffect.ding);
 					// Each winning hit raises the counter that picks the meter speed on the next
 					// attempt.
 					Variables.instance.IncreaseVarInt("FestivalHighStriker");
@@ -173,9 +173,9 @@ public class Interactable_HighStriker : Interactable
                     list.Add("WOOO! That hammer's on fire!");
                     list.Add("YEAH BABY! HAMMER IT! WOO!");
                     list.Add("WOOO! I can't even! HAMMER MAGIC!");
-					NPCHandler.instance.GetNpcByTypeId((int)DataLists.NPCs.drPowerfistsAssistant).animations.PlayAnimation((int)DataLists.Animations.powerFistRoll);
-					NPCHandler.instance.GetNpcByTypeId((int)DataLists.NPCs.drPowerfistsAssistant).animations.ResetAnimationToIdle(1.5f, (int)DataLists.Animations.powerFistRoll);
-					UI_NPCChatBubbles.instance.AddChatBubble(list.PickRandomItemFromList(), NPCHandler.instance.GetNpcByTypeId((int)DataLists.NPCs.drPowerfistsAssistant).transform);
+					NPCHandler.instance.GetNpcByTypeId(DataLists.NPCs.drPowerfistsAssistant).animations.PlayAnimation(DataLists.Animations.powerFistRoll);
+					NPCHandler.instance.GetNpcByTypeId(DataLists.NPCs.drPowerfistsAssistant).animations.ResetAnimationToIdle(1.5f, DataLists.Animations.powerFistRoll);
+					UI_NPCChatBubbles.instance.AddChatBubble(list.PickRandomItemFromList(), NPCHandler.instance.GetNpcByTypeId(DataLists.NPCs.drPowerfistsAssistant).transform);
 				},
 				timer = 1f
 			});

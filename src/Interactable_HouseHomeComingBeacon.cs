@@ -27,7 +27,7 @@ public class Interactable_HouseHomeComingBeacon : MonoBehaviour
 			{
 				continue;
 			}
-			if(furniture.itemId == (int)DataLists.Interactable.houseHomeComingBeacon)
+			if(furniture.itemId == DataLists.Interactable.houseHomeComingBeacon)
 			{
 				float dist = Vector3.Distance(pos, furniture.pos);
 				if(dist < 100 && dist < closestDist)

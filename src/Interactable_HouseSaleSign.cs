@@ -59,8 +59,8 @@ public class Interactable_HouseSaleSign : Interactable
 		if(UI_Inventory.instance.HasItem(131, houseTemplate.price))
 		{
 			PlayerHouseHandler.instance.BuyHouse(houseId);
-			AudioHandler.instance.Play2DSound((int)DataLists.SoundEffect.boyOh);
-			AudioHandler.instance.Play2DSound((int)DataLists.SoundEffect.successFanfare);
+			AudioHandler.instance.Play2DSound(DataLists.SoundEffect.boyOh);
+			AudioHandler.instance.Play2DSound(DataLists.SoundEffect.successFanfare);
 			UI_BottomRightTabs.instance.OpenTab(13);
 			UI_QueuedPopups.instance.AddCustomNotification("Congratulations, you have purchased a new house '"+houseTemplate.name+"'!", "Notifications/House");
 			UI_Chatbox.instance.AddChatMessage("Congratulations, you have purchased a new house '"+houseTemplate.name+"'!", UI_Chatbox.MessageType.gameplay);

@@ -51,9 +51,9 @@ public class Interactable_IceFishing : Interactable
 
     void OverrideInteract(Interactable i)
     {
-        if(UI_Inventory.instance.CanAddItem((int)DataLists.Items._9109))
+        if(UI_Inventory.instance.CanAddItem(DataLists.Items._9109))
         {
-            UI_Inventory.instance.AddItem((int)DataLists.Items._9109, 1, true, true);
+            UI_Inventory.instance.AddItem(DataLists.Items._9109, 1, true, true);
 
             // xp
             float baseXp = HarvestablesHandler.instance.GetHarvestingXp(SkillsHandler.SkillType.fishing, level);

@@ -31,9 +31,9 @@ public class Interactable_LedgeJump : Interactable
         // overrideQueue is set only on the first command, which makes this sequence replace queued
         // actions. The later commands then queue after it.
         Player.instance.commands.AddCommand(new PlayerCommands.Command_ForceMove() { overrideQueue = true, canBeCancelled = false, pos = steps[0].position, speed = 3, animationId = Player.instance.animations.GetWalkAnimation(), lookAtTarget = true });
-        Player.instance.commands.AddCommand(new PlayerCommands.Command_PlaySfx() { canBeCancelled = false, sfxId = (int)DataLists.Sfxs._905});
-        Player.instance.commands.AddCommand(new PlayerCommands.Command_ForceMove() { canBeCancelled = false, pos = steps[1].position, speed = 12, animationId = (int)DataLists.Animations._545, delayTimer = 0.4f, lookAtTarget = true });
-        Player.instance.commands.AddCommand(new PlayerCommands.Command_PlaySfx() { canBeCancelled = false, sfxId = (int)DataLists.Sfxs._923});
+        Player.instance.commands.AddCommand(new PlayerCommands.Command_PlaySfx() { canBeCancelled = false, sfxId = DataLists.Sfxs._905});
+        Player.instance.commands.AddCommand(new PlayerCommands.Command_ForceMove() { canBeCancelled = false, pos = steps[1].position, speed = 12, animationId = DataLists.Animations._545, delayTimer = 0.4f, lookAtTarget = true });
+        Player.instance.commands.AddCommand(new PlayerCommands.Command_PlaySfx() { canBeCancelled = false, sfxId = DataLists.Sfxs._923});
         Player.instance.commands.AddCommand(new PlayerCommands.Command_PlayAnimation() { canBeCancelled = false, animationId = Player.instance.animations.GetIdleAnimation(), timer = 0.15f });
     }
 }

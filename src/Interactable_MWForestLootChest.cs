@@ -99,9 +99,9 @@ public class Interactable_MWForestLootChest : Interactable
     /// </summary>
     void OverrideInteract(Interactable i)
     {
-        if (UI_Inventory.instance.HasItem((int)DataLists.Items._9075))
+        if (UI_Inventory.instance.HasItem(DataLists.Items._9075))
         {
-            UI_Inventory.instance.RemoveItem((int)DataLists.Items._9075);
+            UI_Inventory.instance.RemoveItem(DataLists.Items._9075);
             UI_NPCChatBubbles.instance.AddChatBubble("You open the chest and find some items...", transform);
 
             // Two independent picks, so repeats are possible.

@@ -18,6 +18,6 @@ public class Interactable_MovementSpeedEagle : Interactable
     {
         GFXHandler.instance.PlayEffect(90, transform.position);
         Player.instance.buffs.AddBuff(107, 300f, 1.5f);
-        AudioHandler.instance.PlaySound((int)DataLists.Sfxs._1086, transform.position);
+        AudioHandler.instance.PlaySound(DataLists.Sfxs._1086, transform.position);
     }
 }

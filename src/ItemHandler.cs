@@ -254,11 +254,11 @@ public class ItemHandler : MonoBehaviour
             if (abilityId == 87) // drop xp
             {
                 UnitSkills.Skill s = Player.instance.levels.GetSkill(skill);
-                int xpLeft = SkillsHandler.GetXpRequiredForLevel((int)s.GetLevel() + 1) - SkillsHandler.GetXpRequiredForLevel((int)s.GetLevel()) +1;
+                int xpLeft = SkillsHandler.GetXpRequiredForLevel(s.GetLevel() + 1) - SkillsHandler.GetXpRequiredForLevel(s.GetLevel()) +1;
 
                 // Raising to the power −1 is division by the level. The int cast truncates, so
                 // 1,001 xp at level 10 shows 100.
-                int xp_used = (int)(xpLeft * Mathf.Pow((int)s.GetLevel(), -1));
+                int xp_used = (int)(xpLeft * Mathf.Pow(s.GetLevel(), -1));
 
                 if (s.GetLevel() == 1) xp_used = 20;
                 if (s.GetLevel() == 2) xp_used = 15;
@@ -2026,7 +2026,7 @@ public class ItemHandler : MonoBehaviour
                                     tempStats.Add(stat);
                                     stat = new Stat();
                                     stat.type = StatsHandler.StatType.resistanceMagical;
-                                    stat.value = (int)(-20);
+                                    stat.value = -20;
                                     tempStats.Add(stat);
                                 }
                                 else if (f == "shield" || f == "kiteshield")
@@ -2049,7 +2049,7 @@ public class ItemHandler : MonoBehaviour
                                     tempStats.Add(stat);
                                     stat = new Stat();
                                     stat.type = StatsHandler.StatType.resistanceMagical;
-                                    stat.value = (int)(-20);
+                                    stat.value = -20;
                                     tempStats.Add(stat);
                                 }
                                 else if (f == "platearmor" || f == "armor")
@@ -2072,7 +2072,7 @@ public class ItemHandler : MonoBehaviour
                                     tempStats.Add(stat);
                                     stat = new Stat();
                                     stat.type = StatsHandler.StatType.resistanceMagical;
-                                    stat.value = (int)(-30);
+                                    stat.value = -30;
                                     tempStats.Add(stat);
                                 }
                                 else if (f == "leatherarmor" || f == "studdedleatherarmor" || f == "woodenshield")

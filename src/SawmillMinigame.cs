@@ -183,17 +183,13 @@ public class SawmillMinigame : MonoBehaviour
 
     public int HowManyLogs()
     {
-        int r = Variables.instance.GetVarIntValue(VarLogs);
-
-        return r;
+        return Variables.instance.GetVarIntValue(VarLogs);
     }
 
 
     public int HowManyPlanks()
     {
-        int r = Variables.instance.GetVarIntValue(VarPlanks);
-
-        return r;
+        return Variables.instance.GetVarIntValue(VarPlanks);
     }
 
     /// <summary>

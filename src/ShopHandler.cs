@@ -92,8 +92,7 @@ public class ShopHandler : MonoBehaviour
 				});
 			}
 			shopStocks.Add(shopStock);
-			int num4 = 0;
-			num4 = 141;
+			int num4 = 141;
 			shop2.items.Add(new ShopItem
 			{
 				itemTypeId = num4,

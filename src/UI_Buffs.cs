@@ -261,7 +261,7 @@ public class UI_Buffs : MonoBehaviour
             b2.timer = b2.unitBuff.endTimer;
             b2.time = b2.unitBuff.totalTime;
             // Fill is remaining time over total time, e.g. 3 of 12 seconds gives 0.25.
-            b2.image_cooldown.image.fillAmount = (float)b2.timer / (float)b2.time;
+            b2.image_cooldown.image.fillAmount = b2.timer / b2.time;
         }
     }
 }

@@ -73,10 +73,10 @@ public class UI_Healthbars : MonoBehaviour
 		{
 			// With maxValue zero this becomes infinity or NaN; callers only create mana and power
 			// bars when the stat is above zero.
-			this.progress = (float)this.currentValue / (float)this.maxValue;
+			this.progress = this.currentValue / this.maxValue;
 			if (this.healthBarFront != null)
 			{
-				this.healthBarFront.SetSize(this.healthbarSize.x * ((float)this.currentValue / (float)this.maxValue), this.healthbarSize.y);
+				this.healthBarFront.SetSize(this.healthbarSize.x * (this.currentValue / this.maxValue), this.healthbarSize.y);
 			}
 		}
 

@@ -487,7 +487,7 @@ public class UnitBuffs {
                 // below is used.
                 int animationId = b.GetVariableValue("StartAnimation");
                 //Stun
-                unit.unitPlayer.animations.PlayAnimation(animationId == 0 ? (int)DataLists.Animations.Stun_01 : animationId);
+                unit.unitPlayer.animations.PlayAnimation(animationId == 0 ? DataLists.Animations.Stun_01 : animationId);
             }
 
             // A GFX variable of 0 (or none set) shows the stun effect. Callers pass a non-zero
@@ -561,7 +561,7 @@ public class UnitBuffs {
                 NPCAI.instance.SetNpcAnimation(unit.unitNpc, unit.unitNpc.animations.GetIdleAnimation());
             }
             else if (unit.unitPlayer != null) {
-                unit.unitPlayer.animations.PlayAnimation((int)DataLists.Animations.Stun_01);
+                unit.unitPlayer.animations.PlayAnimation(DataLists.Animations.Stun_01);
             }
         } 
         else if (b.typeId == 10) {
@@ -618,11 +618,11 @@ public class UnitBuffs {
         }
         else if (b.typeId == 22) {
             //Drunk
-            CBCameraController.instance.SetBlur((0.2f * (float)b.amount));
+            CBCameraController.instance.SetBlur(0.2f * b.amount);
         }
         else if (b.typeId == 81) {
             //Hangover
-            CBCameraController.instance.SetBlur((0.2f * (float)b.amount));
+            CBCameraController.instance.SetBlur(0.2f * b.amount);
         }
         else if (b.typeId == 23) {
             //All Blessing
@@ -1240,8 +1240,8 @@ public class UnitBuffs {
                 CBCameraController.instance.ShakeCamera(8f, 3f);
                 UI_NPCChatBubbles.instance.AddChatBubble("Urgh!", unit.transform);
                 List<BuffVariable> buffVariables = new List<BuffVariable>();
-                buffVariables.Add(new BuffVariable() { id = "StartAnimation", value = (int)DataLists.Animations.StandAttack_02 });
-                buffVariables.Add(new BuffVariable() { id = "EndAnimation", value = (int)DataLists.Animations.StandAttack_04 });
+                buffVariables.Add(new BuffVariable() { id = "StartAnimation", value = DataLists.Animations.StandAttack_02 });
+                buffVariables.Add(new BuffVariable() { id = "EndAnimation", value = DataLists.Animations.StandAttack_04 });
                 buffVariables.Add(new BuffVariable() { id = "GFX", value = -1 }); //no gfx
                 // The stun passes a frequency of 0, so FrequencyTick runs on every tick. That lets
                 // the type 2 branch below play EndAnimation for the final 2 seconds.
@@ -1256,8 +1256,8 @@ public class UnitBuffs {
                 CBCameraController.instance.ShakeCamera(8f, 3f);
                 UI_NPCChatBubbles.instance.AddChatBubble("Urgh!", unit.transform);
                 List<BuffVariable> buffVariables = new List<BuffVariable>();
-                buffVariables.Add(new BuffVariable() { id = "StartAnimation", value = (int)DataLists.Animations.StandAttack_02 });
-                buffVariables.Add(new BuffVariable() { id = "EndAnimation", value = (int)DataLists.Animations.StandAttack_04 });
+                buffVariables.Add(new BuffVariable() { id = "StartAnimation", value = DataLists.Animations.StandAttack_02 });
+                buffVariables.Add(new BuffVariable() { id = "EndAnimation", value = DataLists.Animations.StandAttack_04 });
                 buffVariables.Add(new BuffVariable() { id = "GFX", value = -1 }); //no gfx
                 unit.buffs.AddBuff((int)BuffsHandler.Type.HangoverDazed, 90f, 0, 0, buffVariables);
             }

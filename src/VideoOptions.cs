@@ -361,7 +361,7 @@ public class VideoOptions : MonoBehaviour
         int newReferenceResolutionWidth = 0;
         if (options.UIScale >= 1)
         {
-            newReferenceResolutionWidth = ((int)(options.screenResolution.x - 1400 * ((float)options.UIScale / 2))) + 700;
+            newReferenceResolutionWidth = ((int)(options.screenResolution.x - 1400 * (options.UIScale / 2))) + 700;
         }
         else
         {

@@ -454,9 +454,9 @@ namespace FenreTo {
                     Node item = nodesDic[key];
                     if (item.nodeType == 2) {
                         LinkedNode node = new LinkedNode {
-                            x = (float)item.pos.x,
-                            y = (float)item.pos.y,
-                            z = (float)item.pos.z,
+                            x = item.pos.x,
+                            y = item.pos.y,
+                            z = item.pos.z,
                             type = (byte)LinkedNodeType.FromNodeTypes(item.nodeType, item.nodeSubtype),
                             slope = item.slope,
                         };

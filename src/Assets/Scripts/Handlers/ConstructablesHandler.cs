@@ -122,8 +122,7 @@ namespace Assets.Scripts.Handlers
         /// </summary>
         int getDirCode(float eulerY)
         {
-            var rounded = (int)((eulerY * System.Math.Sign(eulerY) % 360 * System.Math.Sign(eulerY) + 5) / 90);
-            return rounded;
+            return (int)((eulerY * System.Math.Sign(eulerY) % 360 * System.Math.Sign(eulerY) + 5) / 90);
         }
 
 
