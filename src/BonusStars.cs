@@ -157,16 +157,16 @@ public class BonusStars : MonoBehaviour {
 
             float multi = Mathf.Clamp(0.05f + level * 0.004f, 0f, 0.3f);
             AudioHandler.instance.Play2DSound(832);
-            if (!Player.instance.buffs.HasBuff(14)) {
-                Player.instance.buffs.AddBuff(14, 5 * 60, multi);
+            if (!Player.instance.buffs.HasBuff(BuffIds.XPBoost)) {
+                Player.instance.buffs.AddBuff(BuffIds.XPBoost, 5 * 60, multi);
                 return;
             }
-            float oldMulti = Player.instance.buffs.GetBuff(14).amount;
-            Player.instance.buffs.RemoveBuffs(14);
+            float oldMulti = Player.instance.buffs.GetBuff(BuffIds.XPBoost).amount;
+            Player.instance.buffs.RemoveBuffs(BuffIds.XPBoost);
             if (multi > oldMulti) {
-                Player.instance.buffs.AddBuff(14, 5 * 60, multi);
+                Player.instance.buffs.AddBuff(BuffIds.XPBoost, 5 * 60, multi);
             } else {
-                Player.instance.buffs.AddBuff(14, 5 * 60, oldMulti);
+                Player.instance.buffs.AddBuff(BuffIds.XPBoost, 5 * 60, oldMulti);
             }
         }
     }

@@ -56,7 +56,7 @@ public class Interactable_HouseSaleSign : Interactable
 	public void BuyHouse(object[] vars)
 	{
 		// Item 131 serves as the gold: the player must hold at least the template price.
-		if(UI_Inventory.instance.HasItem(131, houseTemplate.price))
+		if(UI_Inventory.instance.HasItem(DataLists.Items.Coins, houseTemplate.price))
 		{
 			PlayerHouseHandler.instance.BuyHouse(houseId);
 			AudioHandler.instance.Play2DSound(DataLists.SoundEffect.boyOh);

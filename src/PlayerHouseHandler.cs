@@ -107,9 +107,9 @@ public class PlayerHouseHandler : MonoBehaviour {
     /// </summary>
     internal void BuyHouse(int houseId) {
         if (!unlockedHouses.Contains(houseId)) {
-            if (UI_Inventory.instance.HasItem(131, GetHouseTemplate(houseId).price)) {
+            if (UI_Inventory.instance.HasItem(DataLists.Items.Coins, GetHouseTemplate(houseId).price)) {
                 unlockedHouses.Add(houseId);
-                UI_Inventory.instance.RemoveItem(131, GetHouseTemplate(houseId).price);
+                UI_Inventory.instance.RemoveItem(DataLists.Items.Coins, GetHouseTemplate(houseId).price);
             }
         }
     }
@@ -117,7 +117,7 @@ public class PlayerHouseHandler : MonoBehaviour {
     internal void SellHouse(int houseId) {
         if (unlockedHouses.Contains(houseId)) {
             unlockedHouses.Remove(houseId);
-            UI_Inventory.instance.AddItem(131, GetHouseTemplate(houseId).price);
+            UI_Inventory.instance.AddItem(DataLists.Items.Coins, GetHouseTemplate(houseId).price);
         }
     }
 

@@ -71,13 +71,13 @@ public class PlayerInput : MonoBehaviour {
     if(!SaveHandler.instance.loaded){
       return;
     }
-    if(player.buffs.HasBuff(7)){
+    if(player.buffs.HasBuff(BuffIds.Knockback)){
       return;
     }
-    if(player.buffs.HasBuff(82)){
+    if(player.buffs.HasBuff(BuffIds.Fear)){
       return;
     }
-    if(player.buffs.HasBuff(2)){
+    if(player.buffs.HasBuff(BuffIds.Stun)){
       return;
     }
     // A non-cancellable ability locks input only while attackTimer is positive; once it reaches

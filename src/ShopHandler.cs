@@ -47,7 +47,7 @@ public class ShopHandler : MonoBehaviour
 		if (id == -1)
 		{
 			Shop shop = new Shop();
-			shop.currencyTypeId = 131;
+			shop.currencyTypeId = DataLists.Items.Coins;
 			shop.id = -1;
 			shop.name = "all items";
 			foreach (ItemHandler.Item item in ItemHandler.instance.items)
@@ -63,7 +63,7 @@ public class ShopHandler : MonoBehaviour
 		if (id == 53)
 		{
 			Shop shop2 = new Shop();
-			shop2.currencyTypeId = 131;
+			shop2.currencyTypeId = DataLists.Items.Coins;
 			shop2.id = 53;
 			shop2.name = "Scavenger";
 			shop2.priceModifier = 1f;
@@ -666,7 +666,7 @@ public class ShopHandler : MonoBehaviour
 		if (id == 54)
 		{
 			Shop shop3 = new Shop();
-			shop3.currencyTypeId = 131;
+			shop3.currencyTypeId = DataLists.Items.Coins;
 			shop3.id = 54;
 			shop3.name = "Test furniture";
 			shop3.priceModifier = 1f;
@@ -1090,7 +1090,7 @@ public int GetShopStock(int shopId, int itemId)
 					}
 					else
 					{
-						shop.currencyTypeId = 131;
+						shop.currencyTypeId = DataLists.Items.Coins;
 					}
 					if (xmlNode.Attributes["pricemodifier"] != null)
 					{

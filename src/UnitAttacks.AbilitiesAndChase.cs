@@ -623,7 +623,7 @@ public partial class UnitAttacks : MonoBehaviour
                         {
                             if (player != null)
                             {
-                                if (!player.buffs.HasBuff(9))
+                                if (!player.buffs.HasBuff(BuffIds.Root))
                                 {
                                     var towards = Utils.GetForwardPosition(transform.position, (int)transform.localEulerAngles.y + 180, 5);
                                     PlayerChaseMoveTo(towards);
@@ -631,7 +631,7 @@ public partial class UnitAttacks : MonoBehaviour
                             }
                             else
                             {
-                                if (!unit.buffs.HasBuff(9))
+                                if (!unit.buffs.HasBuff(BuffIds.Root))
                                 {
                                     unit.pfinder.SetWalking(false);
                                     unit.unitNpc.pfinder.MoveTo(Utils.GetForwardPosition(transform.position, (int)transform.localEulerAngles.y + 180, 5));
@@ -661,14 +661,14 @@ public partial class UnitAttacks : MonoBehaviour
                         {
                             if (player != null)
                             {
-                                if (!player.buffs.HasBuff(9))
+                                if (!player.buffs.HasBuff(BuffIds.Root))
                                 {
                                     PlayerChaseMoveTo(attackTarget.transform.position);
                                 }
                             }
                             else
                             {
-                                if (!unit.buffs.HasBuff(9))
+                                if (!unit.buffs.HasBuff(BuffIds.Root))
                                 {
                                     unit.pfinder.SetWalking(false);
                                     unit.unitNpc.pfinder.MoveTo(attackTarget.transform.position);

@@ -28,7 +28,7 @@ namespace Assets.Scripts
         private void UpdateGold()
         {
             // Item 131 is counted across both inventory and bank.
-            int gold = UI_Inventory.instance.CountItem(131) + UI_Bank.instance.CountItem(131);
+            int gold = UI_Inventory.instance.CountItem(DataLists.Items.Coins) + UI_Bank.instance.CountItem(DataLists.Items.Coins);
             NetworkRequester.instance.SendAnalytics("totalgold-" + gold + "-" + GameHandler.instance.playTime + "-" + Player.instance.GetTotalLevel());
         }
 
