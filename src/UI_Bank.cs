@@ -703,7 +703,7 @@ public class UI_Bank : MonoBehaviour
 		{
 			if (slot.itemId != 0)
 			{
-				bool hasSpace = FindSlotByItemId(slot.itemId) != null || FindNextEmptySlot() != null;
+				bool hasSpace = HasRoomFor(slot.itemId);
 				AddItem(slot.itemId);
 				if (hasSpace)
 				{
@@ -720,14 +720,19 @@ public class UI_Bank : MonoBehaviour
 		{
 			// Empty inventory slots pass id 0 here. AddItem drops them only if item 0 does not
 			// resolve.
-			int bankId = slot.itemId > 1000000 ? slot.itemId - 1000000 : slot.itemId;
-			bool hasSpace = FindSlotByItemId(bankId) != null || FindNextEmptySlot() != null;
+			bool hasSpace = HasRoomFor(slot.itemId);
 			AddItem(slot.itemId, slot.itemAmount);
 			if (hasSpace)
 			{
 				slot.ClearSlot();
 			}
 		}
+	}
+
+	// The room AddItem looks for: a stack of the item (a banknote as its base item) or an empty slot.
+	bool HasRoomFor(int itemId)
+	{
+		return FindSlotByItemId(itemId > 1000000 ? itemId - 1000000 : itemId) != null || FindNextEmptySlot() != null;
 	}
 
 	void ShowRenameTabInput(object[] obj)
