@@ -15,9 +15,9 @@ public class Interactable_RatcliffeJinxed : Interactable
 
     private void OverrideInteract(Interactable i)
     {
-        // The statue can be broken only while RatcliffeAchJinxedHill is exactly 1; once any statue
-        // is broken the counter rises past 1 and this check no longer passes.
-        if (Variables.instance.GetVarIntValue("RatcliffeAchJinxedHill") == 1)
+        // The statues can be broken once RatcliffeAchJinxedHill is 1 or more; each broken statue
+        // adds one to it.
+        if (Variables.instance.GetVarIntValue("RatcliffeAchJinxedHill") >= 1)
         {
             if (Player.instance.equipment.HasItemCategoryEquipped(ItemHandler.ItemCategory.pickaxe))
             {

@@ -16,8 +16,7 @@ public class Interactable_RatcliffeStolenHaybale : Interactable
 
     private void OverrideInteract(Interactable i)
     {
-        // Unlike the statues this checks for 1 or more, so every bale can be collected while the
-        // counter keeps rising.
+        // Checks for 1 or more, so every bale can be collected while the counter keeps rising.
         if (Variables.instance.GetVarIntValue("RatcliffeAchStolenHay") >= 1)
         {
             hayBale.SetActive(false);

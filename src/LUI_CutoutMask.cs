@@ -6,16 +6,24 @@ using LUI;
 
 public class LUI_CutoutMask : Image
 {
+    Material cutoutMaterial;
+    Material cutoutBase;
+
     public override Material materialForRendering
     {
         get
         {
-            // A new material is built on every read so the stencil change never touches the shared
-            // base material.
-            Material material = new Material(base.materialForRendering);
-            // NotEqual stencil test draws this image only outside the mask, cutting a hole.
-            material.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
-            return material;
+            // A copy is built once for each base material, so the stencil change never touches the
+            // shared base material.
+            if (cutoutMaterial == null || cutoutBase != base.materialForRendering)
+            {
+                if (cutoutMaterial != null) { Destroy(cutoutMaterial); }
+                cutoutBase = base.materialForRendering;
+                cutoutMaterial = new Material(cutoutBase);
+                // NotEqual stencil test draws this image only outside the mask, cutting a hole.
+                cutoutMaterial.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
+            }
+            return cutoutMaterial;
         }
     }
 }

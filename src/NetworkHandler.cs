@@ -451,6 +451,7 @@ public class NetworkHandler : MonoBehaviourPunCallbacks
                                 }
                                 else if (!PhotonNetwork.InLobby)
                                 {
+                                    rooms.Clear();
                                     PhotonNetwork.JoinLobby();
                                     AddLog("Joining lobby...");
                                 }
@@ -594,13 +595,18 @@ public class NetworkHandler : MonoBehaviourPunCallbacks
     public List<RoomInfo> rooms = new List<RoomInfo>();
 
     /// <summary>
-    /// Keeps the list exactly as received, replacing the previous one.
+    /// An update lists only the rooms that changed: each replaces the room of its name, and a room
+    /// marked removed leaves the list.
     /// </summary>
     public override void OnRoomListUpdate(List<RoomInfo> roomList)
     {
         base.OnRoomListUpdate(roomList);
 
-        rooms = roomList;
+        foreach (RoomInfo room in roomList)
+        {
+            rooms.RemoveAll(r => r.Name == room.Name);
+            if (!room.RemovedFromList) { rooms.Add(room); }
+        }
     }
 
     private void Update()

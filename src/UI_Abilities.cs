@@ -74,8 +74,8 @@ public class UI_Abilities : MonoBehaviour
     }
 
     /// <summary>
-    /// Does nothing while the panel is hidden. Otherwise it rebuilds the container and clears the
-    /// spell list and the grid cursor, so AddSpell must run after this.
+    /// Does nothing while the panel is hidden. Otherwise it rebuilds the container, the grid cursor
+    /// and the spell list, with a button for each ability of the abilities book.
     /// </summary>
     public void SetupUI()
     {
@@ -92,6 +92,10 @@ public class UI_Abilities : MonoBehaviour
         // later.
         image_selectedSpell = LUI_Core.instance.AddImage(113, Position.topLeft, Position.topLeft, new Vector2(6 + (column * 62), -54 - (row * 62)), new Vector2(50, 50), container.GetParentTransform());
         image_selectedSpell.SetActive(false);
+        foreach (AbilityHandler.Ability ab in AbilityHandler.instance.abilities)
+        {
+            if (ab.spellBookType == AbilityHandler.SpellBookType.abilities) { AddSpell(ab); }
+        }
     }
     void AddSpell(AbilityHandler.Ability spell)
     {
@@ -176,7 +180,7 @@ public class UI_Abilities : MonoBehaviour
     }
 
     /// <summary>
-    /// SetupUI clears uISpells, so this loop sees only spells added after it. While the panel is
+    /// SetupUI rebuilds uISpells, so this loop sees the spells it added. While the panel is
     /// inactive, SetupUI returns early and the old list is kept.
     /// </summary>
     public void UpdateAvailableSpells()

@@ -648,13 +648,13 @@ namespace Scripts
 
 				GUILayout.EndScrollView();
 
-				// Play does not start a macro directly. Update picks the first queued name once
-				// the 2-second timer runs out.
+				// Play does not start a macro directly, and none runs during the wait: Update picks
+				// the first queued name once the 2-second timer runs out.
 				if (GUILayout.Button("Play"))
 				{
 					log = "";
 					nextInQueueTimer = 2f;
-					active = true;
+					active = false;
 					Player.instance.commands.ForceClearCommands();
 
 				}

@@ -17,6 +17,13 @@ public class ToolsTests
         {
             EngineHost.PressKey(KeyCode.Return);
             GameRun.Frames(1);
+            Assert.True(UiHost.Type("am"));
+            GameRun.Frames(1);
+            Assert.True(UiHost.ClickLabel("Play")); // nothing queued: no macro runs, none is reported finished
+            GameRun.Seconds(3);
+            Assert.False(ChatSays("FINISHED"));
+            EngineHost.PressKey(KeyCode.Return);
+            GameRun.Frames(1);
             Assert.True(UiHost.Type("godmode,am RatHunt"));
             GameRun.Until(() => ChatSays("AutoMiner QUEUE FINISHED"), 120);
         }

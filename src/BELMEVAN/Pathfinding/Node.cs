@@ -149,10 +149,12 @@ namespace BELMEVAN.Pathfinding
                 return null;
             }
 
+            // The far edge is clamped to the last row and column of the map.
+            xSubMax = Math.Min(xSubMax, map[0].Count - 1 - xSubMin);
+            ySubMax = Math.Min(ySubMax, map.Count - 1 - ySubMin);
+
             List<List<MapNode>> map2 = new List<List<MapNode>>();
             // Loops to SubMax inclusive, so the result has (ySubMax + 1) by (xSubMax + 1) cells.
-            // There is no clamp at the far edge, so a window that passes the last row or column
-            // indexes off the list.
             for (int i = 0; i < ySubMax + 1; i++)
             {
                 map2.Add(new List<MapNode>());

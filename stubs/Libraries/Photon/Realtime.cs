@@ -16,6 +16,7 @@ namespace Photon.Realtime
     {
         public string Name;
         public int MaxPlayers;
+        public bool RemovedFromList;
         public virtual int PlayerCount { get { return 0; } }
     }
 
