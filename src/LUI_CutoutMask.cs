@@ -15,10 +15,11 @@ public class LUI_CutoutMask : Image
         {
             // A copy is built once for each base material, so the stencil change never touches the
             // shared base material.
-            if (cutoutMaterial == null || cutoutBase != base.materialForRendering)
+            Material baseMaterial = base.materialForRendering;
+            if (cutoutMaterial == null || cutoutBase != baseMaterial)
             {
                 if (cutoutMaterial != null) { Destroy(cutoutMaterial); }
-                cutoutBase = base.materialForRendering;
+                cutoutBase = baseMaterial;
                 cutoutMaterial = new Material(cutoutBase);
                 // NotEqual stencil test draws this image only outside the mask, cutting a hole.
                 cutoutMaterial.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);

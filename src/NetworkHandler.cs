@@ -604,7 +604,7 @@ public class NetworkHandler : MonoBehaviourPunCallbacks
 
         foreach (RoomInfo room in roomList)
         {
-            rooms.RemoveAll(r => r.Name == room.Name);
+            rooms.Remove(GetRoom(room.Name));
             if (!room.RemovedFromList) { rooms.Add(room); }
         }
     }
